@@ -1,0 +1,59 @@
+/*
+ * Carries four float coefficients, C0 to C3, plus a Name given at construction. Each setter
+ * assigns the value and then raises PropertyChanged with the matching name, so bound views
+ * refresh. The owning data object reads and writes the coefficients in C0 to C3 order, each as two
+ * register words.
+ */
+using MvvmFoundation.Wpf;
+
+namespace VA_Common.Data
+{
+    public class PressureCoefItem : ObservableObject
+    {
+        public PressureCoefItem(string name)
+        {
+            _Name = name;
+        }
+
+        private string _Name;
+
+        public string Name
+        {
+            get { return _Name; }
+            set { _Name = value; RaisePropertyChanged("Name"); }
+        }
+
+        private float _C0;
+
+        public float C0
+        {
+            get { return _C0; }
+            set { _C0 = value; RaisePropertyChanged("C0"); }
+        }
+
+
+        private float _C1;
+
+        public float C1
+        {
+            get { return _C1; }
+            set { _C1 = value; RaisePropertyChanged("C1"); }
+        }
+
+        private float _C2;
+
+        public float C2
+        {
+            get { return _C2; }
+            set { _C2 = value; RaisePropertyChanged("C2"); }
+        }
+
+        private float _C3;
+
+        public float C3
+        {
+            get { return _C3; }
+            set { _C3 = value; RaisePropertyChanged("C3"); }
+        }
+    }
+}
