@@ -3,8 +3,16 @@
  */
 namespace VA500Common.Data
 {
+    /*!
+     * <summary>
+     *  This file holds constant enum option type
+     * </summary>
+     */
     public static class SSW_OptionType
     {
+        /// <summary>
+        /// Bit flags that can be combined.
+        /// </summary>
         public enum eSWOptionType
         {
             None = 0,

@@ -5,41 +5,7 @@ using System.Reflection;
 
 namespace VA_Common.Convert
 {
-    #region Enum
-
-    public enum E_UNIT_TYPE
-    {
-        TU_NONE = 0,
-        TU_DEGC,
-        TU_DEGF,
-        TU_PERS,
-        TU_VOLPT,
-        TU_VOLUM,
-        TU_PRESS,
-        TU_VELO,
-        TU_VOLT,
-        TU_AMP,
-        TU_MASPT,
-        TU_MAS,
-        TU_LENG,
-        TU_NVOLPT,
-        TU_NVELO,
-        TU_NVOLUM,
-        TU_POWER,   // [kW], [W]
-        TU_ENERGY   // [Wh], [kWh]
-    };
-
-    #endregion
-
     #region Struct
-
-    [Serializable()]
-    [XmlRoot("PLF")]
-    public struct PLF
-    {
-        public float fDiameter;
-        public float fPlf;
-    };
 
     public struct SUNITS
     {
@@ -100,7 +66,7 @@ namespace VA_Common.Convert
             
             new SUNITS(	10000.0F,   E_UNIT_TYPE.TU_PERS,   1,     "ppm" ),           
             new SUNITS(	1.0F,   E_UNIT_TYPE.TU_DEGC,   3,     "atm°C" ),
-            new SUNITS(	1.0F,   E_UNIT_TYPE.TU_DEGC,   3,     "atm°F" ),
+            new SUNITS(	1.0F,   E_UNIT_TYPE.TU_DEGF,   3,     "atm°F" ),
           
             new SUNITS(	100000.0F,   E_UNIT_TYPE.TU_PRESS,   3,     "pa" ),        
             new SUNITS(	1000.0F,   E_UNIT_TYPE.TU_PRESS,   3,     "hpa" ), 
@@ -158,8 +124,8 @@ namespace VA_Common.Convert
             new SUNITS(	35.3100014F,     E_UNIT_TYPE.TU_VOLPT,     3,  "cfh" ),    
             new SUNITS(	0.277777791F,     E_UNIT_TYPE.TU_MASPT,     3,  "g/s" ),    
             new SUNITS(	16.6666660F,     E_UNIT_TYPE.TU_MASPT,     3,  "g/min" ),    
-            new SUNITS(	1000.00F,     E_UNIT_TYPE.TU_LENG,     1,  "m" ),    
-            new SUNITS(	1.0F,     E_UNIT_TYPE.TU_LENG,     1,  "ft" ),    
+            new SUNITS(	0.001F,     E_UNIT_TYPE.TU_LENG,     1,  "m" ),    
+            new SUNITS(	0.00328083988F,     E_UNIT_TYPE.TU_LENG,     1,  "ft" ),    
 
         };
 
@@ -177,7 +143,7 @@ namespace VA_Common.Convert
             {
                 XmlSerializer oSerializer = new XmlSerializer(typeof(PLF[]));
                 System.IO.FileInfo oInfo = new System.IO.FileInfo(Assembly.GetEntryAssembly().Location);
-                System.IO.StreamReader oFile = new System.IO.StreamReader(oInfo.DirectoryName + "\\PLF.xml");
+                System.IO.StreamReader oFile = new System.IO.StreamReader(Path.Combine(oInfo.DirectoryName, "PLF.xml"));
                 stPlf = (PLF[])oSerializer.Deserialize(oFile);
 
                 float fPlfSlope = 0;
@@ -583,7 +549,7 @@ namespace VA_Common.Convert
                     {
                         case E_UNIT_TYPE.TU_VOLPT: dfRetVal = fValue / dfBaseFrom * dfBaseTo; break;
                         case E_UNIT_TYPE.TU_NVOLPT: dfRetVal = fValue / dfBaseFrom * dfBaseTo * (1.0F / fVnNorm); break;
-                        case E_UNIT_TYPE.TU_MASPT: dfRetVal = fValue * fRho * dfBaseFrom * dfBaseTo; break;
+                        case E_UNIT_TYPE.TU_MASPT: dfRetVal = fValue * fRho / dfBaseFrom * dfBaseTo; break;
                     }
                     break;
                 case E_UNIT_TYPE.TU_NVOLPT:
@@ -591,8 +557,8 @@ namespace VA_Common.Convert
                     switch (tUTo)
                     {
                         case E_UNIT_TYPE.TU_VOLPT: dfRetVal = fValue * fVnNorm / dfBaseFrom * dfBaseTo; break;
-                        case E_UNIT_TYPE.TU_NVOLPT: dfRetVal = fValue * fVnNorm / dfBaseFrom * dfBaseTo; break;
-                        case E_UNIT_TYPE.TU_MASPT: dfRetVal = fValue * fRho * dfBaseFrom * dfBaseTo; break;
+                        case E_UNIT_TYPE.TU_NVOLPT: dfRetVal = fValue / dfBaseFrom * dfBaseTo; break;
+                        case E_UNIT_TYPE.TU_MASPT: dfRetVal = fValue * fRho / dfBaseFrom * dfBaseTo; break;
                     }
                     break;
                 case E_UNIT_TYPE.TU_VOLUM:
@@ -623,9 +589,9 @@ namespace VA_Common.Convert
                 case E_UNIT_TYPE.TU_MASPT:
                     switch (tUTo)
                     {
-                        case E_UNIT_TYPE.TU_VOLPT: dfRetVal = fValue / dfBaseFrom / fRho / dfBaseTo; break;
-                        case E_UNIT_TYPE.TU_MASPT: dfRetVal = fValue / dfBaseFrom / dfBaseTo; break;
-                        case E_UNIT_TYPE.TU_NVOLPT: dfRetVal = fValue / dfBaseFrom / fRho / dfBaseTo; break;
+                        case E_UNIT_TYPE.TU_VOLPT: dfRetVal = fValue / dfBaseFrom / fRho * dfBaseTo; break;
+                        case E_UNIT_TYPE.TU_MASPT: dfRetVal = fValue / dfBaseFrom * dfBaseTo; break;
+                        case E_UNIT_TYPE.TU_NVOLPT: dfRetVal = fValue / dfBaseFrom / fRho * dfBaseTo; break;
                     }
                     break;
                 case E_UNIT_TYPE.TU_PRESS:

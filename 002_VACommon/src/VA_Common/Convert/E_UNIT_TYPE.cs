@@ -33,8 +33,8 @@ namespace VA_Common.Convert
         TU_NVOLPT,        
         TU_NVELO,
         TU_NVOLUM,
-        TU_POWER,
-        TU_ENERGY,
+        TU_POWER,   // [kW], [W]
+        TU_ENERGY,  // [Wh], [kWh]
         TU_TIME
     };
 

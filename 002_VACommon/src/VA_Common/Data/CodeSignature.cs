@@ -9,6 +9,10 @@ namespace VA_Common.Data
 {
     public static class CodeSignature
     {
+        /// <summary>
+        /// Some product lines share the same signature value, so a signature alone cannot tell them
+        /// apart.
+        /// </summary>
         public const int VA500_VA520 = 11111111;
         public const int VA500_VA520_V2 = 11111114;
         public const int VA500L_VA520L = 11101111;
@@ -24,6 +28,9 @@ namespace VA_Common.Data
         public const int VA550_VA570_V2 = 44444447;
         public const int VA550L_VA570L = 44404444;
 
+        /// <summary>
+        /// The same value as VA509.
+        /// </summary>
         public const int VA500B_VA520B = 78219975;
         /// <summary>
         /// Because VA509 has the same value as VA500B_VA520B, a switch cannot list both as case

@@ -27,7 +27,7 @@ namespace VA_Common.Evrato
 			// throws FormatException and anything outside 0 to 65535 throws OverflowException,
 			// even for an unknown part. Leading zeros are accepted, so "02" and "2" pick the same
 			// case, and a null string yields 0, which no inner switch lists.
-			ushort u16VarNr = Convert.ToUInt16(sVariantNr);
+			ushort u16VarNr = System.Convert.ToUInt16(sVariantNr);
 
 			// Part numbers are matched as exact strings with their leading zeros, so "70001" falls
 			// to the default case.
