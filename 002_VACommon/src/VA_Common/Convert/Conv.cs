@@ -29,6 +29,16 @@ namespace VA_Common.Convert
 
     public static class Conv
     {
+        /// <summary>
+        /// Indices of frequently used units in the Units table, cast to byte for Unit().
+        /// </summary>
+        public enum VF : byte
+        {
+            C = 1, F = 2, Nm_s = 3, Nm3_h = 5, m_s = 10, m3_h = 14, m3_min = 15, ltr_min = 16, ltr_s = 17,
+            cfm = 18, hPa = 34, mbar = 37, psi = 39, kg_s = 46, kgh = 52, kg_m = 53, mm = 69, Inch = 70,
+            lb_h = 73, lb_m = 74, lb_s = 75, t_h = 76, cfh = 80, g_s = 81, g_m = 82
+        }
+
         private static SUNITS[] Units = new SUNITS[]
         {
             new SUNITS(	1.0F,   E_UNIT_TYPE.TU_NONE,    2,      " " ),      
@@ -632,6 +642,108 @@ namespace VA_Common.Convert
 
             return (float)dfRetVal;
         }
+
+        #region Differential pressure
+
+        // Normal state: 0 °C and 1013.25 mbar.
+        private const double dfNormPressPa = 101325.0;
+        private const double dfNormTempK = 273.15;
+
+        /// <summary>Pipe cross-section in m² from the inner diameter in mm.</summary>
+        public static double dfGetRohrquerschnittsflaeche(double dfDiameter)
+        {
+            double dfDiameterM = dfDiameter / 1000;
+            return Math.PI * dfDiameterM * dfDiameterM / 4;
+        }
+
+        /// <summary>Gas density in kg/m³ at the normal state from the gas constant Rs in J/(kg·K).</summary>
+        public static double dfGetNormdichte(double dfRS)
+        {
+            return dfNormPressPa / (dfRS * dfNormTempK);
+        }
+
+        /// <summary>Gas density in kg/m³ from the absolute pressure in bar, Rs in J/(kg·K) and the temperature in °C.</summary>
+        public static double dfGetDichte(double dfPress, double dfRS, double dfTemp)
+        {
+            return dfPress * 100000.0 / (dfRS * (dfTemp + 273.15));
+        }
+
+        /// <summary>Flow velocity in m/s from a differential pressure in mbar and the density in kg/m³.</summary>
+        public static double dfGetFliessgeschw(double dfDiffPress, double dfDichte)
+        {
+            return Math.Sqrt(2 * dfDiffPress * 100 / dfDichte);
+        }
+
+        /// <summary>Volume flow in m³/s from the velocity in m/s and the cross-section in m².</summary>
+        public static double dfGetDurchfluss(double dfFliessgeschw, double dfFlaeche)
+        {
+            return dfFliessgeschw * dfFlaeche;
+        }
+
+        /// <summary>Operating volume flow from a normal volume flow (same time unit) and both densities.</summary>
+        public static double dfGetDurchfluss(double dfNormdurchfluss, double dfDichte, double dfNormdichte)
+        {
+            return dfNormdurchfluss * dfNormdichte / dfDichte;
+        }
+
+        /// <summary>Normal volume flow from an operating volume flow (same time unit) and both densities.</summary>
+        public static double dfGetNormdurchfluss(double dfDurchfluss, double dfDichte, double dfNormdichte)
+        {
+            return dfDurchfluss * dfDichte / dfNormdichte;
+        }
+
+        /// <summary>Normal velocity in m/s from a normal volume flow in m³/s and the cross-section in m².</summary>
+        public static double dfGetNormgeschw(double dfNormdurchfluss, double dfFlaeche)
+        {
+            return dfNormdurchfluss / dfFlaeche;
+        }
+
+        /// <summary>Flow velocity in m/s from a volume flow in m³/h and the cross-section in m².</summary>
+        public static double dfGetFliessgeschwAusDurchfluss(double dfDurchfluss, double dfFlaeche)
+        {
+            return dfDurchfluss / 3600 / dfFlaeche;
+        }
+
+        /// <summary>Differential pressure in mbar from the velocity in m/s and the density in kg/m³; inverse of dfGetFliessgeschw.</summary>
+        public static double dfGetDiffPress_mbar(double dfFliessgeschw, double dfDichte)
+        {
+            return dfDichte * dfFliessgeschw * dfFliessgeschw / 2 / 100;
+        }
+
+        /// <summary>
+        /// Velocity from a differential pressure in mbar at the process state (absolute pressure in
+        /// bar, temperature in °C, gas constant rs): pAbs in Pa, tAbs in K, speedV in m/s at the
+        /// process state and speedVm the same flow as a velocity at the normal state (Nm/s).
+        /// Inverse of GetDiffPressOfVenturi.
+        /// </summary>
+        public static void GetVenturi(double diffPress, double diameter, double pressure_bar, double temperature_C,
+            double rs, ref double pAbs, ref double tAbs, ref double speedVm, ref double speedV)
+        {
+            double dfDichte = dfGetDichte(pressure_bar, rs, temperature_C);
+
+            pAbs = pressure_bar * 100000.0;
+            tAbs = temperature_C + 273.15;
+            speedV = dfGetFliessgeschw(diffPress, dfDichte);
+            speedVm = dfGetNormdurchfluss(speedV, dfDichte, dfGetNormdichte(rs));
+        }
+
+        /// <summary>
+        /// Differential pressure in mbar that a normal volume flow in Nm³/h gives in a pipe of the
+        /// inner diameter in mm at the process state (absolute pressure in bar, temperature in °C).
+        /// The fifth parameter takes the gas constant Rs in J/(kg·K). Inverse of GetVenturi.
+        /// </summary>
+        public static void GetDiffPressOfVenturi(double Nm3ExpectedAtMaxInPerNmVelocity, double installationInnerDiaInMm,
+            double installationInnerPresInbar, double installationInnerPresInCelsius,
+            double sourceMaterialRoughnessInMm, ref double DiffPress)
+        {
+            double dfDichte = dfGetDichte(installationInnerPresInbar, sourceMaterialRoughnessInMm, installationInnerPresInCelsius);
+            double dfDurchfluss = dfGetDurchfluss(Nm3ExpectedAtMaxInPerNmVelocity, dfDichte, dfGetNormdichte(sourceMaterialRoughnessInMm));
+            double dfGeschw = dfGetFliessgeschwAusDurchfluss(dfDurchfluss, dfGetRohrquerschnittsflaeche(installationInnerDiaInMm));
+
+            DiffPress = dfGetDiffPress_mbar(dfGeschw, dfDichte);
+        }
+
+        #endregion
     }
 
     #endregion
