@@ -467,7 +467,8 @@ namespace VA500_ModBusLib
                     byte[] b = new byte[2];
                     b[0] = dat[index];
                     b[1] = 0;
-                    u16[index++] = ToUInt16(b, 0);
+                    u16[num_bytes / 2] = ToUInt16(b, 0);
+                    index++;
                 }
                 return u16;
             }

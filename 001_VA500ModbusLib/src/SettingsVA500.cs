@@ -21,6 +21,7 @@ namespace VA500_ModbusLib
         public float Offset;
         public float HeatRating;
         public float FCA;
+        public byte MediumType;
     }
 
     public class SCALCONDITIONS
@@ -35,6 +36,7 @@ namespace VA500_ModbusLib
         public float MaxSpeed;
         public uint CalType;
         public float MinSpeed;
+        public uint CalMethodVerion;
     }
 
     public class SGasNames
@@ -56,6 +58,12 @@ namespace VA500_ModbusLib
             Pwr = pwr;
             Vel = vel;
         }
+    }
+
+    public class CHECKPNTS
+    {
+        public float Ref;
+        public float Flow;
     }
 
     public class SCtrSettings

@@ -135,6 +135,9 @@ namespace VA500_ModbusLib
                 case 11112222:
                 case 11112225:
                     name = "MUN_IST"; break;
+                case 33333333:
+                case 33333337:
+                    name = "MUN_1.8"; break;
                 case 11101111:
                 case 11101114:
                     name = "VA500L/VA520L"; break;
@@ -1190,14 +1193,13 @@ namespace VA500_ModbusLib
         }
 
         /// <summary>
-        /// mac[1] is written first to 60052, then mac[0] to 60056, both through the protected path,
-        /// while GetMac reads plain registers 3202 and 3204. An array with fewer than two entries
-        /// throws at mac[1] before anything is written.
+        /// mac[0] is written to 60052, then mac[1] to 60056, both through the protected path,
+        /// while GetMac reads them back from plain registers 3202 and 3204.
         /// </summary>
         public void SetMac(UInt32[] mac)
         {
-            writeSecureRegister(60052, mac[1]);
-            writeSecureRegister(60056, mac[0]);
+            writeSecureRegister(60052, mac[0]);
+            writeSecureRegister(60056, mac[1]);
         }
 
         /// <summary>
