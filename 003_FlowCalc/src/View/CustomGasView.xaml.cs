@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
-using FlowCalc.Core;
 using FlowCalc.ViewModel;
 
 namespace FlowCalc.View

@@ -2,7 +2,6 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using MvvmFoundation.Wpf;
-using FlowCalc.Core;
 using VA_Common;
 using FlowCalc.Data;
 using DevExpress.Xpf.Editors;

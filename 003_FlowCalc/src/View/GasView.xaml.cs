@@ -1,6 +1,5 @@
 using System.Windows;
 using System.Windows.Controls;
-using FlowCalc.Core;
 using System.Windows.Threading;
 using DevExpress.Xpf.Editors;
 using VA_Common;

@@ -1,5 +1,3 @@
-using FlowCalc.Common;
-using FlowCalc.DataBase;
 using MvvmFoundation.Wpf;
 using System;
 using System.Collections.Generic;

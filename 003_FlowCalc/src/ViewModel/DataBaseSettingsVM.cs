@@ -1,4 +1,3 @@
-using FlowCalc.DataBase;
 using FlowCalc.Properties;
 using FlowCalc.View;
 using MvvmFoundation.Wpf;

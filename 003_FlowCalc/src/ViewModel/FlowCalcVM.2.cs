@@ -20,10 +20,7 @@ using FlowCalc.Gas.Data;
 using FlowCalc.Model;
 using VA500Common.Data;
 using FlowCalc.View;
-using FlowCalc.Operation;
-using VA500Common.Config;
 using System.Dynamic;
-using VA500Common.View;
 
 namespace FlowCalc.ViewModel
 {
@@ -35,7 +32,6 @@ namespace FlowCalc.ViewModel
 
         //Abgleich der Auswahl im Kanal A mit der im Kanal B
 
-        private int _SubtypIdx2 = (int)E_SUB_TYP_S8.WALL24;//756 changed 1 to PIPE (WALL24)//original WALL24
         public int SubtypIdx2
         {
             get { return _SubtypIdx2; }
@@ -60,7 +56,6 @@ namespace FlowCalc.ViewModel
         }
 
 
-        private int _SubtypIdx2Add = (int)E_SUB_TYP_S8.WALL24;//756 changed 1 to PIPE (WALL24) //original WALL24
         public int SubtypIdx2Add
         {
             get { return _SubtypIdx2Add; }
@@ -84,7 +79,6 @@ namespace FlowCalc.ViewModel
         #region Visibility of Combo SubtypIdx for Subtype-Selection(only for Ultraspeed)
 
 
-        private System.Windows.Visibility _SubtypListVisibility;
         public System.Windows.Visibility SubtypListVisibility
         {
             get { return _SubtypListVisibility; }
@@ -99,7 +93,6 @@ namespace FlowCalc.ViewModel
 
 
 
-        private System.Windows.Visibility _SubtypListVisibilityAdd;
         public System.Windows.Visibility SubtypListVisibilityAdd
         {
             get { return _SubtypListVisibilityAdd; }
@@ -116,7 +109,6 @@ namespace FlowCalc.ViewModel
         #region Visibility of Combo SubtypIdx2 for Subtype-Selection(only for Ultraspeed)
 
 
-        private System.Windows.Visibility _SubtypList2Visibility;
         public System.Windows.Visibility SubtypList2Visibility
         {
             get { return _SubtypList2Visibility; }
@@ -131,7 +123,6 @@ namespace FlowCalc.ViewModel
 
 
 
-        private System.Windows.Visibility _SubtypList2VisibilityAdd;
         public System.Windows.Visibility SubtypList2VisibilityAdd
         {
             get { return _SubtypList2VisibilityAdd; }
@@ -179,7 +170,6 @@ namespace FlowCalc.ViewModel
 
         #region Diameter-Properties
 
-        private ObservableCollection<DiameterInfo> _Diameter;
         public ObservableCollection<DiameterInfo> Diameter
         {
             get { return _Diameter; }
@@ -194,7 +184,6 @@ namespace FlowCalc.ViewModel
 
 
 
-        private ObservableCollection<DiameterInfo> _DiameterAdd;
         public ObservableCollection<DiameterInfo> DiameterAdd
         {
             get { return _DiameterAdd; }
@@ -210,7 +199,6 @@ namespace FlowCalc.ViewModel
 
         #region combo box defaults changed
 
-        private int _DiaIdx = 4; //664
         public int DiaIdx
         {
             get { return _DiaIdx; }
@@ -254,7 +242,6 @@ namespace FlowCalc.ViewModel
             }
         }
 
-        private int _DiaIdxAdd = 4; //665
         public int DiaIdxAdd
         {
             get { return _DiaIdxAdd; }
@@ -279,7 +266,6 @@ namespace FlowCalc.ViewModel
         }
         #endregion
 
-        private bool _xUserDiameter = false; //678
         public bool xUserDiameter
         {
             get { return _xUserDiameter; }
@@ -292,7 +278,6 @@ namespace FlowCalc.ViewModel
             }
         }
 
-        private bool _xUserDiameterAdd = false; //679
         public bool xUserDiameterAdd
         {
             get { return _xUserDiameterAdd; }
@@ -305,7 +290,6 @@ namespace FlowCalc.ViewModel
             }
         }
 
-        private float _fDiameterShow = 80f; //667
         public float fDiameterShow
         {
             get { return _fDiameterShow; }
@@ -330,7 +314,6 @@ namespace FlowCalc.ViewModel
             }
         }
 
-        private float _fDiameterShowAdd = 80f; //668
         public float fDiameterShowAdd
         {
             get { return _fDiameterShowAdd; }
@@ -348,7 +331,6 @@ namespace FlowCalc.ViewModel
             }
         }
 
-        private float _fDiameterCalc = 80f; //666
         public float fDiameterCalc
         {
             get { return _fDiameterCalc; }
@@ -372,7 +354,6 @@ namespace FlowCalc.ViewModel
             }
         }
 
-        private float _fDiameterCalcAdd = 80f; //667
         public float fDiameterCalcAdd
         {
             get { return _fDiameterCalcAdd; }
@@ -394,7 +375,6 @@ namespace FlowCalc.ViewModel
             }
         }
 
-        private float _fPLF = 2f; //681
         public float fPLF
         {
             get { return _fPLF; }
@@ -407,7 +387,6 @@ namespace FlowCalc.ViewModel
             }
         }
 
-        private float _fPLFAdd = 2f; //682
         public float fPLFAdd
         {
             get { return _fPLFAdd; }
@@ -422,7 +401,6 @@ namespace FlowCalc.ViewModel
         #endregion
 
         #region SUnits-Properties
-        private SUnits _Units = new SUnits();
         public SUnits Units
         {
             get { return _Units; }
@@ -437,7 +415,6 @@ namespace FlowCalc.ViewModel
 
 
 
-        private SUnits _UnitsAdd = new SUnits();
         public SUnits UnitsAdd
         {
             get { return _UnitsAdd; }
@@ -452,7 +429,6 @@ namespace FlowCalc.ViewModel
 
 
 
-        private string _UnitLengthId = "L3"; //220
         public string UnitLengthId
         {
             get { return _UnitLengthId; }
@@ -471,7 +447,6 @@ namespace FlowCalc.ViewModel
             }
         }
 
-        private string _UnitLengthIdAdd = "L3"; //220
         public string UnitLengthIdAdd
         {
             get { return _UnitLengthIdAdd; }
@@ -525,7 +500,6 @@ namespace FlowCalc.ViewModel
 
         #region Temp Pres Factor Change
 
-        private bool _SensordataIsSelected = false;
         public bool SensordataIsSelected
         {
             get { return _SensordataIsSelected; }
@@ -677,7 +651,6 @@ namespace FlowCalc.ViewModel
 
         }
 
-        private string _UnitPress = "Pa"; //556
         public string UnitPress
         {
             get { return _UnitPress; }
@@ -701,7 +674,6 @@ namespace FlowCalc.ViewModel
             }
         }
 
-        private string _UnitPressAdd = "Pa"; //557
         public string UnitPressAdd
         {
             get { return _UnitPressAdd; }
@@ -720,7 +692,6 @@ namespace FlowCalc.ViewModel
             }
         }
 
-        private string _UnitTemp = "K"; //558
         public string UnitTemp
         {
             get { return _UnitTemp; }
@@ -741,7 +712,6 @@ namespace FlowCalc.ViewModel
             }
         }
 
-        private string _UnitTempAdd = "K"; //550
         public string UnitTempAdd
         {
             get { return _UnitTempAdd; }
@@ -765,7 +735,6 @@ namespace FlowCalc.ViewModel
         #region ProcessValues Changed
         #region SelectionChanged Combo A on Src_DataPanel: UnitPress
 
-        private string _UnitPressSrc = "Pa";//4095
         public string UnitPressSrc
         {
             get { return _UnitPressSrc; }
@@ -796,7 +765,6 @@ namespace FlowCalc.ViewModel
 
         #region SelectionChanged Combo B on Add_DataPanel: UnitPress
 
-        private string _UnitPressSrcAdd = "Pa";//4097
         public string UnitPressSrcAdd
         {
             get { return _UnitPressSrcAdd; }
@@ -826,7 +794,6 @@ namespace FlowCalc.ViewModel
 
         #region SelectionChanged Combo A on Src_DataPanel: UnitTemp
 
-        private string _UnitTempSrc = "K";//4096
         public string UnitTempSrc
         {
             get { return _UnitTempSrc; }
@@ -857,7 +824,6 @@ namespace FlowCalc.ViewModel
 
         #region SelectionChanged Combo B on Add_DataPanel: UnitTemp
 
-        private string _UnitTempSrcAdd = "K";//4098
         public string UnitTempSrcAdd
         {
             get { return _UnitTempSrcAdd; }
@@ -889,7 +855,6 @@ namespace FlowCalc.ViewModel
 
 
 
-        private float _fSrcFactor = 1f; //533
         public float fSrcFactor
         {
             get { return _fSrcFactor; }
@@ -909,7 +874,6 @@ namespace FlowCalc.ViewModel
 
         #region Src/Dest Factor
 
-        private float _fSrcFactorAdd = 1f; //534
         public float fSrcFactorAdd
         {
             get { return _fSrcFactorAdd; }
@@ -923,7 +887,6 @@ namespace FlowCalc.ViewModel
         }
 
         //Dest
-        private float _fDestFactor = 1f; //535
         public float fDestFactor
         {
             get { return _fDestFactor; }
@@ -941,7 +904,6 @@ namespace FlowCalc.ViewModel
             }
         }
 
-        private float _fDestFactorAdd = 1f; //536
         public float fDestFactorAdd
         {
             get { return _fDestFactorAdd; }
@@ -960,7 +922,6 @@ namespace FlowCalc.ViewModel
 
         #region Src/Dest Factor - Visibility
 
-        private System.Windows.Visibility _FactorVisibility;
         public System.Windows.Visibility FactorVisibility
         {
             get { return _FactorVisibility; }
@@ -975,7 +936,6 @@ namespace FlowCalc.ViewModel
 
 
 
-        private System.Windows.Visibility _FactorVisibilityAdd;
         public System.Windows.Visibility FactorVisibilityAdd
         {
             get { return _FactorVisibilityAdd; }
@@ -991,7 +951,6 @@ namespace FlowCalc.ViewModel
 
         #region Src/Dest Density
 
-        private float _fRho = 1.178f; //539
         public float fRho
         {
             get { return _fRho; }
@@ -1009,7 +968,6 @@ namespace FlowCalc.ViewModel
             }
         }
 
-        private float _fRhoAdd = 1.178f; //540
         public float fRhoAdd
         {
             get { return _fRhoAdd; }
@@ -1027,7 +985,6 @@ namespace FlowCalc.ViewModel
 
 
         #region Src/Dest RS
-        private float _fRS = 86.91f; //1571837
         public float fRS
         {
             get { return _fRS; }
@@ -1053,7 +1010,6 @@ namespace FlowCalc.ViewModel
             }
         }
 
-        private float _fRSAdd = 86.91f; //1571838
         public float fRSAdd
         {
             get { return _fRSAdd; }
@@ -1074,7 +1030,6 @@ namespace FlowCalc.ViewModel
             }
         }
 
-        private System.Windows.Visibility _RSVisibility;
         public System.Windows.Visibility RSVisibility
         {
             get { return _RSVisibility; }
@@ -1089,7 +1044,6 @@ namespace FlowCalc.ViewModel
 
 
 
-        private System.Windows.Visibility _RSVisibilityAdd;
         public System.Windows.Visibility RSVisibilityAdd
         {
             get { return _RSVisibilityAdd; }
@@ -1107,7 +1061,6 @@ namespace FlowCalc.ViewModel
 
         #region GasData
 
-        public List<GasInfo1> _Gas1;
         public List<GasInfo1> Gas1
         {
             get { return _Gas1; }
@@ -1120,7 +1073,6 @@ namespace FlowCalc.ViewModel
             }
         }
 
-        public List<GasInfo1> _Gas1Add;
         public List<GasInfo1> Gas1Add
         {
             get
@@ -1136,7 +1088,6 @@ namespace FlowCalc.ViewModel
         }
 
 
-        public List<GasInfo2> _Gas2;
         public List<GasInfo2> Gas2
         {
             get { return _Gas2; }
@@ -1149,7 +1100,6 @@ namespace FlowCalc.ViewModel
             }
         }
 
-        public List<GasInfo2> _Gas2Add;
         public List<GasInfo2> Gas2Add
         {
             get { return _Gas2Add; }
@@ -1163,7 +1113,6 @@ namespace FlowCalc.ViewModel
         }
 
 
-        private int _GasIdx = (int)GasDataIdent.Gas.O2; //772
         public int GasIdx
         {
             get { return _GasIdx; }
@@ -1216,7 +1165,6 @@ namespace FlowCalc.ViewModel
             }
         }
 
-        private int _GasIdxAdd = (int)GasDataIdent.Gas.O2; //781
         public int GasIdxAdd
         {
             get { return _GasIdxAdd; }
@@ -1258,7 +1206,6 @@ namespace FlowCalc.ViewModel
 
         #region Suggested Sensor and Velocity
 
-        private ObservableCollection<SensorData> _sensdat = new ObservableCollection<SensorData>();
         public ObservableCollection<SensorData> sensdat
         {
             get { return _sensdat; }
@@ -1272,7 +1219,6 @@ namespace FlowCalc.ViewModel
         }
 
 
-        private ObservableCollection<SensorData> _sensdatAdd = new ObservableCollection<SensorData>();
         public ObservableCollection<SensorData> sensdatAdd
         {
             get { return _sensdatAdd; }
@@ -1286,7 +1232,6 @@ namespace FlowCalc.ViewModel
         }
 
 
-        private ObservableCollection<SensorData> _sensrefdat = new ObservableCollection<SensorData>();
         public ObservableCollection<SensorData> sensrefdat
         {
             get { return _sensrefdat; }
@@ -1300,7 +1245,6 @@ namespace FlowCalc.ViewModel
         }
 
 
-        private ObservableCollection<SensorData> _sensrefdatAdd = new ObservableCollection<SensorData>();
         public ObservableCollection<SensorData> sensrefdatAdd
         {
             get { return _sensrefdatAdd; }
@@ -1316,7 +1260,6 @@ namespace FlowCalc.ViewModel
 
         // Custom Gas Data
         #region deserializing
-        private ObservableCollection<CustomGasData> _CustomGasList = new ObservableCollection<CustomGasData>();
         public ObservableCollection<CustomGasData> CustomGasList
         {
             get { return _CustomGasList; }
@@ -1331,7 +1274,6 @@ namespace FlowCalc.ViewModel
 
         // Mix Gas List
 
-        private ObservableCollection<MixGas> _MixedGasList = new ObservableCollection<MixGas>();
         public ObservableCollection<MixGas> MixedGasList
         {
             get { return _MixedGasList; }
@@ -1347,7 +1289,6 @@ namespace FlowCalc.ViewModel
 
         #endregion
 
-        private bool _IsLocked;
         public bool IsLocked
         {
             get { return _IsLocked; }
@@ -1360,7 +1301,6 @@ namespace FlowCalc.ViewModel
             }
         }
 
-        private string _SensorToUse;
         public string SensorToUse
         {
             get { return _SensorToUse; }
@@ -1373,7 +1313,6 @@ namespace FlowCalc.ViewModel
             }
         }
 
-        private string _DiameterSuggestedSensor;
         public string DiameterSuggestedSensor
         {
             get { return _DiameterSuggestedSensor; }
@@ -1387,7 +1326,6 @@ namespace FlowCalc.ViewModel
         }
 
 
-        private float _VelocityByDefRef = 700;
         public float VelocityByDefRef
         {
             get { return _VelocityByDefRef; }
@@ -1430,7 +1368,6 @@ namespace FlowCalc.ViewModel
 
         #region ShowHide Settings in Sales Version
 
-        private bool _SuggestedSensorVisibility = true;
         public bool SuggestedSensorVisibility
         {
             get { return _SuggestedSensorVisibility; }
@@ -1443,7 +1380,6 @@ namespace FlowCalc.ViewModel
             }
         }
 
-        private bool _SensorRefVisibility = false;
         public bool SensorRefVisibility
         {
             get { return _SensorRefVisibility; }
@@ -1456,7 +1392,6 @@ namespace FlowCalc.ViewModel
             }
         }
 
-        private bool _RangeVisibility;
         public bool RangeVisibility
         {
             get { return _RangeVisibility; }
@@ -1469,7 +1404,6 @@ namespace FlowCalc.ViewModel
             }
         }
 
-        private bool _RangeVisibilityAdd;
         public bool RangeVisibilityAdd
         {
             get { return _RangeVisibilityAdd; }
@@ -1482,7 +1416,6 @@ namespace FlowCalc.ViewModel
             }
         }
 
-        private bool _RangeMinVisibility;
         public bool RangeMinVisibility
         {
             get { return _RangeMinVisibility; }
@@ -1495,7 +1428,6 @@ namespace FlowCalc.ViewModel
             }
         }
 
-        private bool _RangeMinVisibilityAdd;
         public bool RangeMinVisibilityAdd
         {
             get { return _RangeMinVisibilityAdd; }
@@ -1508,7 +1440,6 @@ namespace FlowCalc.ViewModel
             }
         }
 
-        private bool _MinVisibility = false;
         public bool MinVisibility
         {
             get { return _MinVisibility; }
@@ -1521,7 +1452,6 @@ namespace FlowCalc.ViewModel
             }
         }
 
-        private bool _MinVisibilityAdd = false;
         public bool MinVisibilityAdd
         {
             get { return _MinVisibilityAdd; }
@@ -1534,7 +1464,6 @@ namespace FlowCalc.ViewModel
             }
         }
 
-        private bool _MaxVisibility = true;
         public bool MaxVisibility
         {
             get { return _MaxVisibility; }
@@ -1547,7 +1476,6 @@ namespace FlowCalc.ViewModel
             }
         }
 
-        private bool _MaxVisibilityAdd = true;
         public bool MaxVisibilityAdd
         {
             get { return _MaxVisibilityAdd; }
@@ -1561,7 +1489,6 @@ namespace FlowCalc.ViewModel
         }
 
 
-        private bool _SettHiddenInSales = false;
         public bool SettHiddenInSales
         {
             get { return _SettHiddenInSales; }

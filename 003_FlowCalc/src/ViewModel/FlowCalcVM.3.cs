@@ -61,6 +61,16 @@ namespace FlowCalc.ViewModel
         /// Src fills Gas1/Gas2 and GasIdx; any other value fills the Add variants. Both branches
         /// build the same list.
         /// </summary>
+        /// <summary>
+        /// Reads the standard gases from the database again and rebuilds both gas lists.
+        /// </summary>
+        private void ReloadGases()
+        {
+            FlowCalc.Gas.Data.data.LoadGasList();
+            LoadGasList(Src);
+            LoadGasList(Add);
+        }
+
         private void LoadGasList(string SrcOrAdd)
         {
             if (SrcOrAdd == Src)
@@ -172,7 +182,7 @@ namespace FlowCalc.ViewModel
             bool rv = true;
 
             // A file that is already open is rejected before the workbook is opened.
-            if (this.IsOpened(file))
+            if (IsOpened(file))
             {
                 MessageBox.Show("Excel file is open or used by another application !", "Error", MessageBoxButton.OK, MessageBoxImage.Error);
                 return false;

@@ -81,16 +81,16 @@ namespace FlowCalc.ViewModel
                             switch (numb)
                             {
                                 case "500":
-                                    this._SensortypIdx = (int)E_SENS_TYP.V0500;
+                                    this._SensortypIdx = (int)E_SENS_TYP.VA500;
                                     break;
                                 case "520":
-                                    this._SensortypIdx = (int)E_SENS_TYP.V0520;
+                                    this._SensortypIdx = (int)E_SENS_TYP.VA520;
                                     break;
                                 case "550":
-                                    this._SensortypIdx = (int)E_SENS_TYP.V0550;
+                                    this._SensortypIdx = (int)E_SENS_TYP.VA550;
                                     break;
                                 case "570":
-                                    this._SensortypIdx = (int)E_SENS_TYP.V0570;
+                                    this._SensortypIdx = (int)E_SENS_TYP.VA570;
                                     break;
                                 default:
                                     break;

@@ -4,13 +4,8 @@ using System.Windows.Markup;
 using Microsoft.Win32;
 using MvvmFoundation.Wpf;
 using VA_Common.Convert;
-using VA_Common.Resources;
-using VA_Common.UserControls;
-using VA_Common.ViewModel;
 using FlowCalc;
 using FlowCalc.Data;
-using FlowCalcFiltering;
-using FlowCalc.Data.Enum;
 
 namespace FlowCalc.ViewModel
 {

@@ -148,7 +148,7 @@ namespace FlowCalc.ViewModel
         /// </summary>
         private void SetVisibilityOfOutputTable(CalcTypeEnum calcType)
         {
-            if (calcType == CalcTypeEnum.Source)
+            if (calcType == CalcTypeEnum.Src)
             {
                 if (SensortypIdx == (int)Data.E_SENS_TYP.VA500 ||
                     SensortypIdx == (int)Data.E_SENS_TYP.VA550)
@@ -341,7 +341,7 @@ namespace FlowCalc.ViewModel
             // "USERDEF" entry instead takes the value the user typed, with no conversion.
             _sRefLengthUnitSrc = "mm";
 
-            if (calcType == CalcTypeEnum.Source)
+            if (calcType == CalcTypeEnum.Src)
             {
                 if (Diameter[_DiaIdx].sDiameter == "USERDEF")
                 {

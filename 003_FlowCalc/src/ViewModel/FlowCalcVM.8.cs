@@ -111,11 +111,9 @@ public partial class FlowCalcVM : ObservableObject
             }
             else
             {
-                // This fallback converts with fRho rather than fRhoAdd, unlike every other
-                // conversion in this method.
                 NmHighVa5xxAdd = Conv.Unit(fValueAdd, (byte) Conv.GetUnitIndex(sValueUnit),
                     (byte) Conv.GetUnitIndex("Nm³/h"),
-                    temp, pres, fRho);
+                    temp, pres, fRhoAdd);
 
                 // Each limit is checked separately here, so one side can stay NaN while the other
                 // is filled, and that NaN carries into every row below.
@@ -132,7 +130,7 @@ public partial class FlowCalcVM : ObservableObject
                     (byte) Conv.GetUnitIndex("Nm³/h"),
                     temp,
                     pres,
-                    fRho);
+                    fRhoAdd);
 
                 if (!float.IsNaN(NmLowVa5xxAdd))
                 {
@@ -400,14 +398,14 @@ public partial class FlowCalcVM : ObservableObject
                 var installationInnerPresInbar =
                     Convert.ToDouble(
                         Conv.Unit(fProcessPressAdd,
-                            (byte)Conv.GetUnitIndex(sProcessPressUnit),
+                            (byte)Conv.GetUnitIndex(sProcessPressAddUnit),
                             (byte)Conv.GetUnitIndex("bar")));
 
                 var installationInnerPresInCelsius =
                     Convert.ToDouble(
                         Conv.Unit(
                             fProcessTempAdd,
-                            (byte)Conv.GetUnitIndex(sProcessTempUnit),
+                            (byte)Conv.GetUnitIndex(sProcessTempAddUnit),
                             (byte)Conv.GetUnitIndex(
                                 "°C")));
 
@@ -494,13 +492,6 @@ public partial class FlowCalcVM : ObservableObject
     private uint RoundNextLower5(float f)
     {
         return (uint)f / 5 * 5;
-    }
-
-
-    private enum CalcTypeEnum : byte
-    {
-        Src = 0,
-        Add = 1,
     }
 
 

@@ -235,6 +235,8 @@ namespace FlowCalc.ViewModel
             // a reference to this view model.
             App.Messenger.Register("ShowSuggSensor", ShowSensor);
             App.Messenger.Register("HideSuggSensor", HideSensor);
+            // The database dialog asks for the gases again after the connection changed.
+            App.Messenger.Register("ReloadDBGases", ReloadGases);
 
             #endregion SetMessengerFunctions
 
