@@ -1,22 +1,13 @@
 using System.Collections.Generic;
 using System.Data;
+using FlowCalc.Model;
 using VA5xxDatabase;
 
 namespace FlowCalc.Gas.Data
 {
-    /// <summary>A standard gas: one row of the gas table.</summary>
-    public class GasData
+    /// <summary>A standard gas: one row of the gas table, with the fields of a custom gas.</summary>
+    public class GasData : CustomGasData
     {
-        public int i32Id { get; set; }
-        public string sName { get; set; }
-        public float fRs { get; set; }
-        public float fRho { get; set; }
-        public float fNusselt { get; set; }
-        public float fFactor { get; set; }
-        public float fOffset { get; set; }
-        public float fHeatRating { get; set; }
-        public string sFlowCalcName { get; set; }
-        public string sDescription { get; set; }
     }
 
     /// <summary>An entry of the gas combo: where the gas comes from (F: standard, C: custom, M: mixed) and its name.</summary>
