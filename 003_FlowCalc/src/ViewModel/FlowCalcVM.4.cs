@@ -340,7 +340,7 @@ namespace FlowCalc.ViewModel
             {
                 return E_DIA_TYP.D2Z5;
             }
-            else if (fDiameter == 81.9F)
+            else if (fDiameter == 80.9F)
             {
                 return E_DIA_TYP.D3Z;
             }

@@ -726,7 +726,7 @@ namespace FlowCalc.ViewModel
                 //
                 if (!SensordataIsSelected)
                 {
-                    double xxDiam = (double)fDiameterCalc;
+                    double xxDiam = (double)fInnerDiameterInMm;
                     double xxPres = Convert.ToDouble(Conv.Unit(fProcessPress,
                         (byte)Conv.GetUnitIndex(sProcessPressUnit),
                         (byte)Conv.GetUnitIndex("bar"), 0, 1013.25F, 1, 0));

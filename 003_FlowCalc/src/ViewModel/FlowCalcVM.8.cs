@@ -391,9 +391,7 @@ public partial class FlowCalcVM : ObservableObject
             // selected.
             if ( !SensordataIsSelected )
             {
-                // fDiameterCalcAdd is passed on unconverted as millimetres, while the tables above
-                // use the value converted from _UnitLengthIdAdd.
-                double installationInnerDiaInMm = fDiameterCalcAdd;
+                double installationInnerDiaInMm = diameter;
 
                 var installationInnerPresInbar =
                     Convert.ToDouble(
