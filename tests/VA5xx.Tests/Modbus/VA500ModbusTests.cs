@@ -63,6 +63,9 @@ namespace VA5xx.Tests.Modbus
             Assert.Throws<SlaveException>(() => Sens.ReadHoldingRegisters(65535, 2));
             // a refused protected write is an InvalidOperationException, which the lock methods ignore
             Assert.Throws<InvalidOperationException>(() => Sens.writeSecureRegister(65534, 1));
+            // the analog board (slave 247) is not on this link, so nothing answers
+            Sens.MBMaster.Transport.ReadTimeout = 200;
+            Assert.Throws<TimeoutException>(() => Sens.getI4_20mA());
         }
 
         [Fact]
