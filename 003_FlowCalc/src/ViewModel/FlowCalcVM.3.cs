@@ -58,10 +58,6 @@ namespace FlowCalc.ViewModel
         }
 
         /// <summary>
-        /// Src fills Gas1/Gas2 and GasIdx; any other value fills the Add variants. Both branches
-        /// build the same list.
-        /// </summary>
-        /// <summary>
         /// Reads the standard gases from the database again and rebuilds both gas lists.
         /// </summary>
         private void ReloadGases()
@@ -71,6 +67,10 @@ namespace FlowCalc.ViewModel
             LoadGasList(Add);
         }
 
+        /// <summary>
+        /// Src fills Gas1/Gas2 and GasIdx; any other value fills the Add variants. Both branches
+        /// build the same list.
+        /// </summary>
         private void LoadGasList(string SrcOrAdd)
         {
             if (SrcOrAdd == Src)

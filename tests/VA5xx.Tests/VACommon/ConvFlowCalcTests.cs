@@ -50,11 +50,12 @@ namespace VA5xx.Tests.VACommon
             Assert.Equal(129.7408, speedV, 3);
             Assert.Equal(596.5423, speedVm, 3);
 
-            double nm3h = speedVm * Conv.dfGetRohrquerschnittsflaeche(53.1) * 3600;
+            // FlowCalc hands on the flow with the profile factor, as VelocityToFlow gives it
+            double nm3h = Conv.VelocityToFlow((float)speedVm, 53.1f, true);
             Conv.GetDiffPressOfVenturi(Nm3ExpectedAtMaxInPerNmVelocity: nm3h, installationInnerDiaInMm: 53.1,
                 installationInnerPresInbar: 5, installationInnerPresInCelsius: 20,
                 sourceMaterialRoughnessInMm: 287.1, DiffPress: ref diffPress);
-            Assert.Equal(500, diffPress, 6);
+            Assert.Equal(500, diffPress, 2);
         }
 
         [Fact]

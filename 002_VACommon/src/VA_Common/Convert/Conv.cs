@@ -714,7 +714,8 @@ namespace VA_Common.Convert
         /// Velocity from a differential pressure in mbar at the process state (absolute pressure in
         /// bar, temperature in °C, gas constant rs): pAbs in Pa, tAbs in K, speedV in m/s at the
         /// process state and speedVm the same flow as a velocity at the normal state (Nm/s).
-        /// Inverse of GetDiffPressOfVenturi.
+        /// VelocityToFlow of speedVm with the profile factor gives the flow that
+        /// GetDiffPressOfVenturi takes back to diffPress.
         /// </summary>
         public static void GetVenturi(double diffPress, double diameter, double pressure_bar, double temperature_C,
             double rs, ref double pAbs, ref double tAbs, ref double speedVm, ref double speedV)
@@ -730,14 +731,16 @@ namespace VA_Common.Convert
         /// <summary>
         /// Differential pressure in mbar that a normal volume flow in Nm³/h gives in a pipe of the
         /// inner diameter in mm at the process state (absolute pressure in bar, temperature in °C).
-        /// The fifth parameter takes the gas constant Rs in J/(kg·K). Inverse of GetVenturi.
+        /// The flow includes the profile factor, as VelocityToFlow gives it, and is divided by
+        /// GetPLF of the diameter first. The fifth parameter takes the gas constant Rs in J/(kg·K).
+        /// Inverse of GetVenturi followed by VelocityToFlow with the profile factor.
         /// </summary>
         public static void GetDiffPressOfVenturi(double Nm3ExpectedAtMaxInPerNmVelocity, double installationInnerDiaInMm,
             double installationInnerPresInbar, double installationInnerPresInCelsius,
             double sourceMaterialRoughnessInMm, ref double DiffPress)
         {
             double dfDichte = dfGetDichte(installationInnerPresInbar, sourceMaterialRoughnessInMm, installationInnerPresInCelsius);
-            double dfDurchfluss = dfGetDurchfluss(Nm3ExpectedAtMaxInPerNmVelocity, dfDichte, dfGetNormdichte(sourceMaterialRoughnessInMm));
+            double dfDurchfluss = dfGetDurchfluss(Nm3ExpectedAtMaxInPerNmVelocity / GetPLF((float)installationInnerDiaInMm), dfDichte, dfGetNormdichte(sourceMaterialRoughnessInMm));
             double dfGeschw = dfGetFliessgeschwAusDurchfluss(dfDurchfluss, dfGetRohrquerschnittsflaeche(installationInnerDiaInMm));
 
             DiffPress = dfGetDiffPress_mbar(dfGeschw, dfDichte);
