@@ -20,8 +20,10 @@ namespace Example
             }
 
             VA500_Modbus sensor = new VA500_Modbus();
-            if (args.Length >= 2 && int.TryParse(args[1], out int port))
-                sensor.ConnectTcp(args[0], port, args.Length > 2 ? byte.Parse(args[2]) : (byte)1);
+            // a serial port is named COMn or by its path; a host comes with a port
+            bool serial = args[0].StartsWith("COM") || args[0].Contains("/");
+            if (args.Length == 3 || (args.Length == 2 && !serial))
+                sensor.ConnectTcp(args[0], int.Parse(args[1]), args.Length > 2 ? byte.Parse(args[2]) : (byte)1);
             else
                 sensor.ConnectSerial(new SerialPort(args[0], 19200, Parity.None, 8, StopBits.One),
                     args.Length > 1 ? byte.Parse(args[1]) : (byte)1);

@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
+using System.IO.Ports;
 using System.Linq;
 using System.Text;
 using VA500_ModBusLib;
@@ -37,8 +39,68 @@ namespace VA5xx.Tests.Modbus
         }
 
         /// <summary>Bytes carried by the writes at an address after the given number of address registers.</summary>
-        private byte[] Received(ushort address, int skip) => Device.Writes.Where(w => w.Address == address)
+        private byte[] Received(ushort address, int skip, Sensor device = null) => (device ?? Device).Writes.Where(w => w.Address == address)
             .SelectMany(w => w.Values.Skip(skip)).SelectMany(r => new[] { (byte)(r >> 8), (byte)r }).ToArray();
+
+        /// <summary>
+        /// Runs the serial update of an image against an RTU stand-in reached through a socat
+        /// pseudo-terminal, on a port opened at 9600 8N1 as a user's program opens it.
+        /// </summary>
+        private void UpdateOverSerial(Sensor device, string image)
+        {
+            string dir = Directory.CreateTempSubdirectory().FullName;
+            string tty = Path.Combine(dir, "tty");
+            using var socat = Process.Start("socat", $"pty,link={tty},raw,echo=0 tcp:127.0.0.1:{device.Port}");
+            try
+            {
+                for (int i = 0; i < 100 && !File.Exists(tty); i++) System.Threading.Thread.Sleep(50);
+                var port = new SerialPort(tty, 9600, Parity.None, 8, StopBits.One);
+                port.Open();
+                Sens.ConnectSerial(port, device.SlaveAddress);
+                NewUpdate().UpdateSensor(image, port);
+                port.Close();
+            }
+            finally
+            {
+                socat.Kill();
+                Directory.Delete(dir, true);
+                File.Delete(image);
+            }
+        }
+
+        [Fact]
+        public void UpdateSensor_WritesTheImagePageByPageOverTheSerialPort()
+        {
+            using var device = new Sensor(rtu: true);
+            string path = WriteImage(5000, Sensor.CodeSignature);
+            byte[] image = File.ReadAllBytes(path);
+            UpdateOverSerial(device, path);
+
+            Assert.Equal(new[] { true }, _results);
+            var writes = device.Writes;
+            Assert.Equal(Secure(Sensor.Serial), writes.First().Values);
+            Assert.Equal(64444, writes.First().Address);
+            Assert.Equal(64452, writes[1].Address);
+            Assert.Equal(new ushort[] { 4 * 2048, 3 }, writes.Single(w => w.Address == 61000).Values);
+            Assert.Equal(new ushort[] { 4, 5, 6 }, writes.Where(w => w.Address == 61010).Select(w => w.Values[0]));
+            Assert.Equal(new ushort[] { 4, 5, 6 }, writes.Where(w => w.Address == 61030).Select(w => w.Values[0]));
+            byte[] sent = Received(61020, 0, device);
+            Assert.Equal(3 * 2048, sent.Length);
+            Assert.Equal(image, sent.Take(5000));
+            Assert.All(sent.Skip(5000), b => Assert.Equal(0, b));
+            Assert.Equal(64452, writes.Last().Address);
+        }
+
+        [Fact]
+        public void UpdateSensor_RefusesAnImageForAnotherDevice()
+        {
+            using var device = new Sensor(rtu: true);
+            UpdateOverSerial(device, WriteImage(5000, 44444444));
+
+            Assert.Equal(new[] { false }, _results);
+            Assert.IsType<InvalidFlashFileException>(Assert.Single(_errors));
+            Assert.DoesNotContain(device.Writes, w => w.Address >= 61000 && w.Address <= 61030);
+        }
 
         [Fact]
         public void UpdateSensorETH_WritesTheImageToExternalFlashAndResetsToBoot()

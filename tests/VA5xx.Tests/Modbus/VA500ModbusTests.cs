@@ -63,9 +63,15 @@ namespace VA5xx.Tests.Modbus
             Assert.Throws<SlaveException>(() => Sens.ReadHoldingRegisters(65535, 2));
             // a refused protected write is an InvalidOperationException, which the lock methods ignore
             Assert.Throws<InvalidOperationException>(() => Sens.writeSecureRegister(65534, 1));
-            // the analog board (slave 247) is not on this link, so nothing answers
-            Sens.MBMaster.Transport.ReadTimeout = 200;
-            Assert.Throws<TimeoutException>(() => Sens.getI4_20mA());
+        }
+
+        [Fact]
+        public void I4_20mA_IsReadFromTheAnalogBoard()
+        {
+            using var board = new Sensor(slaveAddress: 0xF7);
+            board.SetFloat(0, 14.25f);
+            Sens.ConnectTcp("127.0.0.1", board.Port, 1);
+            Assert.Equal(14.25f, Sens.getI4_20mA());
         }
 
         [Fact]
