@@ -6,7 +6,9 @@ using MySqlConnector;
 
 namespace VA5xxDatabase
 {
-    /// <summary>Where the database is and who logs in.</summary>
+    /// <summary>
+    /// Where the database is and who logs in.
+    /// </summary>
     public class DatabaseSettings
     {
         public string sqlServer;
@@ -17,10 +19,14 @@ namespace VA5xxDatabase
 
     public static class DatabaseController
     {
-        /// <summary>Seconds to wait for the server before a connection attempt fails.</summary>
+        /// <summary>
+        /// Seconds to wait for the server before a connection attempt fails.
+        /// </summary>
         private const uint ConnectTimeout = 5;
 
-        /// <summary>True when a connection with these settings can be opened.</summary>
+        /// <summary>
+        /// True when a connection with these settings can be opened.
+        /// </summary>
         public static bool TestSettings(DatabaseSettings settings)
         {
             try

@@ -9,7 +9,9 @@ namespace FlowCalc
     /// </summary>
     public partial class App : Application
     {
-        /// <summary>Messages between the view models and views.</summary>
+        /// <summary>
+        /// Messages between the view models and views.
+        /// </summary>
         public static readonly Messenger Messenger = new Messenger();
     }
 }

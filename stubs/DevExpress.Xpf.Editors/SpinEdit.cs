@@ -23,7 +23,9 @@ namespace DevExpress.Xpf.Editors
 
     public delegate void EditValueChangedEventHandler(object sender, EditValueChangedEventArgs e);
 
-    /// <summary>A text box for a number; EditValue is the number, two-way bindable.</summary>
+    /// <summary>
+    /// A text box for a number; EditValue is the number, two-way bindable.
+    /// </summary>
     public class SpinEdit : TextBox
     {
         public static readonly DependencyProperty EditValueProperty = DependencyProperty.Register(

@@ -11,15 +11,21 @@ namespace MvvmFoundation.Wpf
     {
         private readonly Dictionary<string, List<Delegate>> _callbacks = new Dictionary<string, List<Delegate>>();
 
-        /// <summary>Calls the callback whenever the message is sent.</summary>
+        /// <summary>
+        /// Calls the callback whenever the message is sent.
+        /// </summary>
         public void Register(string message, Action callback) => Add(message, callback);
 
-        /// <summary>Calls the callback with the message's parameter whenever the message is sent.</summary>
+        /// <summary>
+        /// Calls the callback with the message's parameter whenever the message is sent.
+        /// </summary>
         public void Register<T>(string message, Action<T> callback) => Add(message, callback);
 
         public void NotifyColleagues(string message) => NotifyColleagues(message, null);
 
-        /// <summary>Sends the message to every callback registered for it, in the order of registration.</summary>
+        /// <summary>
+        /// Sends the message to every callback registered for it, in the order of registration.
+        /// </summary>
         public void NotifyColleagues(string message, object parameter)
         {
             List<Delegate> callbacks;

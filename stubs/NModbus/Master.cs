@@ -9,7 +9,9 @@ using Modbus.Message;
 
 namespace Modbus.Device
 {
-    /// <summary>Reads and writes holding registers and sends custom messages; one request at a time.</summary>
+    /// <summary>
+    /// Reads and writes holding registers and sends custom messages; one request at a time.
+    /// </summary>
     public abstract class ModbusMaster
     {
         private readonly object _sync = new object();
@@ -70,7 +72,9 @@ namespace Modbus.Device
         }
     }
 
-    /// <summary>Modbus TCP master.</summary>
+    /// <summary>
+    /// Modbus TCP master.
+    /// </summary>
     public class ModbusIpMaster : ModbusMaster
     {
         private ModbusIpMaster(ModbusTransport transport) : base(transport) { }
@@ -81,12 +85,16 @@ namespace Modbus.Device
         }
     }
 
-    /// <summary>RTU master over a serial port or over a TCP stream.</summary>
+    /// <summary>
+    /// RTU master over a serial port or over a TCP stream.
+    /// </summary>
     public class ModbusSerialMaster : ModbusMaster
     {
         private ModbusSerialMaster(ModbusTransport transport) : base(transport) { }
 
-        /// <summary>Works on the port object itself, so the port may be closed, reconfigured and reopened.</summary>
+        /// <summary>
+        /// Works on the port object itself, so the port may be closed, reconfigured and reopened.
+        /// </summary>
         public static ModbusSerialMaster CreateRtu(SerialPort port)
         {
             return new ModbusSerialMaster(new ModbusRtuTransport(() => port.BaseStream));

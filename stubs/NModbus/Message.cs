@@ -9,24 +9,28 @@ using System.Collections.ObjectModel;
 
 namespace Modbus.Message
 {
-    /// <summary>A Modbus request or response: slave address and protocol data unit.</summary>
+    /// <summary>
+    /// A Modbus request or response: slave address and protocol data unit.
+    /// </summary>
     public interface IModbusMessage
     {
         byte FunctionCode { get; set; }
         byte SlaveAddress { get; set; }
-        byte[] MessageFrame { get; }
         byte[] ProtocolDataUnit { get; }
-        ushort TransactionId { get; set; }
         void Initialize(byte[] frame);
     }
 }
 
 namespace Modbus.Data
 {
-    /// <summary>Registers built from bytes in network order (high byte first).</summary>
+    /// <summary>
+    /// Registers built from bytes in network order (high byte first).
+    /// </summary>
     public class RegisterCollection : Collection<ushort>
     {
-        /// <summary>An odd last byte becomes the high byte of a last register whose low byte is 0.</summary>
+        /// <summary>
+        /// An odd last byte becomes the high byte of a last register whose low byte is 0.
+        /// </summary>
         public RegisterCollection(byte[] bytes)
         {
             for (int i = 0; i < bytes.Length; i += 2)
@@ -51,7 +55,9 @@ namespace Modbus.Data
 
 namespace Modbus
 {
-    /// <summary>The slave answered with an exception reply.</summary>
+    /// <summary>
+    /// The slave answered with an exception reply.
+    /// </summary>
     public class SlaveException : Exception
     {
         public byte FunctionCode { get; }

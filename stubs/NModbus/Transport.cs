@@ -7,7 +7,9 @@ using System.Net.Sockets;
 
 namespace Modbus.IO
 {
-    /// <summary>Sends a request PDU to a slave and returns the response PDU.</summary>
+    /// <summary>
+    /// Sends a request PDU to a slave and returns the response PDU.
+    /// </summary>
     public abstract class ModbusTransport
     {
         private readonly Func<Stream> _stream;
@@ -17,7 +19,9 @@ namespace Modbus.IO
             _stream = stream;
         }
 
-        /// <summary>Milliseconds to wait for a response.</summary>
+        /// <summary>
+        /// Milliseconds to wait for a response.
+        /// </summary>
         public int ReadTimeout { get; set; } = 1000;
 
         internal byte[] SendReceive(byte slave, byte[] pdu)
@@ -56,7 +60,9 @@ namespace Modbus.IO
         }
     }
 
-    /// <summary>Modbus TCP: MBAP header (transaction id, protocol 0, length, unit id) and PDU.</summary>
+    /// <summary>
+    /// Modbus TCP: MBAP header (transaction id, protocol 0, length, unit id) and PDU.
+    /// </summary>
     public class ModbusIpTransport : ModbusTransport
     {
         private ushort _transactionId;
@@ -85,7 +91,9 @@ namespace Modbus.IO
         }
     }
 
-    /// <summary>RTU: slave address, PDU and CRC-16 (low byte first).</summary>
+    /// <summary>
+    /// RTU: slave address, PDU and CRC-16 (low byte first).
+    /// </summary>
     public class ModbusRtuTransport : ModbusTransport
     {
         internal ModbusRtuTransport(Func<Stream> stream) : base(stream) { }
@@ -120,7 +128,9 @@ namespace Modbus.IO
             return responsePdu;
         }
 
-        /// <summary>Writes the CRC of all bytes but the last two into the last two.</summary>
+        /// <summary>
+        /// Writes the CRC of all bytes but the last two into the last two.
+        /// </summary>
         public static void AppendCrc(byte[] frame)
         {
             ushort crc = Crc(frame, frame.Length - 2);
@@ -128,7 +138,9 @@ namespace Modbus.IO
             frame[frame.Length - 1] = (byte)(crc >> 8);
         }
 
-        /// <summary>CRC-16/MODBUS (polynomial 0xA001 reflected, start 0xFFFF).</summary>
+        /// <summary>
+        /// CRC-16/MODBUS (polynomial 0xA001 reflected, start 0xFFFF).
+        /// </summary>
         public static ushort Crc(byte[] data, int length)
         {
             ushort crc = 0xFFFF;

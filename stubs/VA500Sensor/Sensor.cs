@@ -15,7 +15,9 @@ using Modbus.IO;
 
 namespace VA500Sensor
 {
-    /// <summary>One write the sensor received: function code, start register and registers.</summary>
+    /// <summary>
+    /// One write the sensor received: function code, start register and registers.
+    /// </summary>
     public record Write(byte FunctionCode, ushort Address, ushort[] Values);
 
     public class Sensor : IDisposable
@@ -28,7 +30,9 @@ namespace VA500Sensor
         private readonly ushort[] _registers = new ushort[65536];
         private readonly List<Write> _writes = new List<Write>();
 
-        /// <summary>Listens on 127.0.0.1; port 0 takes a free port (see Port).</summary>
+        /// <summary>
+        /// Listens on 127.0.0.1; port 0 takes a free port (see Port).
+        /// </summary>
         public Sensor(int port = 0, bool rtu = false, byte slaveAddress = 1)
         {
             _rtu = rtu;
@@ -50,7 +54,9 @@ namespace VA500Sensor
         public int Port => ((IPEndPoint)_listener.LocalEndpoint).Port;
         public byte SlaveAddress { get; }
 
-        /// <summary>Every write received so far, oldest first.</summary>
+        /// <summary>
+        /// Every write received so far, oldest first.
+        /// </summary>
         public List<Write> Writes
         {
             get { lock (_writes) return new List<Write>(_writes); }
@@ -74,7 +80,9 @@ namespace VA500Sensor
 
         public float GetFloat(int address) => BitConverter.UInt32BitsToSingle(GetU32(address));
 
-        /// <summary>ASCII, two characters a register, high byte first, NUL-padded.</summary>
+        /// <summary>
+        /// ASCII, two characters a register, high byte first, NUL-padded.
+        /// </summary>
         public void SetText(int address, string text)
         {
             byte[] bytes = Encoding.ASCII.GetBytes(text + "\0");
@@ -158,7 +166,9 @@ namespace VA500Sensor
             stream.Write(answer, 0, answer.Length);
         }
 
-        /// <summary>Answers one request PDU from the registers.</summary>
+        /// <summary>
+        /// Answers one request PDU from the registers.
+        /// </summary>
         private byte[] Handle(byte[] pdu)
         {
             byte function = pdu[0];

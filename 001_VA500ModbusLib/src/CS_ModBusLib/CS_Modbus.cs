@@ -13,18 +13,24 @@ namespace CS_ModBusLib
 {
     public class CS_Modbus : ModbusDataConvert
     {
-        /// <summary>Register holding the device serial as a 32-bit number.</summary>
-        private const ushort SerialAddress = 0;
-        /// <summary>Secure command slot that restarts the device (between factory mode 64444 and reset to boot 64452).</summary>
-        private const ushort ResetAddress = 64448;
+        /// <summary>
+        /// Register holding the device serial as a 32-bit number.
+        /// </summary>
+        private const ushort MOD_ADR_SERIAL = 0;
+        /// <summary>
+        /// Secure command slot that restarts the device (between factory mode 64444 and reset to boot 64452).
+        /// </summary>
+        private const ushort MOD_ADR_RESET_DEV = 64448;
 
-        private static readonly DateTime UnixEpoch = new DateTime(1970, 1, 1);
+        private static readonly DateTime UNIX_EPOCH = new DateTime(1970, 1, 1);
 
         protected ModbusMaster _mMaster;
         private TcpClient _tcpClient;
         private SerialPort _serialPort;
 
-        /// <summary>The slave that every helper addresses.</summary>
+        /// <summary>
+        /// The slave that every helper addresses.
+        /// </summary>
         public byte SlaveAddress { get; set; } = 1;
 
         public ModbusMaster MBMaster
@@ -34,7 +40,9 @@ namespace CS_ModBusLib
 
         #region Connection
 
-        /// <summary>Modbus TCP.</summary>
+        /// <summary>
+        /// Modbus TCP.
+        /// </summary>
         public void ConnectTcp(string host, int port, byte slaveAddress)
         {
             Disconnect();
@@ -43,7 +51,9 @@ namespace CS_ModBusLib
             SlaveAddress = slaveAddress;
         }
 
-        /// <summary>RTU frames over a TCP connection (serial gateway).</summary>
+        /// <summary>
+        /// RTU frames over a TCP connection (serial gateway).
+        /// </summary>
         public void ConnectRtuOverTcp(string host, int port, byte slaveAddress)
         {
             Disconnect();
@@ -52,7 +62,9 @@ namespace CS_ModBusLib
             SlaveAddress = slaveAddress;
         }
 
-        /// <summary>RTU over the caller's serial port, opened here if it is closed.</summary>
+        /// <summary>
+        /// RTU over the caller's serial port, opened here if it is closed.
+        /// </summary>
         public void ConnectSerial(SerialPort port, byte slaveAddress)
         {
             Disconnect();
@@ -71,7 +83,9 @@ namespace CS_ModBusLib
             _mMaster = null;
         }
 
-        /// <summary>0 while the link is up, 1 when there is none.</summary>
+        /// <summary>
+        /// 0 while the link is up, 1 when there is none.
+        /// </summary>
         public int GetStatusConn()
         {
             if (_tcpClient != null)
@@ -81,15 +95,17 @@ namespace CS_ModBusLib
             return 1;
         }
 
-        /// <summary>Restarts the device.</summary>
+        /// <summary>
+        /// Restarts the device.
+        /// </summary>
         public void resetDevice()
         {
-            writeSecureRegister(ResetAddress, 0);
+            writeSecureRegister(MOD_ADR_RESET_DEV, 0);
         }
 
         public string getSerial()
         {
-            return getU32(SerialAddress).ToString();
+            return getU32(MOD_ADR_SERIAL).ToString();
         }
 
         #endregion
@@ -155,7 +171,9 @@ namespace CS_ModBusLib
             WriteSecure(address, data);
         }
 
-        /// <summary>A float in a protected slot: the float in the first two registers, zero in the others.</summary>
+        /// <summary>
+        /// A float in a protected slot: the float in the first two registers, zero in the others.
+        /// </summary>
         public void setSecureFloat(ushort address, float value)
         {
             ushort[] data = new ushort[4];
@@ -180,18 +198,22 @@ namespace CS_ModBusLib
 
         #region Conversion
 
-        /// <summary>Seconds since 1970-01-01, the date taken as it is.</summary>
+        /// <summary>
+        /// Seconds since 1970-01-01, the date taken as it is.
+        /// </summary>
         public ulong ToUnixtime(DateTime date)
         {
-            return (ulong)(date - UnixEpoch).TotalSeconds;
+            return (ulong)(date - UNIX_EPOCH).TotalSeconds;
         }
 
         public DateTime ToCSharpTime(ulong unixTime)
         {
-            return UnixEpoch.AddSeconds(unixTime);
+            return UNIX_EPOCH.AddSeconds(unixTime);
         }
 
-        /// <summary>ASCII text, two characters a register with the first in the high byte, up to the first NUL.</summary>
+        /// <summary>
+        /// ASCII text, two characters a register with the first in the high byte, up to the first NUL.
+        /// </summary>
         public string MBDataToString(ushort[] data)
         {
             StringBuilder text = new StringBuilder();
@@ -207,7 +229,9 @@ namespace CS_ModBusLib
             return text.ToString();
         }
 
-        /// <summary>The text and a closing NUL, two characters a register; as many registers as that takes.</summary>
+        /// <summary>
+        /// The text and a closing NUL, two characters a register; as many registers as that takes.
+        /// </summary>
         public ushort[] StringToMBData(string text)
         {
             byte[] bytes = Encoding.ASCII.GetBytes(text + "\0");
@@ -227,7 +251,9 @@ namespace CS_ModBusLib
             return StringToMBData(text);
         }
 
-        /// <summary>Major and minor version from two registers, e.g. 1 and 12 give "1.12".</summary>
+        /// <summary>
+        /// Major and minor version from two registers, e.g. 1 and 12 give "1.12".
+        /// </summary>
         public string ToVersionString(ushort[] data)
         {
             return data[0] + "." + data[1];

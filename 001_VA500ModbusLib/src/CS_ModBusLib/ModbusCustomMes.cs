@@ -30,7 +30,6 @@ namespace CS_ModBusLib
 
         public byte FunctionCode { get; set; }
         public byte SlaveAddress { get; set; }
-        public ushort TransactionId { get; set; }
 
         public byte[] ProtocolDataUnit
         {
@@ -43,19 +42,9 @@ namespace CS_ModBusLib
             }
         }
 
-        public byte[] MessageFrame
-        {
-            get
-            {
-                byte[] pdu = ProtocolDataUnit;
-                byte[] frame = new byte[pdu.Length + 1];
-                frame[0] = SlaveAddress;
-                pdu.CopyTo(frame, 1);
-                return frame;
-            }
-        }
-
-        /// <summary>Takes a received frame: slave address, function code and data.</summary>
+        /// <summary>
+        /// Takes a received frame: slave address, function code and data.
+        /// </summary>
         public void Initialize(byte[] frame)
         {
             SlaveAddress = frame[0];

@@ -1,6 +1,6 @@
 /*
  * Packs and unpacks 32-bit integers and floats in register arrays. A 32-bit value takes two
- * registers; WordOrder says which of them holds the high word.
+ * registers, the high word first (WordOrder HiLoFirst).
  */
 using System;
 
@@ -8,37 +8,41 @@ namespace CS_ModBusLib
 {
     public enum eMbWordOrder
     {
-        /// <summary>High word at the lower register, as the sensors send it.</summary>
-        HiLoFirst,
-        /// <summary>Low word at the lower register.</summary>
-        LoHiFirst
+        /// <summary>
+        /// High word at the lower register, as the sensors send it.
+        /// </summary>
+        HiLoFirst
     }
 
     public class ModbusDataConvert
     {
         public eMbWordOrder WordOrder { get; set; } = eMbWordOrder.HiLoFirst;
 
-        /// <summary>Reads the 32-bit value at index and moves index on by two.</summary>
+        /// <summary>
+        /// Reads the 32-bit value at index and moves index on by two.
+        /// </summary>
         public uint RdU32(ushort[] data, ref int index)
         {
             uint first = data[index++];
             uint second = data[index++];
-            return WordOrder == eMbWordOrder.HiLoFirst ? (first << 16) | second : (second << 16) | first;
+            return (first << 16) | second;
         }
 
-        /// <summary>Reads the float with the bit pattern of the 32-bit value at index.</summary>
+        /// <summary>
+        /// Reads the float with the bit pattern of the 32-bit value at index.
+        /// </summary>
         public float RdFloat(ushort[] data, ref int index)
         {
             return BitConverter.ToSingle(BitConverter.GetBytes(RdU32(data, ref index)), 0);
         }
 
-        /// <summary>Writes the 32-bit value at index and moves index on by two.</summary>
+        /// <summary>
+        /// Writes the 32-bit value at index and moves index on by two.
+        /// </summary>
         public void WrU32(ref ushort[] data, ref int index, uint value)
         {
-            ushort high = (ushort)(value >> 16);
-            ushort low = (ushort)value;
-            data[index++] = WordOrder == eMbWordOrder.HiLoFirst ? high : low;
-            data[index++] = WordOrder == eMbWordOrder.HiLoFirst ? low : high;
+            data[index++] = (ushort)(value >> 16);
+            data[index++] = (ushort)value;
         }
 
         public void WrFloat(ref ushort[] data, ref int index, float value)

@@ -1,6 +1,8 @@
 namespace FlowCalc.Data
 {
-    /// <summary>One entry of a diameter combo: size, label, diameter to calculate with and diameter to show, in mm.</summary>
+    /// <summary>
+    /// One entry of a diameter combo: size, label, diameter to calculate with and diameter to show, in mm.
+    /// </summary>
     public class DiameterInfo
     {
         public DiameterInfo(E_DIA_TYP eIdx, string sDiameter, float fDiameter, float fDiaShow)

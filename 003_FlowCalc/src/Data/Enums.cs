@@ -17,7 +17,9 @@ namespace FlowCalc.Data
         VD520_570
     }
 
-    /// <summary>Measuring ranges of the VA sensors, in the order of the subtype combo.</summary>
+    /// <summary>
+    /// Measuring ranges of the VA sensors, in the order of the subtype combo.
+    /// </summary>
     public enum E_SUB_TYP
     {
         STANDARD,
@@ -26,7 +28,9 @@ namespace FlowCalc.Data
         LOWFLOW
     }
 
-    /// <summary>Measuring ranges of the VD sensors, in the order of the second subtype combo.</summary>
+    /// <summary>
+    /// Measuring ranges of the VD sensors, in the order of the second subtype combo.
+    /// </summary>
     public enum E_SUB_TYP_2
     {
         HIGHSPEED,
@@ -34,7 +38,9 @@ namespace FlowCalc.Data
         DIFFPRESS
     }
 
-    /// <summary>Nominal pipe sizes; D1Z25 is 1 1/4", D0Z38 is 3/8" and so on.</summary>
+    /// <summary>
+    /// Nominal pipe sizes; D1Z25 is 1 1/4", D0Z38 is 3/8" and so on.
+    /// </summary>
     public enum E_DIA_TYP
     {
         UNDEF,

@@ -1,6 +1,8 @@
 namespace FlowCalc.Data
 {
-    /// <summary>One row of an output table: name, minimum, rounded minimum, maximum, rounded maximum and unit.</summary>
+    /// <summary>
+    /// One row of an output table: name, minimum, rounded minimum, maximum, rounded maximum and unit.
+    /// </summary>
     public class SensorData
     {
         public SensorData(string VarName, float VarMinVal, float VarMinValChange, float VarMaxVal, float VarMaxValChange, string VarUnit)
@@ -21,7 +23,9 @@ namespace FlowCalc.Data
         public string VarUnit { get; }
     }
 
-    /// <summary>An entry of the measuring location list.</summary>
+    /// <summary>
+    /// An entry of the measuring location list.
+    /// </summary>
     public class MesuringLocation
     {
     }

@@ -2,7 +2,9 @@ using System.Configuration;
 
 namespace FlowCalc.Properties
 {
-    /// <summary>User settings, kept per user and written by Save().</summary>
+    /// <summary>
+    /// User settings, kept per user and written by Save().
+    /// </summary>
     public sealed class Settings : ApplicationSettingsBase
     {
         public static Settings Default { get; } = (Settings)Synchronized(new Settings());

@@ -20,7 +20,9 @@ namespace FlowCalc.View
             this.DataContext = new DataBaseSettingsVM();
         }
 
-        /// <summary>Closes the dialog, or does so as soon as it is shown.</summary>
+        /// <summary>
+        /// Closes the dialog, or does so as soon as it is shown.
+        /// </summary>
         private void CloseView()
         {
             if (IsLoaded)

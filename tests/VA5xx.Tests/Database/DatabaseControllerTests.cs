@@ -5,7 +5,9 @@ using Xunit;
 
 namespace VA5xx.Tests.Database
 {
-    /// <summary>Against the local gas database that 003_FlowCalc/Database/setup.sh creates.</summary>
+    /// <summary>
+    /// Against the local gas database that 003_FlowCalc/Database/setup.sh creates.
+    /// </summary>
     public class DatabaseControllerTests
     {
         private static DatabaseSettings Local(string password = "flowcalc", string server = "localhost") => new DatabaseSettings

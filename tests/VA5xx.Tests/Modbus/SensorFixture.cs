@@ -5,7 +5,9 @@ using VA500Sensor;
 
 namespace VA5xx.Tests.Modbus
 {
-    /// <summary>A sensor stand-in on a free loopback port and the library connected to it.</summary>
+    /// <summary>
+    /// A sensor stand-in on a free loopback port and the library connected to it.
+    /// </summary>
     public abstract class SensorTestBase : IDisposable
     {
         protected readonly Sensor Device = new Sensor();
@@ -16,10 +18,14 @@ namespace VA5xx.Tests.Modbus
             Sens.ConnectTcp("127.0.0.1", Device.Port, Device.SlaveAddress);
         }
 
-        /// <summary>The registers of the last write the device received at this address.</summary>
+        /// <summary>
+        /// The registers of the last write the device received at this address.
+        /// </summary>
         protected ushort[] Written(ushort address) => Device.Writes.Last(w => w.Address == address).Values;
 
-        /// <summary>A secure slot as written: low 32 bits, then high 32 bits, each high word first.</summary>
+        /// <summary>
+        /// A secure slot as written: low 32 bits, then high 32 bits, each high word first.
+        /// </summary>
         protected static ushort[] Secure(ulong value) => new[]
         {
             (ushort)(value >> 16), (ushort)value, (ushort)(value >> 48), (ushort)(value >> 32)

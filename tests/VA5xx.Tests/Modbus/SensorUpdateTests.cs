@@ -27,7 +27,9 @@ namespace VA5xx.Tests.Modbus
             return update;
         }
 
-        /// <summary>A firmware image of the given length with the code signature at byte 320.</summary>
+        /// <summary>
+        /// A firmware image of the given length with the code signature at byte 320.
+        /// </summary>
         private static string WriteImage(int length, uint signature)
         {
             var image = new byte[length];
@@ -38,7 +40,9 @@ namespace VA5xx.Tests.Modbus
             return path;
         }
 
-        /// <summary>Bytes carried by the writes at an address after the given number of address registers.</summary>
+        /// <summary>
+        /// Bytes carried by the writes at an address after the given number of address registers.
+        /// </summary>
         private byte[] Received(ushort address, int skip, Sensor device = null) => (device ?? Device).Writes.Where(w => w.Address == address)
             .SelectMany(w => w.Values.Skip(skip)).SelectMany(r => new[] { (byte)(r >> 8), (byte)r }).ToArray();
 

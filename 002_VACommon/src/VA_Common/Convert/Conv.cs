@@ -649,62 +649,82 @@ namespace VA_Common.Convert
         private const double dfNormPressPa = 101325.0;
         private const double dfNormTempK = 273.15;
 
-        /// <summary>Pipe cross-section in m² from the inner diameter in mm.</summary>
+        /// <summary>
+        /// Pipe cross-section in m² from the inner diameter in mm.
+        /// </summary>
         public static double dfGetRohrquerschnittsflaeche(double dfDiameter)
         {
             double dfDiameterM = dfDiameter / 1000;
             return Math.PI * dfDiameterM * dfDiameterM / 4;
         }
 
-        /// <summary>Gas density in kg/m³ at the normal state from the gas constant Rs in J/(kg·K).</summary>
+        /// <summary>
+        /// Gas density in kg/m³ at the normal state from the gas constant Rs in J/(kg·K).
+        /// </summary>
         public static double dfGetNormdichte(double dfRS)
         {
             return dfNormPressPa / (dfRS * dfNormTempK);
         }
 
-        /// <summary>Gas density in kg/m³ from the absolute pressure in bar, Rs in J/(kg·K) and the temperature in °C.</summary>
+        /// <summary>
+        /// Gas density in kg/m³ from the absolute pressure in bar, Rs in J/(kg·K) and the temperature in °C.
+        /// </summary>
         public static double dfGetDichte(double dfPress, double dfRS, double dfTemp)
         {
             return dfPress * 100000.0 / (dfRS * (dfTemp + 273.15));
         }
 
-        /// <summary>Flow velocity in m/s from a differential pressure in mbar and the density in kg/m³.</summary>
+        /// <summary>
+        /// Flow velocity in m/s from a differential pressure in mbar and the density in kg/m³.
+        /// </summary>
         public static double dfGetFliessgeschw(double dfDiffPress, double dfDichte)
         {
             return Math.Sqrt(2 * dfDiffPress * 100 / dfDichte);
         }
 
-        /// <summary>Volume flow in m³/s from the velocity in m/s and the cross-section in m².</summary>
+        /// <summary>
+        /// Volume flow in m³/s from the velocity in m/s and the cross-section in m².
+        /// </summary>
         public static double dfGetDurchfluss(double dfFliessgeschw, double dfFlaeche)
         {
             return dfFliessgeschw * dfFlaeche;
         }
 
-        /// <summary>Operating volume flow from a normal volume flow (same time unit) and both densities.</summary>
+        /// <summary>
+        /// Operating volume flow from a normal volume flow (same time unit) and both densities.
+        /// </summary>
         public static double dfGetDurchfluss(double dfNormdurchfluss, double dfDichte, double dfNormdichte)
         {
             return dfNormdurchfluss * dfNormdichte / dfDichte;
         }
 
-        /// <summary>Normal volume flow from an operating volume flow (same time unit) and both densities.</summary>
+        /// <summary>
+        /// Normal volume flow from an operating volume flow (same time unit) and both densities.
+        /// </summary>
         public static double dfGetNormdurchfluss(double dfDurchfluss, double dfDichte, double dfNormdichte)
         {
             return dfDurchfluss * dfDichte / dfNormdichte;
         }
 
-        /// <summary>Normal velocity in m/s from a normal volume flow in m³/s and the cross-section in m².</summary>
+        /// <summary>
+        /// Normal velocity in m/s from a normal volume flow in m³/s and the cross-section in m².
+        /// </summary>
         public static double dfGetNormgeschw(double dfNormdurchfluss, double dfFlaeche)
         {
             return dfNormdurchfluss / dfFlaeche;
         }
 
-        /// <summary>Flow velocity in m/s from a volume flow in m³/h and the cross-section in m².</summary>
+        /// <summary>
+        /// Flow velocity in m/s from a volume flow in m³/h and the cross-section in m².
+        /// </summary>
         public static double dfGetFliessgeschwAusDurchfluss(double dfDurchfluss, double dfFlaeche)
         {
             return dfDurchfluss / 3600 / dfFlaeche;
         }
 
-        /// <summary>Differential pressure in mbar from the velocity in m/s and the density in kg/m³; inverse of dfGetFliessgeschw.</summary>
+        /// <summary>
+        /// Differential pressure in mbar from the velocity in m/s and the density in kg/m³; inverse of dfGetFliessgeschw.
+        /// </summary>
         public static double dfGetDiffPress_mbar(double dfFliessgeschw, double dfDichte)
         {
             return dfDichte * dfFliessgeschw * dfFliessgeschw / 2 / 100;

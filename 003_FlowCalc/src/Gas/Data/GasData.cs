@@ -5,12 +5,16 @@ using VA5xxDatabase;
 
 namespace FlowCalc.Gas.Data
 {
-    /// <summary>A standard gas: one row of the gas table, with the fields of a custom gas.</summary>
+    /// <summary>
+    /// A standard gas: one row of the gas table, with the fields of a custom gas.
+    /// </summary>
     public class GasData : CustomGasData
     {
     }
 
-    /// <summary>An entry of the gas combo: where the gas comes from (F: standard, C: custom, M: mixed) and its name.</summary>
+    /// <summary>
+    /// An entry of the gas combo: where the gas comes from (F: standard, C: custom, M: mixed) and its name.
+    /// </summary>
     public class GasInfo1
     {
         public GasInfo1(string sPrefix, string sName)
@@ -23,7 +27,9 @@ namespace FlowCalc.Gas.Data
         public string sName { get; }
     }
 
-    /// <summary>The description that goes with the gas combo entry of the same index.</summary>
+    /// <summary>
+    /// The description that goes with the gas combo entry of the same index.
+    /// </summary>
     public class GasInfo2
     {
         public GasInfo2(string sDescription)
@@ -34,7 +40,9 @@ namespace FlowCalc.Gas.Data
         public string sDescription { get; }
     }
 
-    /// <summary>A gas in the mixture being built, with its share in percent.</summary>
+    /// <summary>
+    /// A gas in the mixture being built, with its share in percent.
+    /// </summary>
     public class CreateMixGas
     {
         public CreateMixGas(string name, float percent, float factor, float rho, float rs)
@@ -53,12 +61,16 @@ namespace FlowCalc.Gas.Data
         public float fmRs { get; }
     }
 
-    /// <summary>The standard gases, read from the gas database with the stored connection settings.</summary>
+    /// <summary>
+    /// The standard gases, read from the gas database with the stored connection settings.
+    /// </summary>
     public static class data
     {
         public static List<GasData> GasList { get; } = new List<GasData>();
 
-        /// <summary>Fills GasList anew from the database.</summary>
+        /// <summary>
+        /// Fills GasList anew from the database.
+        /// </summary>
         public static void LoadGasList()
         {
             DatabaseSettings settings = new DatabaseSettings

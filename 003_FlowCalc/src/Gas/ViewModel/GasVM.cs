@@ -4,7 +4,9 @@ using MvvmFoundation.Wpf;
 
 namespace FlowCalc.Gas.ViewModel
 {
-    /// <summary>The standard gas table.</summary>
+    /// <summary>
+    /// The standard gas table.
+    /// </summary>
     public class GasVM : ObservableObject
     {
         public List<GasData> GasList
