@@ -21,8 +21,7 @@ namespace Example
 
             VA500_Modbus sensor = new VA500_Modbus();
             // a serial port is named COMn or by its path; a host comes with a port
-            bool serial = args[0].StartsWith("COM") || args[0].Contains("/");
-            if (args.Length == 3 || (args.Length == 2 && !serial))
+            if (args.Length >= 2 && !args[0].StartsWith("COM") && !args[0].Contains("/"))
                 sensor.ConnectTcp(args[0], int.Parse(args[1]), args.Length > 2 ? byte.Parse(args[2]) : (byte)1);
             else
                 sensor.ConnectSerial(new SerialPort(args[0], 19200, Parity.None, 8, StopBits.One),
