@@ -270,6 +270,7 @@ namespace VA500_ModBusLib
                         while ((_VA500Sens.GetStatusConn() != 0) && (t < 50))
                         {
                             if ((DateTime.Now - now).TotalSeconds > 20) { bSuccess = false; break; }
+                            Thread.Sleep(1000);
                             t++;
                             ReportUpdateProgress((int)(oldPos + (fac * t)));
                         }
@@ -297,6 +298,7 @@ namespace VA500_ModBusLib
 
             try
             {
+                StopKeepAliveTask();//USB/RN/ETH
                 using (FileStream fSource = File.Open(filePath, FileMode.Open))
                 {
                     double dProgMaxVal = (1.0d / fSource.Length) * 100.0d;
@@ -337,9 +339,8 @@ namespace VA500_ModBusLib
                     }
                     catch (Exception exc)
                     {
-                        string msg=exc.Message;
                         bSuccess = false;
-                        ReportUpdateResult(bSuccess);
+                        ReportUpdateException(exc);
                     }
                     _VA500Sens.MBMaster.Transport.ReadTimeout = 1000;
                     _VA500Sens.setLanguage(0);

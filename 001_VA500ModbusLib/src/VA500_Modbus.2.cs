@@ -30,7 +30,7 @@ namespace VA500_ModbusLib {
         public void setConnectionMode(byte address)
         {
             byte funcCode = 100;
-            Byte[] ArrayToSend = System.Text.Encoding.ASCII.GetBytes("QualaNo");
+            Byte[] ArrayToSend = System.Text.Encoding.ASCII.GetBytes("QualaNo\0");
             ushort StartAdr = 65532;
 
             CS_ModBusLib.ModbusCustomMes cm = new ModbusCustomMes(funcCode, address, StartAdr, new RegisterCollection(ArrayToSend));
@@ -1512,14 +1512,7 @@ namespace VA500_ModbusLib {
             data |= (UInt32)(PID.D) << 16;
             data |= (UInt32)(PID.dTH) << 24;
 
-            try
-            {
-                writeSecureRegister(0xEC60, data);
-            }
-            catch
-            {
-
-            }       
+            writeSecureRegister(0xEC60, data);
         }
 
         public void setLocation(string Name)
@@ -1693,14 +1686,7 @@ namespace VA500_ModbusLib {
         {
 
 
-            try
-            {
-                setU32(0x840, (UInt32)(Convert.ToUInt32(serial)));
-            }
-            catch
-            {
-
-            }
+            setU32(0x840, (UInt32)(Convert.ToUInt32(serial)));
         }
 
         public SSensorSettings getSensorSettings()

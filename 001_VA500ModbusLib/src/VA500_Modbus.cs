@@ -75,7 +75,7 @@ namespace VA500_ModbusLib
             // The eight ASCII bytes are wrapped in a RegisterCollection and passed to
             // ModbusCustomMes together with 100, the slave address and 65532, then sent once; no
             // reply is read back.
-            byte[] send = Encoding.ASCII.GetBytes("QualaNo");
+            byte[] send = Encoding.ASCII.GetBytes("QualaNo\0");
             ModbusCustomMes DemoCustomMes = new ModbusCustomMes(100, address, 65532, new RegisterCollection(send));
             ModbusCustomMes recMsg = new ModbusCustomMes();
 
@@ -829,19 +829,12 @@ namespace VA500_ModbusLib
 
         /// <summary>
         /// The caller sizes the request: Data.Length registers are read from 61102 and the array is
-        /// replaced by the result. On any exception, including a null Data, the array keeps its
-        /// previous contents, so the caller cannot see that the read failed.
+        /// replaced by the result. A failed read reaches the caller, and the array keeps its
+        /// previous contents.
         /// </summary>
         public void GetSpecificData(ref ushort[] Data)
         {
-            try
-            {
-                Data = ReadHoldingRegisters(61102, (ushort)Data.Length);
-            }
-            catch
-            {
-
-            }
+            Data = ReadHoldingRegisters(61102, (ushort)Data.Length);
         }
 
         /// <summary>
@@ -2562,13 +2555,7 @@ namespace VA500_ModbusLib
             tmp     |= (UInt32)(PID.dTH << 24);
 
 
-            try
-            {
-                writeSecureRegister(60512, tmp);
-            }
-            catch
-            {
-            }
+            writeSecureRegister(60512, tmp);
         }
 
         /// <summary>
@@ -2775,20 +2762,12 @@ namespace VA500_ModbusLib
         }
 
         /// <summary>
-        /// The serial is parsed as UInt32 and written to 2112. Parse and transfer errors are both
-        /// swallowed, so the caller cannot tell whether anything was sent.
+        /// The serial is parsed as UInt32 and written to 2112. Parse and transfer errors both reach
+        /// the caller.
         /// </summary>
         public void SetFactoryDefaults(string serial)
         {
-            try
-            {
-                setU32(2112, Convert.ToUInt32(serial));
-            }
-            catch
-            {
-
-            }
-
+            setU32(2112, Convert.ToUInt32(serial));
         }
 
         /// <summary>

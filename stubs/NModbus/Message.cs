@@ -29,12 +29,14 @@ namespace Modbus.Data
     public class RegisterCollection : Collection<ushort>
     {
         /// <summary>
-        /// An odd last byte becomes the high byte of a last register whose low byte is 0.
+        /// Two bytes a register, so an odd number of bytes is refused.
         /// </summary>
         public RegisterCollection(byte[] bytes)
         {
+            if (bytes.Length % 2 != 0)
+                throw new FormatException("An even number of bytes is needed.");
             for (int i = 0; i < bytes.Length; i += 2)
-                Add((ushort)((bytes[i] << 8) | (i + 1 < bytes.Length ? bytes[i + 1] : 0)));
+                Add((ushort)((bytes[i] << 8) | bytes[i + 1]));
         }
 
         public byte[] NetworkBytes

@@ -2,7 +2,7 @@
  * Stand-in for a VA500 flow sensor, which is a device and is not rebuilt here: a Modbus slave on a
  * loopback TCP port that speaks Modbus TCP or RTU framing, keeps all holding registers in memory
  * and answers reads (function 3), writes (function 16) and the custom function 100 from them. It
- * starts with the registers a sensor reports preset, and logs every write it receives.
+ * starts with the registers a sensor reports preset, logs every write it receives and counts reads.
  */
 using System;
 using System.Collections.Generic;
@@ -29,6 +29,7 @@ namespace VA500Sensor
         private readonly bool _rtu;
         private readonly ushort[] _registers = new ushort[65536];
         private readonly List<Write> _writes = new List<Write>();
+        private int _reads;
 
         /// <summary>
         /// Listens on 127.0.0.1; port 0 takes a free port (see Port).
@@ -61,6 +62,11 @@ namespace VA500Sensor
         {
             get { lock (_writes) return new List<Write>(_writes); }
         }
+
+        /// <summary>
+        /// The number of reads answered so far.
+        /// </summary>
+        public int Reads => Volatile.Read(ref _reads);
 
         public ushort this[int address]
         {
@@ -184,6 +190,7 @@ namespace VA500Sensor
 
             if (function == 3)
             {
+                Interlocked.Increment(ref _reads);
                 byte[] reply = new byte[2 + 2 * count];
                 reply[0] = 3;
                 reply[1] = (byte)(2 * count);

@@ -151,6 +151,11 @@ namespace VA5xx.Tests.Modbus
             Assert.Equal(new ushort[] { 0 }, Written(2008));
             Assert.Equal(Secure(0), Written(64448));
             File.Delete(path);
+
+            // the keep-alive polling stopped with the font transfer and stays stopped
+            int reads = Device.Reads;
+            System.Threading.Thread.Sleep(1500);
+            Assert.Equal(reads, Device.Reads);
         }
 
         [Fact]

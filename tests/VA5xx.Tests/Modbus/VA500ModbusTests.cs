@@ -80,7 +80,7 @@ namespace VA5xx.Tests.Modbus
             Sens.setConnectionMode(1);
             var w = Device.Writes.Single(x => x.FunctionCode == 100);
             Assert.Equal(65532, w.Address);
-            Assert.Equal(new ushort[] { 0x5175, 0x616C, 0x614E, 0x6F00 }, w.Values); // "QualaNo"
+            Assert.Equal(new ushort[] { 0x5175, 0x616C, 0x614E, 0x6F00 }, w.Values); // "QualaNo\0"
         }
 
         [Fact]
