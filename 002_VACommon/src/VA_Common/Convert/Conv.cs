@@ -153,8 +153,10 @@ namespace VA_Common.Convert
             {
                 XmlSerializer oSerializer = new XmlSerializer(typeof(PLF[]));
                 System.IO.FileInfo oInfo = new System.IO.FileInfo(Assembly.GetEntryAssembly().Location);
-                System.IO.StreamReader oFile = new System.IO.StreamReader(Path.Combine(oInfo.DirectoryName, "PLF.xml"));
-                stPlf = (PLF[])oSerializer.Deserialize(oFile);
+                using (System.IO.StreamReader oFile = new System.IO.StreamReader(Path.Combine(oInfo.DirectoryName, "PLF.xml")))
+                {
+                    stPlf = (PLF[])oSerializer.Deserialize(oFile);
+                }
 
                 float fPlfSlope = 0;
                 byte u8LowCalIdx = 1;
