@@ -75,10 +75,9 @@ namespace FlowCalc.View
 		/// </summary>
 		private void MixedGasesTableFocus(object sender, RoutedEventArgs e)
 		{
-			// The mix grids keep their selection here, so a created mix and the mixed gases grid
-			// can both stay selected.
 			TableGases.SelectedIndex = -1;
 			CustomGasesTable.SelectedIndex = -1;
+			CreateMixTable.SelectedIndex = -1;
 		}
 
 		/// <summary>

@@ -1056,8 +1056,6 @@ namespace FlowCalc.ViewModel
             dfNormdurchfluss = VA_Common.Convert.Conv.dfGetNormdurchfluss(dfDurchfluss, dfDichte, dfNormdichte);                      // m³_i.N./s
             dfNormgeschw = VA_Common.Convert.Conv.dfGetNormgeschw(dfNormdurchfluss, dfRohrquerschnittsflaeche);
 
-            // This also writes fPLF through GetPLF(float), so the normal tab's factor then shows
-            // the value for this diameter.
             dfPLF = GetPLF((float)dfDiameter);
             // The factor multiplies the normal values here; CalcDiffPressFromFlow divides it out
             // again for the opposite direction.
@@ -1132,12 +1130,11 @@ namespace FlowCalc.ViewModel
         }
 
         /// <summary>
-        /// Both returns the factor and stores it in fPLF, so calling it has a side effect on the
-        /// normal tab.
+        /// Returns the factor for the given diameter and leaves the normal tab's fPLF alone.
         /// </summary>
         public float GetPLF(float fDiameter)
         {
-            return fPLF = VA_Common.Convert.Conv.GetPLF(fDiameter);
+            return VA_Common.Convert.Conv.GetPLF(fDiameter);
         }
 
         public void UnitConverter()

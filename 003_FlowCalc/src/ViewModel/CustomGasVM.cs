@@ -196,10 +196,11 @@ namespace FlowCalc.ViewModel
             {
                 WriteToXML(_cGasList);//Created CustomGas.xml file in the environment directory.
             }
-            TextReader readerCustomGasesData = new StreamReader(Path.Combine(ProjectDef.ENVIRONEMENT_PATH, ProjectDef.CUSTOMGAS_TABLE_FILE));
-            object objCustomGases = xmlSerializerCustomGasesData.Deserialize(readerCustomGasesData);
-            _cGasList = (ObservableCollection<CustomGasData>)objCustomGases;
-            readerCustomGasesData.Close();
+            using (TextReader readerCustomGasesData = new StreamReader(Path.Combine(ProjectDef.ENVIRONEMENT_PATH, ProjectDef.CUSTOMGAS_TABLE_FILE)))
+            {
+                object objCustomGases = xmlSerializerCustomGasesData.Deserialize(readerCustomGasesData);
+                _cGasList = (ObservableCollection<CustomGasData>)objCustomGases;
+            }
 
             Thread.CurrentThread.CurrentCulture = oldCulture;
         }
@@ -224,10 +225,11 @@ namespace FlowCalc.ViewModel
             LoadFromXML(ref _cGasList);
             cGasList = _cGasList;
             
-            // Selects the new last row; this also enables edit and remove, so remove is switched
+            // Selects the new last row; this also enables edit and remove, so both are switched
             // off again below.
             cGasTableIdx = cGasList.Count() - 1;
             IsRemovable = false;
+            IsEdit = false;
         }
         #endregion
 

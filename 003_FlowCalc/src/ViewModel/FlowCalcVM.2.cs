@@ -1552,15 +1552,16 @@ namespace FlowCalc.ViewModel
                 //load the gases - and deserialize them
 
 
-                TextReader TextReader = new StreamReader(Path.Combine(ProjectDef.ENVIRONEMENT_PATH, "CustomGas.xml"));
-                object ob = DeSerializer.Deserialize(TextReader);
+                using (TextReader TextReader = new StreamReader(Path.Combine(ProjectDef.ENVIRONEMENT_PATH, "CustomGas.xml")))
+                {
+                    object ob = DeSerializer.Deserialize(TextReader);
 
 
-                // The list is replaced, not filled, so callers holding the old collection will not
-                // see the loaded gases. The ref parameter is what hands the new collection back to
-                // the caller.
-                _CustomGasList = (ObservableCollection<CustomGasData>)ob;
-                TextReader.Close();
+                    // The list is replaced, not filled, so callers holding the old collection will
+                    // not see the loaded gases. The ref parameter is what hands the new collection
+                    // back to the caller.
+                    _CustomGasList = (ObservableCollection<CustomGasData>)ob;
+                }
                 Thread.CurrentThread.CurrentCulture = tmp;
             }
         }

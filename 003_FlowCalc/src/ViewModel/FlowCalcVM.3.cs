@@ -27,8 +27,8 @@ namespace FlowCalc.ViewModel
         {
             var curCulture = Thread.CurrentThread.CurrentCulture;
             // Force a fixed culture so numbers in MixGas.xml are written and read in the same
-            // format whatever the user's locale; the previous culture is put back once the file is
-            // read.
+            // format whatever the user's locale; the previous culture is put back at the end, in
+            // the designer too.
             Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("en-us");
             var xmls = new XmlSerializer(typeof(ObservableCollection<MixGas>));
             // In the WPF designer no file is touched and the passed collection is left as it is.
@@ -47,14 +47,15 @@ namespace FlowCalc.ViewModel
                 }
 
                 //Loaded Mixed Gas Info
-                TextReader reader = new StreamReader(Path.Combine(ProjectDef.ENVIRONEMENT_PATH, "MixGas.xml"));
-                var _obj = xmls.Deserialize(reader);
-                // Because the parameter is ref, the caller's field now points to the deserialized
-                // collection, not the instance it passed in.
-                _MixedGases = (ObservableCollection<MixGas>)_obj;
-                reader.Close();
-                Thread.CurrentThread.CurrentCulture = curCulture;
+                using (TextReader reader = new StreamReader(Path.Combine(ProjectDef.ENVIRONEMENT_PATH, "MixGas.xml")))
+                {
+                    var _obj = xmls.Deserialize(reader);
+                    // Because the parameter is ref, the caller's field now points to the
+                    // deserialized collection, not the instance it passed in.
+                    _MixedGases = (ObservableCollection<MixGas>)_obj;
+                }
             }
+            Thread.CurrentThread.CurrentCulture = curCulture;
         }
 
         /// <summary>
@@ -177,16 +178,16 @@ namespace FlowCalc.ViewModel
         /// </summary>
         private bool ValidateExcel(string file)
         {
-            xlAppIn = new Application { Visible = false };
-
             bool rv = true;
 
-            // A file that is already open is rejected before the workbook is opened.
+            // A file that is already open is rejected before Excel is started.
             if (IsOpened(file))
             {
                 MessageBox.Show("Excel file is open or used by another application !", "Error", MessageBoxButton.OK, MessageBoxImage.Error);
                 return false;
             };
+
+            xlAppIn = new Application { Visible = false };
 
             xlBookIn = xlAppIn.Workbooks.Open(Filename: file,
                                             UpdateLinks: Type.Missing,
@@ -239,8 +240,8 @@ namespace FlowCalc.ViewModel
                 }
 
                 // The header checks are substring matches, so extra text around the keyword is
-                // accepted.
-                string sColHeader = ((Range)xlrangeIn.Cells[1, 2]).Value2;
+                // accepted. An empty header cell reads as an empty string and fails its check.
+                string sColHeader = Convert.ToString((object)((Range)xlrangeIn.Cells[1, 2]).Value2);
 
                 string sFind = "Gasart";
 
@@ -252,7 +253,7 @@ namespace FlowCalc.ViewModel
                 }
 
 
-                sColHeader = ((Range)xlrangeIn.Cells[1, 4]).Value2;
+                sColHeader = Convert.ToString((object)((Range)xlrangeIn.Cells[1, 4]).Value2);
                 sFind = "Temperatur";
 
                 if (sColHeader.IndexOf(sFind) == -1)
@@ -273,7 +274,7 @@ namespace FlowCalc.ViewModel
                     break;
                 }
 
-                sColHeader = ((Range)xlrangeIn.Cells[1, 5]).Value2;
+                sColHeader = Convert.ToString((object)((Range)xlrangeIn.Cells[1, 5]).Value2);
                 sFind = "Druck";
 
                 if (sColHeader.IndexOf(sFind) == -1)
@@ -294,7 +295,7 @@ namespace FlowCalc.ViewModel
 
 
 
-                sColHeader = ((Range)xlrangeIn.Cells[1, 7]).Value2;
+                sColHeader = Convert.ToString((object)((Range)xlrangeIn.Cells[1, 7]).Value2);
                 sFind = "Durchmesser";
 
                 if (sColHeader.IndexOf(sFind) == -1)
@@ -314,7 +315,7 @@ namespace FlowCalc.ViewModel
                     break;
                 }
 
-                sColHeader = ((Range)xlrangeIn.Cells[1, ColValue]).Value2;
+                sColHeader = Convert.ToString((object)((Range)xlrangeIn.Cells[1, ColValue]).Value2);
                 sFind = "Messbereichsendwert";
 
                 if (sColHeader.IndexOf(sFind) == -1)
@@ -325,7 +326,7 @@ namespace FlowCalc.ViewModel
                 }
 
 
-                sColHeader = ((Range)xlrangeIn.Cells[1, ColValueUnit]).Value2;
+                sColHeader = Convert.ToString((object)((Range)xlrangeIn.Cells[1, ColValueUnit]).Value2);
                 sFind = "Einheit";
 
                 if (sColHeader.IndexOf(sFind) == -1)
@@ -338,6 +339,7 @@ namespace FlowCalc.ViewModel
 
             // Closes without saving, so validation leaves the file unchanged.
             xlBookIn.Close(false, Type.Missing, Type.Missing);
+            xlAppIn.Quit();
 
             Marshal.ReleaseComObject(xlSheetIn);
             Marshal.ReleaseComObject(xlBookIn);

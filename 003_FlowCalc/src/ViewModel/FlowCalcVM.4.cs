@@ -46,233 +46,253 @@ namespace FlowCalc.ViewModel
             var logFile = new System.IO.FileStream(myFolder + @"\OutputExcelError.txt", System.IO.FileMode.Create, System.IO.FileAccess.Write);
             var logWriter = new System.IO.StreamWriter(logFile);
 
-            // Excel collections are 1-based, so sheets run from 1 to Count inclusive.
-            for (int i = 1; i < iSheetCount + 1; i++)
+            // Whatever a row throws, the log is closed and both Excel instances are quit and
+            // released below.
+            try
             {
-                xlSheetIn = xlBookIn.Sheets[i];
-                string sheetName = xlSheetIn.Name;
-                xlrangeIn = xlSheetIn.UsedRange;
-                rowCount = xlrangeIn.Rows.Count;
-
-                logWriter.Write(string.Format("Sheet {0}:\n", i));
-
-                // Row 1 is taken as the header, so data starts at row 2. Rows beyond UsedRange are
-                // never read.
-                for (int j = 2; j <= rowCount; j++)
+                // Excel collections are 1-based, so sheets run from 1 to Count inclusive.
+                for (int i = 1; i < iSheetCount + 1; i++)
                 {
-                    //get probetype from excel sheet
-                    probeType = null;
-                    // Value2 of an empty cell is null, which leads to the empty-row branch below.
-                    probeType = (string)(xlrangeIn.Cells[j, 1] as Range).Value2;
+                    xlSheetIn = xlBookIn.Sheets[i];
+                    string sheetName = xlSheetIn.Name;
+                    xlrangeIn = xlSheetIn.UsedRange;
+                    rowCount = xlrangeIn.Rows.Count;
 
-                    // if cell is empty goto next row
-                    if (probeType != null)
+                    // The output workbook is the same file as the input, so sheet i and row j there
+                    // point at the same row that is read here. The sheet is taken before any row,
+                    // so the save below has it even when every row is skipped.
+                    xlSheetOut = xlBookOut.Sheets[i];
+                    xlrangeOut = xlSheetOut.UsedRange;
+
+                    logWriter.Write(string.Format("Sheet {0}:\n", i));
+
+                    // Row 1 is taken as the header, so data starts at row 2. Rows beyond UsedRange
+                    // are never read.
+                    for (int j = 2; j <= rowCount; j++)
                     {
-                        // check which probe type is written in first column
-                        string numb = new string(probeType.Where(Char.IsDigit).ToArray());
-
-                        // The digit string comes from the whole probe text, so "V0520" yields
-                        // "0520". That passes this check by containment but matches no exact case
+                        //get probetype from excel sheet
+                        probeType = null;
+                        // Value2 of an empty cell is null, which leads to the empty-row branch
                         // below.
-                        if (numb.Contains("500") || numb.Contains("520") || numb.Contains("550") || numb.Contains("570"))
+                        probeType = (xlrangeIn.Cells[j, 1] as Range).Value2?.ToString();
+
+                        // if cell is empty goto next row
+                        if (probeType != null)
                         {
-                            // Only an exact digit string sets the sensor index. Any other string
-                            // leaves _SensortypIdx as it was for the previous row.
-                            switch (numb)
+                            // check which probe type is written in first column
+                            string numb = new string(probeType.Where(Char.IsDigit).ToArray());
+
+                            // The digit string comes from the whole probe text, so "V0520" yields
+                            // "0520". That passes this check by containment but matches no exact
+                            // case below, and the row is rejected there.
+                            if (numb.Contains("500") || numb.Contains("520") || numb.Contains("550") || numb.Contains("570"))
                             {
-                                case "500":
-                                    this._SensortypIdx = (int)E_SENS_TYP.VA500;
-                                    break;
-                                case "520":
-                                    this._SensortypIdx = (int)E_SENS_TYP.VA520;
-                                    break;
-                                case "550":
-                                    this._SensortypIdx = (int)E_SENS_TYP.VA550;
-                                    break;
-                                case "570":
-                                    this._SensortypIdx = (int)E_SENS_TYP.VA570;
-                                    break;
-                                default:
-                                    break;
+                                // Only an exact digit string sets the sensor index; any other
+                                // string rejects the row, so it is not computed with the previous
+                                // row's sensor.
+                                switch (numb)
+                                {
+                                    case "500":
+                                        this._SensortypIdx = (int)E_SENS_TYP.VA500;
+                                        break;
+                                    case "520":
+                                        this._SensortypIdx = (int)E_SENS_TYP.VA520;
+                                        break;
+                                    case "550":
+                                        this._SensortypIdx = (int)E_SENS_TYP.VA550;
+                                        break;
+                                    case "570":
+                                        this._SensortypIdx = (int)E_SENS_TYP.VA570;
+                                        break;
+                                    default:
+                                        logWriter.Write(string.Format("Incorect sensortype in sheet {0}, row {1}.\n", i, j));
+                                        continue;
+                                }
+                            }
+                            else
+                            {
+                                // Rejected rows are logged and skipped, so nothing is written to
+                                // their output cells.
+                                logWriter.Write(string.Format("Incorect sensortype in sheet {0}, row {1}.\n", i, j));
+                                continue;
                             }
                         }
                         else
                         {
-                            // Rejected rows are logged and skipped, so nothing is written to their
-                            // output cells.
-                            logWriter.Write(string.Format("Incorect sensortype in sheet {0}, row {1}.\n", i, j));
+                            logWriter.Write(string.Format("Incorect sensortype or empty row in sheet {0}, row {1}.\n", i, j));
                             continue;
                         }
-                    }
-                    else
-                    {
-                        logWriter.Write(string.Format("Incorect sensortype or empty row in sheet {0}, row {1}.\n", i, j));
-                        continue;
-                    }
 
-                    // based on sheet name
-                    switch (sheetName)
-                    {
-                        // A sheet with any other name keeps fValueDest from the previous row, or 0
-                        // if no row has set it yet.
-                        case "Max-Version":
-                            fValueDest = 185.0F;
-                            break;
-                        case "Standard":
-                            fValueDest = 92.7F;
-                            break;
-                        case "High-Speed version":
-                            fValueDest = 224.0F;
-                            break;
-                        case "LowSpeed":
-                            fValueDest = 50.0F;
-                            break;
-                    }
+                        // based on sheet name
+                        switch (sheetName)
+                        {
+                            // A sheet with any other name keeps fValueDest from the previous row,
+                            // or 0 if no row has set it yet.
+                            case "Max-Version":
+                                fValueDest = 185.0F;
+                                break;
+                            case "Standard":
+                                fValueDest = 92.7F;
+                                break;
+                            case "High-Speed version":
+                                fValueDest = 224.0F;
+                                break;
+                            case "LowSpeed":
+                                fValueDest = 50.0F;
+                                break;
+                        }
 
-                    //gettings gas from excel sheet
-                    GasFromTheTable = null;
-                    GasFromTheTable = (string)(xlrangeIn.Cells[j, 2] as Range).Value2;
-                    GasFromTheTable = ExtractNameOfGas(GasFromTheTable);
-                    // An empty result means the cell was empty or named none of the known gases.
-                    if (GasFromTheTable != string.Empty)
-                    {
-                        GasNameFromTable = GetGasIdx(GasFromTheTable);
-                        // FindIndex returns -1 when Gas1 holds no gas with the mapped name.
-                        if (GasNameFromTable == -1)
+                        //gettings gas from excel sheet
+                        GasFromTheTable = null;
+                        GasFromTheTable = (string)(xlrangeIn.Cells[j, 2] as Range).Value2;
+                        GasFromTheTable = ExtractNameOfGas(GasFromTheTable);
+                        // An empty result means the cell was empty or named none of the known
+                        // gases.
+                        if (GasFromTheTable != string.Empty)
+                        {
+                            GasNameFromTable = GetGasIdx(GasFromTheTable);
+                            // FindIndex returns -1 when Gas1 holds no gas with the mapped name.
+                            if (GasNameFromTable == -1)
+                            {
+                                logWriter.Write(string.Format("Incorect gas in sheet {0}, row {1}.\n", i, j));
+                                continue;
+                            }
+                        }
+                        else
                         {
                             logWriter.Write(string.Format("Incorect gas in sheet {0}, row {1}.\n", i, j));
                             continue;
                         }
-                    }
-                    else
-                    {
-                        logWriter.Write(string.Format("Incorect gas in sheet {0}, row {1}.\n", i, j));
-                        continue;
-                    }
 
-                    //get diameter from excel sheet
-                    float fdiameter = Single.Parse((string)(xlrangeIn.Cells[j, 7] as Range).Value2.Replace(',', '.'), System.Globalization.CultureInfo.InvariantCulture);
-                    if (fdiameter < 0.0F)
-                    {
-                        logWriter.Write(string.Format("Incorect diameter in sheet {0}, row {1}.\n", i, j));
-                        continue;
-                    }
-                    // GetDiaTyp compares floats exactly. A cell reading "21.7" parses to the same
-                    // float as the literal 21.7F and matches, but "21.70001" does not.
-                    eDiaType = GetDiaTyp(fdiameter);
-                    // Diameters that are not listed come back as USERDEF, not UNDEF.
-                    if (eDiaType == E_DIA_TYP.UNDEF)
-                    {
-                        logWriter.Write(string.Format("Incorect diameter in sheet {0}, row {1}.\n", i, j));
-                        continue;
-                    }
-
-                    // get factors from tables
-                    FillDiameterAdd((E_SENS_TYP)_SensortypIdxAdd);
-
-                    // This must run before the loop below, which searches _Diameter for the row's
-                    // diameter type.
-                    FillDiameter((E_SENS_TYP)_SensortypIdx);
-
-                    //find diameter from array
-                    foreach (DiameterInfo diameter in _Diameter)
-                    {
-                        // If no entry matches, fDiameterCalc keeps the value from an earlier row.
-                        if (eDiaType == diameter.eIdx)
+                        //get diameter from excel sheet
+                        if (!TryGetCellValue(xlrangeIn.Cells[j, 7] as Range, out float fdiameter) || fdiameter < 0.0F)
                         {
-                            float fDiameter = diameter.fDiameter;
-                            this.fDiameterCalc = VA_Common.Convert.Conv.ConvLength(fDiameter, this._sRefLengthUnitSrc, this._UnitLengthId);
+                            logWriter.Write(string.Format("Incorect diameter in sheet {0}, row {1}.\n", i, j));
+                            continue;
+                        }
+                        // GetDiaTyp compares floats exactly. A cell reading "21.7" parses to the
+                        // same float as the literal 21.7F and matches, but "21.70001" does not.
+                        eDiaType = GetDiaTyp(fdiameter);
+                        // Diameters that are not listed come back as UNDEF.
+                        if (eDiaType == E_DIA_TYP.UNDEF)
+                        {
+                            logWriter.Write(string.Format("Incorect diameter in sheet {0}, row {1}.\n", i, j));
+                            continue;
+                        }
+
+                        // get factors from tables
+                        FillDiameterAdd((E_SENS_TYP)_SensortypIdxAdd);
+
+                        // This must run before the loop below, which searches _Diameter for the
+                        // row's diameter type.
+                        FillDiameter((E_SENS_TYP)_SensortypIdx);
+
+                        //find diameter from array
+                        bool bDiameterFound = false;
+                        foreach (DiameterInfo diameter in _Diameter)
+                        {
+                            if (eDiaType == diameter.eIdx)
+                            {
+                                float fDiameter = diameter.fDiameter;
+                                this.fDiameterCalc = VA_Common.Convert.Conv.ConvLength(fDiameter, this._sRefLengthUnitSrc, this._UnitLengthId);
+                                bDiameterFound = true;
+                            }
+                        }
+                        // A diameter the sensor's list lacks would leave fDiameterCalc from an
+                        // earlier row, so the row is rejected.
+                        if (!bDiameterFound)
+                        {
+                            logWriter.Write(string.Format("Incorect diameter in sheet {0}, row {1}.\n", i, j));
+                            continue;
+                        }
+
+                        // get reference pressure from excel sheet
+                        bool bRefValid = TryGetCellValue(xlrangeIn.Cells[j, 5] as Range, out refPressure);
+
+                        // get referent temperature from excel sheet
+                        bRefValid &= TryGetCellValue(xlrangeIn.Cells[j, 4] as Range, out refTemperature);
+                        if (!bRefValid || refPressure < 0.0F || refTemperature < 0.0F)
+                        {
+                            logWriter.Write(string.Format("Incorect referent values in sheet {0}, row {1}.\n", i, j));
+                            continue;
+                        }
+
+                        // All inputs must be set before CalcSrc, which reads them from these
+                        // properties.
+                        this.fValue = fValueDest;
+                        this.fValueAdd = this.fValue;
+                        this.sValueUnit = "m/s";
+                        this.GasIdx = GasNameFromTable;
+                        this.fRefPres = refPressure;
+                        this.fRefTemp = refTemperature;
+
+                        this.CalcSrc("ManipulateExel");
+
+                        (xlrangeOut.Cells[j, ColValue] as Range).Value2 = Convert.ToInt32(this.OutputValue);
+                        (xlrangeOut.Cells[j, ColValueUnit] as Range).Value2 = this.OutputUnit;
+                    }
+                }
+                object misValue = System.Reflection.Missing.Value;
+
+                while (FurtherTry)
+                {
+                    try
+                    {
+                        // SaveAs on a sheet writes the whole workbook under the new name and leaves
+                        // the source file as it is.
+                        xlSheetOut.SaveAs(myFolder + @"\OutputExcel.xlsx", misValue, misValue, misValue, misValue, misValue, XlSaveAsAccessMode.xlNoChange, misValue, misValue, misValue);
+                        FurtherTry = false;
+                    }
+                    catch
+                    {
+                        // SaveAs fails when the target is open elsewhere. Yes repeats the attempt
+                        // and No gives up without saving.
+                        if (System.Windows.MessageBoxResult.Yes == System.Windows.MessageBox.Show("Please close " + myFolder + @"\OutputExcel.xlsx. Retry ?", "Error", System.Windows.MessageBoxButton.YesNo))
+                        {
+                            FurtherTry = true;
+                        }
+                        else
+                        {
+                            FurtherTry = false;
                         }
                     }
-
-                    // get reference pressure from excel sheet
-                    refPressure = float.Parse((string)(xlrangeIn.Cells[j, 5] as Range).Value2.Replace(',', '.'), System.Globalization.CultureInfo.InvariantCulture);
-
-                    // get referent temperature from excel sheet
-                    refTemperature = float.Parse((string)(xlrangeIn.Cells[j, 4] as Range).Value2.Replace(',', '.'), System.Globalization.CultureInfo.InvariantCulture);
-                    if (refPressure < 0.0F || refTemperature < 0.0F)
-                    {
-                        logWriter.Write(string.Format("Incorect referent values in sheet {0}, row {1}.\n", i, j));
-                        continue;
-                    }
-
-                    // All inputs must be set before CalcSrc, which reads them from these
-                    // properties.
-                    this.fValue = fValueDest;
-                    this.fValueAdd = this.fValue;
-                    this.sValueUnit = "m/s";
-                    this.GasIdx = GasNameFromTable;
-                    this.fRefPres = refPressure;
-                    this.fRefTemp = refTemperature;
-
-                    this.CalcSrc("ManipulateExel");
-
-                    // The output workbook is the same file as the input, so sheet i and row j here
-                    // point at the same row that was just read.
-                    xlSheetOut = xlBookOut.Sheets[i];
-                    xlrangeOut = xlSheetOut.UsedRange;
-
-                    (xlrangeOut.Cells[j, ColValue] as Range).Value2 = Convert.ToInt32(this.OutputValue);
-                    (xlrangeOut.Cells[j, ColValueUnit] as Range).Value2 = this.OutputUnit;
                 }
             }
-            object misValue = System.Reflection.Missing.Value;
-
-            while (FurtherTry)
+            finally
             {
+                // The log is closed before Excel is shut down, so it is flushed even if closing the
+                // workbooks fails.
+                logWriter.Close();
+
+                xlBookIn.Close(false);
+                xlAppIn.Quit();
+
+                // Each COM reference must be released, or the hidden Excel process can outlive the
+                // method.
+                Marshal.ReleaseComObject(xlSheetIn);
+                Marshal.ReleaseComObject(xlBookIn);
+                Marshal.ReleaseComObject(xlAppIn);
+
                 try
                 {
-                    // SaveAs on a sheet writes the whole workbook under the new name and leaves
-                    // the source file as it is.
-                    xlSheetOut.SaveAs(myFolder + @"\OutputExcel.xlsx", misValue, misValue, misValue, misValue, misValue, XlSaveAsAccessMode.xlNoChange, misValue, misValue, misValue);
-                    FurtherTry = false;
+                    // After a successful SaveAs the workbook is bound to OutputExcel.xlsx, so
+                    // saving on close goes there. FurtherTry is still true only when a row threw,
+                    // and then the output is closed without saving.
+                    xlBookOut.Close(!FurtherTry);
                 }
                 catch
                 {
-                    // SaveAs fails when the target is open elsewhere. Yes repeats the attempt and
-                    // No gives up without saving.
-                    if (System.Windows.MessageBoxResult.Yes == System.Windows.MessageBox.Show("Please close " + myFolder + @"\OutputExcel.xlsx. Retry ?", "Error", System.Windows.MessageBoxButton.YesNo))
-                    {
-                        FurtherTry = true;
-                    }
-                    else
-                    {
-                        FurtherTry = false;
-                    }
+                    // Closing without saving still lets the instance quit and be released below.
+                    xlBookOut.Close(false);
+                    System.Windows.MessageBox.Show("Output file is not saved !", "Error", System.Windows.MessageBoxButton.OK);
                 }
+
+                xlAppOut.Quit();
+
+                Marshal.ReleaseComObject(xlSheetOut);
+                Marshal.ReleaseComObject(xlBookOut);
+                Marshal.ReleaseComObject(xlAppOut);
             }
-
-            // The log is closed before Excel is shut down, so it is flushed even if closing the
-            // workbooks fails.
-            logWriter.Close();
-
-            xlBookIn.Close(false);
-            xlAppIn.Quit();
-
-            // Each COM reference must be released, or the hidden Excel process can outlive the
-            // method.
-            Marshal.ReleaseComObject(xlSheetIn);
-            Marshal.ReleaseComObject(xlBookIn);
-            Marshal.ReleaseComObject(xlAppIn);
-
-            try
-            {
-                // After a successful SaveAs the workbook is bound to OutputExcel.xlsx, so saving
-                // on close goes there.
-                xlBookOut.Close(true);
-            }
-            catch
-            {
-                // Closing without saving still lets the instance quit and be released below.
-                xlBookOut.Close(false);
-                System.Windows.MessageBox.Show("Output file is not saved !", "Error", System.Windows.MessageBoxButton.OK);
-            }
-
-            xlAppOut.Quit();
-
-            Marshal.ReleaseComObject(xlSheetOut);
-            Marshal.ReleaseComObject(xlBookOut);
-            Marshal.ReleaseComObject(xlAppOut);
         }
 
         /**
@@ -350,8 +370,18 @@ namespace FlowCalc.ViewModel
             }
             else
             {
-                return E_DIA_TYP.USERDEF;
+                return E_DIA_TYP.UNDEF;
             }
+        }
+
+        /// <summary>
+        /// Reads a number from a cell that holds it as a number or as text with a decimal point or
+        /// comma; false for an empty cell or other text.
+        /// </summary>
+        private static bool TryGetCellValue(Range cell, out float value)
+        {
+            return float.TryParse(Convert.ToString((object)cell.Value2, System.Globalization.CultureInfo.InvariantCulture).Replace(',', '.'),
+                System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out value);
         }
 
         /**

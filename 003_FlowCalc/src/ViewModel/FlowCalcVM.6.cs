@@ -268,17 +268,17 @@ namespace FlowCalc.ViewModel
         }
 
         /// <summary>
-        /// Same as UpdateMaxspeed for the additional sensor. It still writes the shared
-        /// fMaxSpeedSrc, which means calling it also changes the maximum speed the source sensor
-        /// reads.
+        /// Same as UpdateMaxspeed for the additional sensor. Like UpdateMaxspeed2Add it keeps its
+        /// maximum in a local variable, so the source sensor's fMaxSpeedSrc stays as it is.
         /// </summary>
         private void UpdateMaxspeedAdd()
         {
+            float fMaxSpeedAdd = 0;
             switch ((Data.E_SUB_TYP)_SubtypIdxAdd)
             {
                 case Data.E_SUB_TYP.STANDARD:
                     // 92.7m/s
-                    this.fMaxSpeedSrc = 92.7f;
+                    fMaxSpeedAdd = 92.7f;
                     if (SensordataIsSelected)
                     {
                         this.fRefPresSrcAdd = (float)1000.0;
@@ -290,7 +290,7 @@ namespace FlowCalc.ViewModel
                     break;
                 case Data.E_SUB_TYP.MAX:
                     // 185m/s
-                    this.fMaxSpeedSrc = 185.0f;
+                    fMaxSpeedAdd = 185.0f;
                     if (SensordataIsSelected)
                     {
                         this.fRefPresSrcAdd = (float)1000.0;
@@ -303,7 +303,7 @@ namespace FlowCalc.ViewModel
                     break;
                 case Data.E_SUB_TYP.HIGHSPEED:
                     // 224m/s
-                    this.fMaxSpeedSrc = 224.0f;
+                    fMaxSpeedAdd = 224.0f;
                     if (SensordataIsSelected)
                     {
                         this.fRefPresSrcAdd = (float)1000.0;
@@ -316,7 +316,7 @@ namespace FlowCalc.ViewModel
                     break;
                 case Data.E_SUB_TYP.LOWFLOW:
                     // 50m/s
-                    this.fMaxSpeedSrc = 50.0f;
+                    fMaxSpeedAdd = 50.0f;
                     if (SensordataIsSelected)
                     {
                         this.fRefPresSrcAdd = (float)1000.0;
@@ -330,7 +330,7 @@ namespace FlowCalc.ViewModel
             }
             // sValueUnit is shared with the source sensor and is set to m/s here as well.
             this.sValueUnit = "m/s";
-            this.fValueAdd = fMaxSpeedSrc;
+            this.fValueAdd = fMaxSpeedAdd;
         }
 
         /// <summary>
@@ -396,8 +396,8 @@ namespace FlowCalc.ViewModel
         }
 
         /// <summary>
-        /// Keeps its maximum in a local variable, so unlike UpdateMaxspeedAdd it leaves
-        /// fMaxSpeedSrc untouched. An unmatched index stores 0 for both limits.
+        /// Keeps its maximum in a local variable, so it leaves fMaxSpeedSrc untouched. An unmatched
+        /// index stores 0 for both limits.
         /// </summary>
         private void UpdateMaxspeed2Add()
         {

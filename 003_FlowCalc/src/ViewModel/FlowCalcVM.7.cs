@@ -477,10 +477,8 @@ namespace FlowCalc.ViewModel
                 // value.
                 if (SensortypIdx == (int)Data.E_SENS_TYP.VD500_550 || SensortypIdx == (int)Data.E_SENS_TYP.VD520_570)
                 {
-                    // These are converted with the raw fRefTempSrc and fRefPresSrc and not the
-                    // °C/mbar values derived above.
-                    nmh = Conv.Unit(Convert.ToSingle(_dSubtype2MaxSpeed), (byte)Conv.GetUnitIndex(_sSubtype2MaxSpeedUnit), (byte)Conv.GetUnitIndex("Nm/s"), fRefTempSrc, fRefPresSrc, fRho, 0);
-                    nmqMin = Conv.Unit(Convert.ToSingle(_dSubtype2MinSpeed), (byte)Conv.GetUnitIndex(_sSubtype2MinSpeedUnit), (byte)Conv.GetUnitIndex("Nm/s"), fRefTempSrc, fRefPresSrc, fRho, 0);
+                    nmh = Conv.Unit(Convert.ToSingle(_dSubtype2MaxSpeed), (byte)Conv.GetUnitIndex(_sSubtype2MaxSpeedUnit), (byte)Conv.GetUnitIndex("Nm/s"), fDerivedTemperature, fDerivedPressure, fRho, 0);
+                    nmqMin = Conv.Unit(Convert.ToSingle(_dSubtype2MinSpeed), (byte)Conv.GetUnitIndex(_sSubtype2MinSpeedUnit), (byte)Conv.GetUnitIndex("Nm/s"), fDerivedTemperature, fDerivedPressure, fRho, 0);
                 }
                 else
                 {
@@ -552,12 +550,12 @@ namespace FlowCalc.ViewModel
                 // the same round trip without rounding.
                 if (Gas1[GasIdx].sName == "Air")
                 {
-                    float temporary = Conv.Unit(nmFlow, (byte)Conv.VF.Nm3_h, (byte)Conv.VF.m3_h, fRefTempSrc, fRefPresSrc, fRho, 0);
-                    valueInSourceFactor = Conv.Unit(RoundFlow(temporary), (byte)Conv.VF.m3_h, (byte)Conv.VF.Nm3_h, fRefTempSrc, fRefPresSrc, fRho, 0);
+                    float temporary = Conv.Unit(nmFlow, (byte)Conv.VF.Nm3_h, (byte)Conv.VF.m3_h, fDerivedTemperature, fDerivedPressure, fRho, 0);
+                    valueInSourceFactor = Conv.Unit(RoundFlow(temporary), (byte)Conv.VF.m3_h, (byte)Conv.VF.Nm3_h, fDerivedTemperature, fDerivedPressure, fRho, 0);
                     outFlowInSourceFactor = Conv.Unit(valueInSourceFactor, (byte)Conv.VF.Nm3_h, (byte)Conv.VF.m3_h, fProcessIndependentTemperature, fProcessIndependentPressure, fRho, 0);
 
-                    temporary = Conv.Unit(nmFlowMin, (byte)Conv.VF.Nm3_h, (byte)Conv.VF.m3_h, fRefTempSrc, fRefPresSrc, fRho, 0);
-                    valueMinInSourceFactor = Conv.Unit(temporary, (byte)Conv.VF.m3_h, (byte)Conv.VF.Nm3_h, fRefTempSrc, fRefPresSrc, fRho, 0);
+                    temporary = Conv.Unit(nmFlowMin, (byte)Conv.VF.Nm3_h, (byte)Conv.VF.m3_h, fDerivedTemperature, fDerivedPressure, fRho, 0);
+                    valueMinInSourceFactor = Conv.Unit(temporary, (byte)Conv.VF.m3_h, (byte)Conv.VF.Nm3_h, fDerivedTemperature, fDerivedPressure, fRho, 0);
                     outFlowMinInSourceFactor = Conv.Unit(valueMinInSourceFactor, (byte)Conv.VF.Nm3_h, (byte)Conv.VF.m3_h, fProcessIndependentTemperature, fProcessIndependentPressure, fRho, 0);
                 }
                 else
@@ -581,10 +579,8 @@ namespace FlowCalc.ViewModel
                 //
                 //sensor data
                 sensdat.Add(new SensorData("Flow", fOutFlowMin, outFlowMinInSourceFactor, fOutFlow, outFlowInSourceFactor, "m³/h"));
-                // The headline output is first set in Nm³/h, even though the row it comes from is
-                // labelled m³/h.
                 OutputValue = outFlowInSourceFactor;
-                OutputUnit = "Nm³/h";
+                OutputUnit = "m³/h";
 
                 // Every volume row takes the m³/h values as input, so the conversions here use the
                 // reference temperature and pressure normalised above.
@@ -609,12 +605,11 @@ namespace FlowCalc.ViewModel
                 fFloValue2 = Conv.Unit(outFlowMinInSourceFactor, (byte)Conv.VF.m3_h, (byte)Conv.VF.ltr_min, fProcessIndependentTemperature, fProcessIndependentPressure, fRho, 0);
                 sensdat.Add(new SensorData("", fOutputValue2, fFloValue2, fOutputValue, fFloValue,
                     "ltr/min"));
-                // Small flows are shown in ltr/min instead. The test compares against the Nm³/h
-                // value, and the replacement comes from the unrounded operating flow, not the
-                // rounded one.
+                // Small flows are shown in ltr/min instead, from the same rounded, source-factor
+                // based flow.
                 if (OutputValue < 15)
                 {
-                    OutputValue = fOutputValue;
+                    OutputValue = fFloValue;
                     OutputUnit = "ltr/min";
                 }
 

@@ -50,25 +50,25 @@ public partial class FlowCalcVM : ObservableObject
             float NmHighVa5xxAdd;
             float NmLowVa5xxAdd;
 
-            // Types 7 and 8 read their range from the subtype maximum and minimum speeds at the
-            // source reference conditions; all other types use the entered value and minimum after
-            // converting the reference to °C and mbar.
+            // Types 7 and 8 read their range from the subtype maximum and minimum speeds; all other
+            // types use the entered value and minimum. Both convert at the source reference in °C
+            // and mbar.
             if (SensortypIdxAdd == 7 || SensortypIdxAdd == 8)
             {
                 NmHighVa5xxAdd = Conv.Unit(
                     Convert.ToSingle(_dSubtype2MaxSpeedAdd),
                     (byte) Conv.GetUnitIndex(_sSubtype2MaxSpeedUnitAdd),
                     (byte) Conv.GetUnitIndex("Nm/s"),
-                    fRefTempSrcAdd,
-                    fRefPresSrcAdd,
+                    temp,
+                    pres,
                     fRhoAdd);
 
                 NmLowVa5xxAdd = Conv.Unit(
                     Convert.ToSingle(_dSubtype2MinSpeedAdd),
                     (byte) Conv.GetUnitIndex(_sSubtype2MinSpeedUnitAdd),
                     (byte) Conv.GetUnitIndex("Nm/s"),
-                    fRefTempSrcAdd,
-                    fRefPresSrcAdd,
+                    temp,
+                    pres,
                     fRhoAdd);
             }
             else
@@ -165,16 +165,16 @@ public partial class FlowCalcVM : ObservableObject
                 // For air the maximum is passed through unit 14 and back around RoundFlow, so
                 // rounding happens in that unit; the minimum makes the same round trip without
                 // being rounded.
-                float NmAirRalvevel670 = Conv.Unit(MaxFlow, (byte) 5, (byte) 14, fRefTempSrcAdd, fRefPresSrcAdd, fRhoAdd);
+                float NmAirRalvevel670 = Conv.Unit(MaxFlow, (byte) 5, (byte) 14, temp, pres, fRhoAdd);
 
-                MaxFlowRound = Conv.Unit(RoundFlow(NmAirRalvevel670), (byte) 14, (byte) 5, fRefTempSrcAdd, fRefPresSrcAdd,
+                MaxFlowRound = Conv.Unit(RoundFlow(NmAirRalvevel670), (byte) 14, (byte) 5, temp, pres,
                     fRhoAdd);
 
                 Mass = Conv.Unit(MaxFlowRound, (byte) 5, (byte) 14, refTemp, refPres, fRhoAdd);
 
-                NmAirRalvevel670 = Conv.Unit(FlowMin, (byte) 5, (byte) 14, fRefTempSrcAdd, fRefPresSrcAdd, fRhoAdd);
+                NmAirRalvevel670 = Conv.Unit(FlowMin, (byte) 5, (byte) 14, temp, pres, fRhoAdd);
 
-                FlowMinRound = Conv.Unit(NmAirRalvevel670, (byte) 14, (byte) 5, fRefTempSrcAdd, fRefPresSrcAdd, fRhoAdd);
+                FlowMinRound = Conv.Unit(NmAirRalvevel670, (byte) 14, (byte) 5, temp, pres, fRhoAdd);
 
                 MassTemp = Conv.Unit(FlowMinRound, (byte) 5, (byte) 14, refTemp, refPres, fRhoAdd);
             }

@@ -261,8 +261,7 @@ namespace FlowCalc.ViewModel
             newCulture = new CultureInfo("en-us");
             Thread.CurrentThread.CurrentCulture = newCulture;
             XmlSerializer xmlSerializerMixedGases = new XmlSerializer(typeof(ObservableCollection<MixGas>));
-            // In the designer nothing is read, and the culture is left switched to en-us because
-            // the restore sits inside this branch.
+            // In the designer nothing is read.
             if (!(bool)DesignerProperties.IsInDesignModeProperty.
             GetMetadata(typeof(DependencyObject)).DefaultValue)
             {
@@ -270,12 +269,13 @@ namespace FlowCalc.ViewModel
                 {
                     WriteToMixGasXML(_MixedGases);//Created MixGas.xml file in the environment directory.
                 }
-                TextReader readerMixGas = new StreamReader(Path.Combine(ProjectDef.ENVIRONEMENT_PATH, ProjectDef.MIXGAS_TABLE_FILE));
-                object objMixGas = xmlSerializerMixedGases.Deserialize(readerMixGas);
-                _MixedGases = (ObservableCollection<MixGas>)objMixGas;
-                readerMixGas.Close();
-                Thread.CurrentThread.CurrentCulture = oldCulture;
+                using (TextReader readerMixGas = new StreamReader(Path.Combine(ProjectDef.ENVIRONEMENT_PATH, ProjectDef.MIXGAS_TABLE_FILE)))
+                {
+                    object objMixGas = xmlSerializerMixedGases.Deserialize(readerMixGas);
+                    _MixedGases = (ObservableCollection<MixGas>)objMixGas;
+                }
             }
+            Thread.CurrentThread.CurrentCulture = oldCulture;
         }
 
         /// <summary>
@@ -314,10 +314,11 @@ namespace FlowCalc.ViewModel
             {
                 WriteToCustomGasesXML(_CustomGases);//Created CustomGas.xml file in the environment directory.
             }
-            TextReader readerCustom = new StreamReader(Path.Combine(ProjectDef.ENVIRONEMENT_PATH, ProjectDef.CUSTOMGAS_TABLE_FILE));
-            object objCustomGases = xmlSerializerCustomGases.Deserialize(readerCustom);
-            _CustomGases = (ObservableCollection<CustomGasData>)objCustomGases;
-            readerCustom.Close();
+            using (TextReader readerCustom = new StreamReader(Path.Combine(ProjectDef.ENVIRONEMENT_PATH, ProjectDef.CUSTOMGAS_TABLE_FILE)))
+            {
+                object objCustomGases = xmlSerializerCustomGases.Deserialize(readerCustom);
+                _CustomGases = (ObservableCollection<CustomGasData>)objCustomGases;
+            }
 
             Thread.CurrentThread.CurrentCulture = oldCulture;
         }
@@ -391,6 +392,7 @@ namespace FlowCalc.ViewModel
         private void RemoveGas()
         {
             GasMixList.Remove(GasMixList[GasMixIdx]);
+            UpdatePercent();
             if(_GasMixList.Count > 0)
             {
                 IsCreateCancelEnable = true;
@@ -416,6 +418,7 @@ namespace FlowCalc.ViewModel
             StandartGasesIdx = -1;
             CustomGasesIdx = -1;
             GasMixIdx = -1;
+            UpdatePercent();
             IsCreateCancelEnable = false;
         }
         #endregion
@@ -505,20 +508,19 @@ namespace FlowCalc.ViewModel
                 MessageBox.Show("Atleast 2 gases are needed to create mix.", "Create gas mix", MessageBoxButton.OK, MessageBoxImage.Error);
                 return false;
             }   
-            // Exact float comparison: a total such as 33.3 + 33.3 + 33.4 may not sum to exactly
-            // 100 and is then rejected.
-            if(_fTotalPerc != 100)
+            // Compared with a small tolerance, since a total such as 33.3 + 33.3 + 33.4 may not
+            // sum to exactly 100 in float.
+            if(System.Math.Abs(_fTotalPerc - 100) > 0.001f)
             {
                 MessageBox.Show("The substance of the gases must be 100%", "Create gas mix", MessageBoxButton.OK, MessageBoxImage.Error);
                 return false;
             }
-            // Only null is rejected; an empty string passes this check.
-            if (_MixGasName == null)
+            if (string.IsNullOrEmpty(_MixGasName))
             {
                 MessageBox.Show("Mix gas Name can not be empty.", "Create gas mix", MessageBoxButton.OK, MessageBoxImage.Error);
                 return false;
             }
-            if (_MixGasDiscr == null)
+            if (string.IsNullOrEmpty(_MixGasDiscr))
             {
                 MessageBox.Show("Mix gas Description can not be empty.", "Create gas mix", MessageBoxButton.OK, MessageBoxImage.Error);
                 return false;
