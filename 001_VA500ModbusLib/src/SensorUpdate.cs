@@ -217,11 +217,11 @@ namespace VA500_ModBusLib
                     {
                         for (uint p = 0; p < NumPages; p++)
                         {
-                            addr = p * 65536;//BLOCKSIZE;
+                            addr = p * BLOCKSIZE;
                             _VA500Sens.EraseExtFlash(addr, 1);     //1 => erase 32k or 64k block               
                             
                         }
-                        addr += 65536;
+                        addr += BLOCKSIZE;
                     }
                     //the rest have to be erased in sectors of 4k
                     for (uint p = 0; p < NumSectors; p++)
@@ -327,7 +327,7 @@ namespace VA500_ModBusLib
                             MemCopyBytesToMB(ref bPage2KB, 2, ref Page, nLen, 240);
 
                             //transfer the fulfilled buffer to the destination-address
-                            _VA500Sens.WriteMultipleRegisters(61068, bPage2KB);
+                            _VA500Sens.WriteMultipleRegisters(VA500_ModBusDefs.MOD_ADR_Write_FLASH, bPage2KB);
 
                             //increment offset-addresses
                             nLen = nLen + 240;

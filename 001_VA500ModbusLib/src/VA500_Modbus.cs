@@ -20,6 +20,7 @@ using Modbus.Device;
 using System.IO.Ports;
 using System.Net.Sockets;
 using CS_ModBusLib;
+using static VA500_ModbusLib.VA500_ModBusDefs;
 
 namespace VA500_ModbusLib
 {
@@ -96,7 +97,7 @@ namespace VA500_ModbusLib
         /// </summary>
         public UInt32 GetCodeSignature()
         {
-            return getU32(65000);
+            return getU32(MOD_ADR_CODESIGNATURE);
         }
 
         /// <summary>
@@ -104,7 +105,7 @@ namespace VA500_ModbusLib
         /// </summary>
         public UInt32 GetCodeSigApp()
         {
-            return getU32(16);
+            return getU32(MOD_ADR_CODESIG_APP);
         }   
         
         /// <summary>
@@ -189,8 +190,8 @@ namespace VA500_ModbusLib
         {
             // Only 1 or 0 is ever written to register 2122, whatever the caller's intent beyond
             // true or false.
-            if(state) setU32(2122, 1);
-            else setU32(2122, 0);
+            if(state) setU32(MOD_ADR_REMOTE_CONNECTION_MODE, 1);
+            else setU32(MOD_ADR_REMOTE_CONNECTION_MODE, 0);
         }
 
 
@@ -201,7 +202,7 @@ namespace VA500_ModbusLib
         {
             // Each getFloat address holds one float across two registers, which is why related
             // values sit two apart (1028, 1030, 1032).
-            return getFloat(1008);
+            return getFloat(MOD_ADR_TEMP);
         }
 
         /**
@@ -209,7 +210,7 @@ namespace VA500_ModbusLib
          * */
         public float getTempMin()
         {
-            return getFloat(1028);
+            return getFloat(MOD_ADR_TEMPMin);
         }
 
         /**
@@ -217,7 +218,7 @@ namespace VA500_ModbusLib
          * */
         public float getTempMax()
         {
-            return getFloat(1030);
+            return getFloat(MOD_ADR_TEMPMax);
         }
 
         /**
@@ -225,7 +226,7 @@ namespace VA500_ModbusLib
          * */
         public float getTempAV()
         {
-            return getFloat(1032);
+            return getFloat(MOD_ADR_TEMPAV);
         }
 
         /// <summary>
@@ -234,7 +235,7 @@ namespace VA500_ModbusLib
         /// </summary>
         public float getTempRaw()
         {
-            return getFloat(62000);
+            return getFloat(MOD_ADR_TEMP_RAW);
         }
 
         /**
@@ -250,7 +251,7 @@ namespace VA500_ModbusLib
          * */
         public float getNFlow()
         {
-            return getFloat(62016);
+            return getFloat(MOD_ADR_NFlow);
         }
 
         /**
@@ -258,7 +259,7 @@ namespace VA500_ModbusLib
          * */
         public float getFlow()
         {
-            return getFloat(1000);
+            return getFloat(MOD_ADR_Flow);
         }
 
         /**
@@ -266,7 +267,7 @@ namespace VA500_ModbusLib
          * */
         public float getFlowMin()
         {
-            return getFloat(1020);
+            return getFloat(MOD_ADR_FlowMin);
         }
 
         /**
@@ -274,7 +275,7 @@ namespace VA500_ModbusLib
          * */
         public float getFlowMax()
         {
-            return getFloat(1022);
+            return getFloat(MOD_ADR_FlowMax);
         }
 
         /**
@@ -282,7 +283,7 @@ namespace VA500_ModbusLib
          * */
         public float getFlowAV()
         {
-            return getFloat(1024);
+            return getFloat(MOD_ADR_FlowAV);
         }
 
         /**
@@ -293,7 +294,7 @@ namespace VA500_ModbusLib
             // The counter is split into a whole-number part at 1002 and a fractional float at
             // 1004. The sum is formed in double so a large whole part keeps its precision; for
             // example 123456 and 0.75 give 123456.75.
-            return ((double)getU32(1002) + (double)getFloat(1004));
+            return ((double)getU32(MOD_ADR_ConsumptionUP) + (double)getFloat(MOD_ADR_ConsumptionLO));
         }
 
         /**
@@ -312,7 +313,7 @@ namespace VA500_ModbusLib
 
         public UInt32 getTouch()
         {
-            return getU32(62020);
+            return getU32(MOD_ADR_Touch);
         }
 
         /// <summary>
@@ -322,7 +323,7 @@ namespace VA500_ModbusLib
         {
             bool on = false;
 
-            if (getU32(62018) == 1) on = true;
+            if (getU32(MOD_ADR_Display) == 1) on = true;
 
             return on;
         }
@@ -333,7 +334,7 @@ namespace VA500_ModbusLib
         /// </summary>
         public float getConsumptionAV()
         {
-            return getFloat(1026);
+            return getFloat(MOD_ADR_ConsumptionAV);
         }
 
         /**
@@ -342,7 +343,7 @@ namespace VA500_ModbusLib
         public double getConsumptionL()
         {
             // Same whole-plus-fraction split as getConsumption, taken from the 10002/10004 pair.
-            return ((double)getU32(10002) + (double)getFloat(10004));
+            return ((double)getU32(MOD_ADR_ConsumptionLUP) + (double)getFloat(MOD_ADR_ConsumptionLLO));
         }
 
         /**
@@ -351,7 +352,7 @@ namespace VA500_ModbusLib
          * */
         public float getNVelocity()
         {
-            return getFloat(62014);
+            return getFloat(MOD_ADR_NVELOCITY);
         }
 
         /**
@@ -359,7 +360,7 @@ namespace VA500_ModbusLib
          * */
         public float getVelocity()
         {
-            return getFloat(1006);
+            return getFloat(MOD_ADR_VELOCITY);
         }
 
         /**
@@ -367,7 +368,7 @@ namespace VA500_ModbusLib
          * */
         public float getVelocityMin()
         {
-            return getFloat(1034);
+            return getFloat(MOD_ADR_VELOCITYMin);
         }
 
         /**
@@ -375,7 +376,7 @@ namespace VA500_ModbusLib
          * */
         public float getVelocityMax()
         {
-            return getFloat(1036);
+            return getFloat(MOD_ADR_VELOCITYMax);
         }
 
         /**
@@ -383,7 +384,7 @@ namespace VA500_ModbusLib
          * */
         public float getVelocityAV()
         {
-            return getFloat(1038);
+            return getFloat(MOD_ADR_VELOCITYAV);
         }
 
         /**
@@ -391,7 +392,7 @@ namespace VA500_ModbusLib
          * */
         public float getSupplyVoltage()
         {
-            return getFloat(1012);
+            return getFloat(MOD_ADR_SupplyVoltage);
         }
 
         /**
@@ -400,7 +401,7 @@ namespace VA500_ModbusLib
          * */
         public float getPCBTemp()
         {
-            return getFloat(1010);
+            return getFloat(MOD_ADR_PCBTEMP);
         }
 
         /**
@@ -408,7 +409,7 @@ namespace VA500_ModbusLib
          * */
         public float getHeatPwr()
         {
-            return getFloat(62002);
+            return getFloat(MOD_ADR_HEATPWR);
         }
 
         /**
@@ -416,7 +417,7 @@ namespace VA500_ModbusLib
          * */
         public float getIHeat()
         {
-            return getFloat(62006);
+            return getFloat(MOD_ADR_IHEAT);
         }
 
         /**
@@ -424,7 +425,7 @@ namespace VA500_ModbusLib
          * */
         public float getPCB()
         {
-            return getFloat(62008);
+            return getFloat(MOD_ADR_PCB);
         }
 
         /**
@@ -432,7 +433,7 @@ namespace VA500_ModbusLib
          * */
         public float getTHeat()
         {
-            return getFloat(62012);
+            return getFloat(MOD_ADR_THEAT);
         }
 
         /**
@@ -440,7 +441,7 @@ namespace VA500_ModbusLib
          * */
         public float getCTR()
         {
-            return getFloat(62004);
+            return getFloat(MOD_ADR_CTROUT);
         }
 
         /**
@@ -449,7 +450,7 @@ namespace VA500_ModbusLib
          * */
         public float getMaxSpeed()
         {
-            return getFloat(1014);
+            return getFloat(MOD_ADR_MAXSPEED);
         }
 
         /**
@@ -457,7 +458,7 @@ namespace VA500_ModbusLib
          * */
         public float getMaxFlow()
         {
-            return getFloat(1016);
+            return getFloat(MOD_ADR_MAXFLOW);
         }
 
 
@@ -470,7 +471,7 @@ namespace VA500_ModbusLib
             // only after bits 1 to 9, so a word with bits 0 and 1 set gives the low-voltage text.
             // Value 0 gives "OK". A word with only bits above 13 set returns its number; for
             // example 16384 gives "16384".
-            int value = (int)getU32(1018);
+            int value = (int)getU32(MOD_ADR_ERRORCODE);
 
             if( value == 0) return("OK");
 
@@ -498,7 +499,7 @@ namespace VA500_ModbusLib
         /// </summary>
         public UInt32 getErrorcodeU32()
         {
-            return getU32(1018);
+            return getU32(MOD_ADR_ERRORCODE);
         }
 
         /// <summary>
@@ -507,7 +508,7 @@ namespace VA500_ModbusLib
         /// </summary>
         public UInt64 getRTCountRaw()
         {
-            return getU32(14);
+            return getU32(MOD_ADR_RTCOUNT);
         }
 
         /**
@@ -520,7 +521,7 @@ namespace VA500_ModbusLib
             // and 1501 % 60 = 1; 90061 % 60 = 1.
             UInt64 cal_num;
 
-            cal_num = getU32(14);
+            cal_num = getU32(MOD_ADR_RTCOUNT);
             return ((int)(cal_num / 86400)).ToString() + "d "
                 + ((int)((cal_num / 3600) % 24)).ToString() + "h "
                 + ((int)((cal_num / 60) % 60)).ToString() + "m "
@@ -534,7 +535,7 @@ namespace VA500_ModbusLib
         /// </summary>
         public float getPressure()
         {
-            return getFloat(1042);
+            return getFloat(MOD_ADR_PRESSURE);
         }
 
         public float getPressureAbsolut()
@@ -549,17 +550,17 @@ namespace VA500_ModbusLib
 
         public float getPressureMin()
         {
-            return getFloat(1044);
+            return getFloat(MOD_ADR_PRESSUREMIN);
         }
 
         public float getPressureMax()
         {
-            return getFloat(1046);
+            return getFloat(MOD_ADR_PRESSUREMAX);
         }
 
         public float getDeltaPressure()
         {
-            return getFloat(1056);
+            return getFloat(MOD_ADR_DELTAPRESSURE);
         }
 
 
@@ -568,7 +569,7 @@ namespace VA500_ModbusLib
         /// </summary>
         public float getSpecialTest1()
         {
-            return getFloat(1092);
+            return getFloat(MOD_ADR_SPECIAL_TEST);
         }
 
         public float getSpecialTest2()
@@ -594,7 +595,7 @@ namespace VA500_ModbusLib
         {
             try
             {
-                return getFloat(62034);
+                return getFloat(MOD_ADR_MAXLIFETIMETEMP);
             }
             catch
             {
@@ -611,7 +612,7 @@ namespace VA500_ModbusLib
             // numbers are not cut.
             UInt64 cal_num;
 
-            cal_num = getU32(12);
+            cal_num = getU32(MOD_ADR_PARTNUM);
             return cal_num.ToString("D8");
 
         }
@@ -624,7 +625,7 @@ namespace VA500_ModbusLib
             // Convert.ToInt32 throws FormatException or OverflowException for text that is not a
             // 32-bit integer, so nothing is written in that case. The write goes to 60024 through
             // the protected path, while getPartNum reads register 12.
-            writeSecureRegister(60024, (UInt64)Convert.ToInt32(pnum));
+            writeSecureRegister(MOD_ADR_PARTNUM_WR, (UInt64)Convert.ToInt32(pnum));
         }
 
         /// <summary>
@@ -645,7 +646,7 @@ namespace VA500_ModbusLib
         {
             UInt64 cal_num;
 
-            cal_num = getU32(30);
+            cal_num = getU32(MOD_ADR_VARIANT);
             return cal_num.ToString("D8");
 
         }
@@ -655,7 +656,7 @@ namespace VA500_ModbusLib
          * */
         public void setVariant(string pnum)
         {
-            writeSecureRegister(60044, (UInt64)Convert.ToInt32(pnum));
+            writeSecureRegister(MOD_ADR_VARIANT_WR, (UInt64)Convert.ToInt32(pnum));
         }
 
         /// <summary>
@@ -667,12 +668,12 @@ namespace VA500_ModbusLib
             UInt64 tu32;
 
             tu32 = (UInt64)ToUnixtime(date);
-            writeSecureRegister(60020, tu32);
+            writeSecureRegister(MOD_ADR_CAL_DATE_WR, tu32);
         }
 
         public DateTime getCalDate()
         {
-            return ToCSharpTime(getU32(10));
+            return ToCSharpTime(getU32(MOD_ADR_CAL_DATE));
         }
 
         /// <summary>
@@ -681,7 +682,7 @@ namespace VA500_ModbusLib
         /// </summary>
         public DateTime getNextCalDate()
         {
-            return ToCSharpTime(getU32(2062));
+            return ToCSharpTime(getU32(MOD_ADR_NextCalDate));
         }
 
         /// <summary>
@@ -710,8 +711,8 @@ namespace VA500_ModbusLib
 
             // Both values are truncated to 32 bits for their registers; the runtime sum is cast
             // down from UInt64.
-            setU32(2062, (UInt32)ToUnixtime(date));
-            setU32(2064, (UInt32)tu32);
+            setU32(MOD_ADR_NextCalDate, (UInt32)ToUnixtime(date));
+            setU32(MOD_ADR_NextCalRunCnt, (UInt32)tu32);
         }
 
         /**
@@ -724,7 +725,7 @@ namespace VA500_ModbusLib
             ushort[] reg = new ushort[4];
             byte[] txt = new byte[8];
 
-            reg = ReadHoldingRegisters(22, 4);
+            reg = ReadHoldingRegisters(MOD_ADR_BRANDNAME, 4);
             return MBDataToString(reg);
         }
 
@@ -733,7 +734,7 @@ namespace VA500_ModbusLib
         /// </summary>
         public void setPartName(UInt32 value)
         {
-            writeSecureRegister(60528, value);
+            writeSecureRegister(MOD_ADR_BRANDNAME_WR, value);
         }
 
         /// <summary>
@@ -747,7 +748,7 @@ namespace VA500_ModbusLib
                 ushort[] reg = new ushort[4];
                 byte[] txt = new byte[8];
 
-                reg = ReadHoldingRegisters(32, 4);
+                reg = ReadHoldingRegisters(MOD_ADR_COMPANYNAME, 4);
                 return MBDataToString(reg);
             }catch(Exception)
             {
@@ -766,7 +767,7 @@ namespace VA500_ModbusLib
             UInt64 test;
 
             test = (UInt64)Convert.ToInt32(getSerial());
-            writeSecureRegister(64444, test);
+            writeSecureRegister(MOD_ADR_FACTORYMODE, test);
         }
 
         /**
@@ -985,7 +986,7 @@ namespace VA500_ModbusLib
             // The 64-bit complement of the serial, not the serial itself, marks leaving rather
             // than entering factory mode at the shared register 64444.
             test = ~test;
-            writeSecureRegister(64444, test);
+            writeSecureRegister(MOD_ADR_FACTORYMODE, test);
         }
 
         /**
@@ -999,7 +1000,7 @@ namespace VA500_ModbusLib
 
             // Also keyed by the numeric serial, here at 64476; a serial that does not parse as
             // Int32 throws before anything is sent.
-            writeSecureRegister(64476, test);
+            writeSecureRegister(MOD_ADR_CLEAR_EEPROM, test);
         }
 
         /**
@@ -1014,7 +1015,7 @@ namespace VA500_ModbusLib
             // than four bytes makes BitConverter.ToUInt32 throw ArgumentException before the
             // write.
             pw = (UInt64)BitConverter.ToUInt32(Encoding.ASCII.GetBytes(Password), 0);
-            writeSecureRegister(60060, pw);
+            writeSecureRegister(MOD_ADR_PASSWORD, pw);
         }
 
         /**
@@ -1024,7 +1025,7 @@ namespace VA500_ModbusLib
         {
             // Protected write to 60064; getSWOptions reads the option word from the plain register
             // 40.
-            writeSecureRegister(60064, Options);
+            writeSecureRegister(MOD_ADR_SetSWOptions, Options);
         }
 
         /**
@@ -1032,7 +1033,7 @@ namespace VA500_ModbusLib
          * */
         public UInt32 getSWOptions()
         {
-            return getU32(40);
+            return getU32(MOD_ADR_SWOPTIONS);
         }
 
         /**
@@ -1042,7 +1043,7 @@ namespace VA500_ModbusLib
         {
             // The option code goes to its own register 60068, separate from the option word at
             // 60064.
-            writeSecureRegister(60068, OptionCode);
+            writeSecureRegister(MOD_ADR_ActivateSWOption, OptionCode);
         }
 
         /**
@@ -1051,7 +1052,7 @@ namespace VA500_ModbusLib
         public void SetConditioningTime(UInt32 Seconds)
         {
             // Protected write of the seconds value to 64480.
-            writeSecureRegister(64480, Seconds);
+            writeSecureRegister(MOD_ADR_CONDITIONINGTIME, Seconds);
         }
 
         /// <summary>
@@ -1060,22 +1061,22 @@ namespace VA500_ModbusLib
         /// </summary>
         public void SetRAmbientPt(float Ptx)
         {
-            setSecureFloat(60532, Ptx);
+            setSecureFloat(MOD_ADR_RAMBPT, Ptx);
         }
 
         public float GetRAmbientPt()
         {
-            return getFloat(60532);
+            return getFloat(MOD_ADR_RAMBPT);
         }
         
         public void SetRHeatPt(float Ptx)
         {
-            setSecureFloat(60536, Ptx);
+            setSecureFloat(MOD_ADR_RHEATPT, Ptx);
         } 
 
         public float GetRHeatPt()
         {
-            return getFloat(60536);
+            return getFloat(MOD_ADR_RHEATPT);
         }
 
         /// <summary>
@@ -1084,12 +1085,12 @@ namespace VA500_ModbusLib
         /// </summary>
         public void CalibrateDirection()
         {
-            setU32(61080, (UInt32)0);
+            setU32(MOD_ADR_CAL_DIRECTION, (UInt32)0);
         }
 
         public float GetDirectionCalVal()
         {
-            return getFloat(61080);
+            return getFloat(MOD_ADR_CAL_DIRECTION);
         }
 
         /// <summary>
@@ -1097,22 +1098,22 @@ namespace VA500_ModbusLib
         /// </summary>
         public bool GetDirectionLR()
         {
-            return (getU32(61078) != 0);
+            return (getU32(MOD_ADR_DIRECTION_LR) != 0);
         }
 
         public void SetDirectionLR(bool L_R)
         {
-            setU32(61078, (UInt32)(L_R == false ? 0 : 1));
+            setU32(MOD_ADR_DIRECTION_LR, (UInt32)(L_R == false ? 0 : 1));
         }
 
         public float GetDirection()
         {
-            return getFloat(62030);
+            return getFloat(MOD_ADR_DIRECTION);
         }
 
         public float GetDirectionValue()
         {
-            return getFloat(62032);
+            return getFloat(MOD_ADR_DIRECTIONVALUE);
         }
 
 
@@ -1122,17 +1123,17 @@ namespace VA500_ModbusLib
         /// </summary>
         public void VD5xxStartCapture()
         {
-            setU32(61082, (UInt32)1);  
+            setU32(MOD_ADR_VD5xxCaptureRawON, (UInt32)1);  
         }
 
         public bool VD5xxGetCaptureState()
         {
-            return (getU32(61082) != 0);
+            return (getU32(MOD_ADR_VD5xxCaptureRawON) != 0);
         }
 
         public UInt32 VD5xxGetNumberOfSamples()
         {
-            return getU32(61084);
+            return getU32(MOD_ADR_VD5xxSampleCnt);
         }
 
         /// <summary>
@@ -1143,7 +1144,7 @@ namespace VA500_ModbusLib
         {
             ushort[]        data;
 
-            data    = ReadHoldingRegisters(61086, n);
+            data    = ReadHoldingRegisters(MOD_ADR_VD5xxGetRawData, n);
 
             return data;
         }
@@ -1157,7 +1158,7 @@ namespace VA500_ModbusLib
         {
             bool dhcp = false;
 
-            if (getU32(3200) != 0) dhcp = true;
+            if (getU32(MOD_ADR_ETH_DHCP) != 0) dhcp = true;
 
             return dhcp;
         }
@@ -1169,7 +1170,7 @@ namespace VA500_ModbusLib
 
             if (dhcp) tmp = 1;
             
-            setU32(3200, tmp);
+            setU32(MOD_ADR_ETH_DHCP, tmp);
         }
 
         /// <summary>
@@ -1179,8 +1180,8 @@ namespace VA500_ModbusLib
         {
             UInt32[] mac = new UInt32[2];
 
-            mac[0] = getU32(3202);
-            mac[1] = getU32(3204);
+            mac[0] = getU32(MOD_ADR_ETH_Mac_0);
+            mac[1] = getU32(MOD_ADR_ETH_Mac_1);
 
             return mac;
         }
@@ -1191,8 +1192,8 @@ namespace VA500_ModbusLib
         /// </summary>
         public void SetMac(UInt32[] mac)
         {
-            writeSecureRegister(60052, mac[0]);
-            writeSecureRegister(60056, mac[1]);
+            writeSecureRegister(MOD_ADR_ETH_Mac_0_wr, mac[0]);
+            writeSecureRegister(MOD_ADR_ETH_Mac_1_wr, mac[1]);
         }
 
         /// <summary>
@@ -1201,32 +1202,32 @@ namespace VA500_ModbusLib
         /// </summary>
         public UInt32 GetIpAddress()
         {
-            return getU32(3206);
+            return getU32(MOD_ADR_ETH_IP);
         }
 
         public void SetIpAddress(UInt32 ipAddress)
         {
-            setU32(3206, ipAddress);
+            setU32(MOD_ADR_ETH_IP, ipAddress);
         }
 
         public UInt32 GetMask()
         {
-            return getU32(3208);
+            return getU32(MOD_ADR_ETH_Mask);
         }
 
         public void SetMask(UInt32  mask)
         {
-            setU32(3208, mask);
+            setU32(MOD_ADR_ETH_Mask, mask);
         }
 
         public UInt32 GetGateway()
         {
-            return getU32(3210);
+            return getU32(MOD_ADR_ETH_Gateway);
         }
 
         public void SetGateway(UInt32 gateway)
         {
-            setU32(3210, gateway);
+            setU32(MOD_ADR_ETH_Gateway, gateway);
         }
 
         /**
@@ -1244,12 +1245,12 @@ namespace VA500_ModbusLib
 
         public UInt32 GetDns()
         {
-            return getU32(3212);
+            return getU32(MOD_ADR_ETH_Dns);
         }
 
         public void SetDns(UInt32 dns)
         {
-            setU32(3212, dns);
+            setU32(MOD_ADR_ETH_Dns, dns);
         }
 
         /// <summary>
@@ -1257,7 +1258,7 @@ namespace VA500_ModbusLib
         /// </summary>
         public string GetHostName()
         {
-            ushort[] hostNameData = ReadHoldingRegisters(3214, 8);
+            ushort[] hostNameData = ReadHoldingRegisters(MOD_ADR_ETH_HostName, 8);
             return MBDataToString(hostNameData);
         }
 
@@ -1266,32 +1267,32 @@ namespace VA500_ModbusLib
             // StringToMBData sets the length of the write. Keep it within eight registers, because
             // the next setting starts at 3222.
             ushort[] data = StringToMBData(hostName);
-            WriteMultipleRegisters(3214, data);
+            WriteMultipleRegisters(MOD_ADR_ETH_HostName, data);
         }
 
         public UInt32 GetMBTCPUI()
         {
-            return getU32(3222);
+            return getU32(MOD_ADR_ETH_MBTCPUI);
         }
 
         public void SetMBTCPUI(UInt32 UI)
         {
-            setU32(3222, UI);
+            setU32(MOD_ADR_ETH_MBTCPUI, UI);
         }
 
         public UInt32 GetMBTCPPort()
         {
-            return getU32(3224);
+            return getU32(MOD_ADR_ETH_MBTCPPort);
         }
 
         public void SetMBTCPPort(UInt32 port)
         {
-            setU32(3224, port);
+            setU32(MOD_ADR_ETH_MBTCPPort, port);
         }
 
         public UInt16 GetMBTCWordOrder()
         {
-            return getU16(3226);
+            return getU16(MOD_ADR_ETH_MBTCORDER);
         }
 
         /// <summary>
@@ -1303,7 +1304,7 @@ namespace VA500_ModbusLib
             ushort[]    wo = new ushort[1];
 
             wo[0]   = WordOrder;
-            WriteMultipleRegisters(3226, wo);
+            WriteMultipleRegisters(MOD_ADR_ETH_MBTCORDER, wo);
         }
 
 
@@ -1318,7 +1319,7 @@ namespace VA500_ModbusLib
             int offset = 0;
             MBusDat tmp = new MBusDat();
 
-            ushort[] data = ReadHoldingRegisters(3000, 12);
+            ushort[] data = ReadHoldingRegisters(MOD_ADR_MBUS_DAT, 12);
 
             tmp.PrimAdr = (byte)RdU32(data, ref offset);
             tmp.Id = HexToHexString(RdU32(data, ref offset));
@@ -1348,7 +1349,7 @@ namespace VA500_ModbusLib
             WrU32(ref data, ref offset, StringToMfc(dat.Mfc));
             WrU32(ref data, ref offset, dat.Units_as_String == true ? (uint)1 : (uint)0);
 
-            WriteMultipleRegisters(3000, data);
+            WriteMultipleRegisters(MOD_ADR_MBUS_DAT, data);
         }
 
         /// <summary>
@@ -1420,7 +1421,7 @@ namespace VA500_ModbusLib
         {
             int offset = 0;
 
-            ushort[] data = ReadHoldingRegisters(3012, 82);
+            ushort[] data = ReadHoldingRegisters(MOD_ADR_MBUS_VAL, 82);
 
             List<MBusVal> temp = new List<MBusVal>();
             int i;
@@ -1457,7 +1458,7 @@ namespace VA500_ModbusLib
                 i++;
             }
 
-            WriteMultipleRegisters(3012, data);
+            WriteMultipleRegisters(MOD_ADR_MBUS_VAL, data);
 
         }
 
@@ -1471,12 +1472,12 @@ namespace VA500_ModbusLib
             ushort[] data = new ushort[2];
 
             data[1] = (ushort)addr;
-            WriteMultipleRegisters(3000, data);
+            WriteMultipleRegisters(MOD_ADR_MBUS_ADDR, data);
         }
 
         public byte GetMBusPrimaryAddress()
         {
-            ushort[] data = ReadHoldingRegisters(3000, 2);
+            ushort[] data = ReadHoldingRegisters(MOD_ADR_MBUS_ADDR, 2);
 
             return (byte)data[1];
         }
@@ -1494,7 +1495,7 @@ namespace VA500_ModbusLib
             data[0] = (ushort)(tempVal >> 16);
             data[1] = (ushort)(tempVal);
 
-            WriteMultipleRegisters(3002, data);
+            WriteMultipleRegisters(MOD_ADR_MBUS_ID1, data);
         }
 
         /// <summary>
@@ -1504,7 +1505,7 @@ namespace VA500_ModbusLib
         /// </summary>
         public string GetMBusID()
         {
-            ushort[] tempData = ReadHoldingRegisters(3002, 2);
+            ushort[] tempData = ReadHoldingRegisters(MOD_ADR_MBUS_ID1, 2);
             int result;
 
             result = tempData[1] + (tempData[0] << 16);
@@ -1521,12 +1522,12 @@ namespace VA500_ModbusLib
             ushort[] data = new ushort[2];
 
             data[1] = (ushort)medium;
-            WriteMultipleRegisters(3004, data);
+            WriteMultipleRegisters(MOD_ADR_MBUS_MEDIUM, data);
         }
 
         public byte GetMBusMedium()
         {
-            ushort[] data = ReadHoldingRegisters(3004, 2);
+            ushort[] data = ReadHoldingRegisters(MOD_ADR_MBUS_MEDIUM, 2);
 
             return (byte)data[1];
         }
@@ -1536,12 +1537,12 @@ namespace VA500_ModbusLib
             ushort[] data = new ushort[2];
 
             data[1] = (ushort)br;
-            WriteMultipleRegisters(3006, data);
+            WriteMultipleRegisters(MOD_ADR_MBUS_BR, data);
         }
 
         public byte GetMBusBaudrate()
         {
-            ushort[] data = ReadHoldingRegisters(3006, 2);
+            ushort[] data = ReadHoldingRegisters(MOD_ADR_MBUS_BR, 2);
 
             return (byte)(data[1]);
         }
@@ -1564,7 +1565,7 @@ namespace VA500_ModbusLib
 
             data[1] = temp;
 
-            WriteMultipleRegisters(3008, data);
+            WriteMultipleRegisters(MOD_ADR_MBUS_MFC, data);
         }
 
         /// <summary>
@@ -1576,7 +1577,7 @@ namespace VA500_ModbusLib
             string temp;
             char[] adjusted = new char[3];
 
-            ushort[] data = ReadHoldingRegisters(3008, 2);
+            ushort[] data = ReadHoldingRegisters(MOD_ADR_MBUS_MFC, 2);
 
             if (data[1] != 0)
             {
@@ -1605,7 +1606,7 @@ namespace VA500_ModbusLib
             ushort[] data = new ushort[2];
 
             data[1] = (ushort)Num;
-            WriteMultipleRegisters(3012, data);
+            WriteMultipleRegisters(MOD_ADR_MBUS_N_VALUES, data);
 
         }
 
@@ -1617,7 +1618,7 @@ namespace VA500_ModbusLib
         {
             // Returns only the second register of the count, so counts of 65536 and above are not
             // seen.
-            ushort[] data = ReadHoldingRegisters(3012, 2);
+            ushort[] data = ReadHoldingRegisters(MOD_ADR_MBUS_N_VALUES, 2);
             return data[1];
         }
 
@@ -1664,7 +1665,7 @@ namespace VA500_ModbusLib
             int offset = 0;
             ProfiDat tmp = new ProfiDat();
 
-            ushort[] data = ReadHoldingRegisters(3400, 2);
+            ushort[] data = ReadHoldingRegisters(MOD_ADR_PROFI_DAT, 2);
 
             tmp.StatAddr = (byte)RdU32(data, ref offset);
 
@@ -1682,7 +1683,7 @@ namespace VA500_ModbusLib
 
             WrU32(ref data, ref offset, (uint)dat.StatAddr);
 
-            WriteMultipleRegisters(3400, data);
+            WriteMultipleRegisters(MOD_ADR_PROFI_DAT, data);
         }
 
 
@@ -1694,7 +1695,7 @@ namespace VA500_ModbusLib
         {
             int offset = 0;
 
-            ushort[]    data = ReadHoldingRegisters(3402, 82);
+            ushort[]    data = ReadHoldingRegisters(MOD_ADR_PROFI_VAL, 82);
 
             List<ProfiVal> temp = new List<ProfiVal>();
             int i;
@@ -1727,7 +1728,7 @@ namespace VA500_ModbusLib
                 i++;
             }
 
-            WriteMultipleRegisters(3402, data);
+            WriteMultipleRegisters(MOD_ADR_PROFI_VAL, data);
 
         }
 
@@ -1741,12 +1742,12 @@ namespace VA500_ModbusLib
             ushort[] blb = new ushort[1];
 
             blb[0] = (ushort)value;
-            WriteMultipleRegisters(2007, blb);
+            WriteMultipleRegisters(MOD_ADR_BackLight_SET, blb);
         }
 
         public UInt32 getBlBrightness()
         {
-            return getU16(2007);
+            return getU16(MOD_ADR_BackLight_SET);
         }
 
         /// <summary>
@@ -1765,7 +1766,7 @@ namespace VA500_ModbusLib
             if (dim >= 1) blb[0] |= (1 << 1);
             if (KeyLock >= 1) blb[0] |= (1 << 2);
 
-            WriteMultipleRegisters(2006, blb);
+            WriteMultipleRegisters(MOD_ADR_ROTATELCD, blb);
         }
 
         /// <summary>
@@ -1776,7 +1777,7 @@ namespace VA500_ModbusLib
         {
             ushort  num;
 
-            num = (ushort)getU16(2006);
+            num = (ushort)getU16(MOD_ADR_ROTATELCD);
 
             if( ((num>>0)&(0x1)) == 1) return 1;
             return 0;
@@ -1786,7 +1787,7 @@ namespace VA500_ModbusLib
         {
             ushort num;
 
-            num = (ushort)getU16(2006);
+            num = (ushort)getU16(MOD_ADR_ROTATELCD);
 
             if (((num >> 1) & (0x1)) == 1) return 1;
             return 0;
@@ -1796,7 +1797,7 @@ namespace VA500_ModbusLib
         {
             ushort num;
 
-            num = (ushort)getU16(2006);
+            num = (ushort)getU16(MOD_ADR_ROTATELCD);
             // The high byte of 2006 is the timeout setLCD_Rot_Dim_Tout stores.
             return (byte)(num>>8);
         }
@@ -1804,7 +1805,7 @@ namespace VA500_ModbusLib
         public UInt32 getKeyLock()
         {
             ushort num;
-            num = (ushort)getU16(2006);
+            num = (ushort)getU16(MOD_ADR_ROTATELCD);
 
             if (((num >> 2) & (0x1)) == 1) return 1;
             return 0;   
@@ -1816,22 +1817,22 @@ namespace VA500_ModbusLib
         /// </summary>
         public void setGasIndex(UInt32 index)
         {
-            setU32(2028, index);
+            setU32(MOD_ADR_GASINDEX, index);
         }
 
         public UInt32 getGasIndex()
         {
-            return getU32(2028);
+            return getU32(MOD_ADR_GASINDEX);
         }
 
         public void setGasSubType(UInt32 SubType)
         {
-            setU32(2030, SubType);
+            setU32(MOD_ADR_GASSUBTYPE, SubType);
         }
 
         public UInt32 getGasSubType()
         {
-            return getU32(2030);
+            return getU32(MOD_ADR_GASSUBTYPE);
         }
 
         /// <summary>
@@ -1844,12 +1845,12 @@ namespace VA500_ModbusLib
             UInt64  tmp;
             tmp         = to << 16;
             tmp         += (UInt64)from;
-            writeSecureRegister(64460, tmp); 
+            writeSecureRegister(MOD_ADR_COPYCURVE, tmp); 
         }
 
         public void DeleteCalCurve(UInt32 Curve)
         {
-            writeSecureRegister(64464, Curve);
+            writeSecureRegister(MOD_ADR_DELETECURVE, Curve);
         }
 
         /// <summary>
@@ -1865,7 +1866,7 @@ namespace VA500_ModbusLib
             regs[0] = (ushort)No;
             Buffer.BlockCopy(tmp, 0, regs, 2, tmp.Length * 2);
 
-            WriteMultipleRegisters(61026, regs);
+            WriteMultipleRegisters(MOD_ADR_SETGASNAME, regs);
         }
 
         /// <summary>
@@ -1886,7 +1887,7 @@ namespace VA500_ModbusLib
 
             try
             {
-                reg = ReadHoldingRegisters((ushort)(2500 + adr), 8);
+                reg = ReadHoldingRegisters((ushort)(MOD_ADR_GASNAMES + adr), 8);
             }
             catch
             {
@@ -1925,7 +1926,7 @@ namespace VA500_ModbusLib
         /// </summary>
         public void startCal()
         {
-            writeSecureRegister(64456, 1);
+            writeSecureRegister(MOD_ADR_STARTCAL, 1);
         }
 
         /// <summary>
@@ -1942,7 +1943,7 @@ namespace VA500_ModbusLib
             WrFloat(ref data, ref offset, raw);
             WrFloat(ref data, ref offset, velocity);
 
-            WriteMultipleRegisters(61022, data);
+            WriteMultipleRegisters(MOD_ADR_SETCALPNT, data);
         }
 
         /// <summary>
@@ -1961,7 +1962,7 @@ namespace VA500_ModbusLib
                 UInt32      dsp = 20;
                 ushort[]    data;
 
-                data = ReadHoldingRegisters(61022, 80);
+                data = ReadHoldingRegisters(MOD_ADR_GETSTDCALPNT, 80);
 
                 if (Pnts <= 20) dsp = Pnts;
 
@@ -1974,7 +1975,7 @@ namespace VA500_ModbusLib
                 {
                     offset = 0;
 
-                    data = ReadHoldingRegisters(61024, 80);
+                    data = ReadHoldingRegisters(MOD_ADR_GETEXTCALPNT, 80);
 
                     for (int i = 0; i < (Pnts - 20); i++)
                     {
@@ -1997,7 +1998,7 @@ namespace VA500_ModbusLib
         {
             SCALCONDITIONS      o = new SCALCONDITIONS();
             int                 offset = 0;
-            ushort[]            data = ReadHoldingRegisters(61000, 22);
+            ushort[]            data = ReadHoldingRegisters(MOD_ADR_CALCON, 22);
 
             o.RefPressure       = RdFloat(data, ref offset);
             o.RefTemp           = RdFloat(data, ref offset);
@@ -2035,7 +2036,7 @@ namespace VA500_ModbusLib
             WrFloat(ref f, ref o, data.MinSpeed);
             WrU32(ref f, ref o, data.CalMethodVerion);
 
-            WriteMultipleRegisters(61000, f);
+            WriteMultipleRegisters(MOD_ADR_CALCON, f);
         }
 
         /// <summary>
@@ -2049,7 +2050,7 @@ namespace VA500_ModbusLib
             UInt32  Uga = UNLOCKED;
             try
             {
-                writeSecureRegister(60508, Uga);
+                writeSecureRegister(MOD_ADR_GASLOCKSTATE, Uga);
             }
             catch(InvalidOperationException)
             {
@@ -2062,7 +2063,7 @@ namespace VA500_ModbusLib
             UInt32  Uga = LOCKED;
             try
             {
-                writeSecureRegister(60508, Uga);
+                writeSecureRegister(MOD_ADR_GASLOCKSTATE, Uga);
             }
             catch(InvalidOperationException)
             {
@@ -2081,7 +2082,7 @@ namespace VA500_ModbusLib
             byte[]  cou = new byte[4];
             string  Ret;
 
-            flo = BitConverter.GetBytes(getFloat(60508));
+            flo = BitConverter.GetBytes(getFloat(MOD_ADR_GASLOCKSTATE));
 
             for(int i=0; i<4; i++)
             {
@@ -2101,7 +2102,7 @@ namespace VA500_ModbusLib
         {
             bool    ret = false;
 
-            switch(getU32(60508))
+            switch(getU32(MOD_ADR_GASLOCKSTATE))
             {
                 case LOCKED:    ret = true; break;
                 case UNLOCKED:  ret = false; break;
@@ -2117,7 +2118,7 @@ namespace VA500_ModbusLib
         {
             try
             {
-                return(getU32(61072));
+                return(getU32(MOD_ADR_GASLOCKSTATES));
             }
             catch
             {
@@ -2133,7 +2134,7 @@ namespace VA500_ModbusLib
         {
             try
             {
-                setFloat(61074, PwrZP);
+                setFloat(MOD_ADR_PWRZP, PwrZP);
             }
             catch
             {
@@ -2145,7 +2146,7 @@ namespace VA500_ModbusLib
         {
             try
             {
-                return(getFloat(61074));
+                return(getFloat(MOD_ADR_PWRZP));
             }
             catch
             {
@@ -2168,7 +2169,7 @@ namespace VA500_ModbusLib
             wo[4] = set.ByteOrder;
             wo[5] = set.Term;
 
-            WriteMultipleRegisters(2000, wo);
+            WriteMultipleRegisters(MOD_ADR_MODBUS_SETTING, wo);
         }
 
         /// <summary>
@@ -2179,7 +2180,7 @@ namespace VA500_ModbusLib
         public Rs485Setting getRs485()
         {
             Rs485Setting    ret = new Rs485Setting();
-            ushort[]        res = ReadHoldingRegisters(2000, 6);
+            ushort[]        res = ReadHoldingRegisters(MOD_ADR_MODBUS_SETTING, 6);
 
             ret.ID = (byte)res[0];
             ret.Baud = (byte)(res[1] & 0x07);
@@ -2196,12 +2197,12 @@ namespace VA500_ModbusLib
         /// </summary>
         public void setZeroPointSet(UInt32 dat)
         {
-            setU32(2054, dat);
+            setU32(MOD_ADR_ZEROPNTSET, dat);
         }   
         
         public void setSetZeroPnt(float ZeroPnt)
         {
-            setFloat(2052, ZeroPnt);
+            setFloat(MOD_ADR_ZerPnt, ZeroPnt);
         }
 
         /**
@@ -2267,7 +2268,7 @@ namespace VA500_ModbusLib
         /// </summary>
         public void SaveDefSettings()
         {
-            writeSecureRegister(64468, 0);
+            writeSecureRegister(MOD_ADR_SAVEDEFSET, 0);
         }
 
         public void UnLockDiameter()
@@ -2275,7 +2276,7 @@ namespace VA500_ModbusLib
             UInt32 Uga = UNLOCKED;
             try
             {
-                writeSecureRegister(60516, Uga);
+                writeSecureRegister(MOD_ADR_DIALOCK, Uga);
             }
             catch (InvalidOperationException)
             {
@@ -2289,7 +2290,7 @@ namespace VA500_ModbusLib
             try
             {
                 
-                writeSecureRegister(60516, Uga);
+                writeSecureRegister(MOD_ADR_DIALOCK, Uga);
             }
             catch (InvalidOperationException)
             {
@@ -2302,7 +2303,7 @@ namespace VA500_ModbusLib
             UInt32 Uga = UNLOCKED;
             try
             {
-                writeSecureRegister(60520, Uga);
+                writeSecureRegister(MOD_ADR_CNTLOCK, Uga);
             }
             catch (InvalidOperationException)
             {
@@ -2315,7 +2316,7 @@ namespace VA500_ModbusLib
             UInt32 Uga = LOCKED;
             try
             {
-                writeSecureRegister(60520, Uga);
+                writeSecureRegister(MOD_ADR_CNTLOCK, Uga);
             }
             catch (InvalidOperationException)
             {
@@ -2328,7 +2329,7 @@ namespace VA500_ModbusLib
             UInt32 Uga = UNLOCKED;
             try
             {
-                writeSecureRegister(60524, Uga);
+                writeSecureRegister(MOD_ADR_REFLOCK, Uga);
             }
             catch (InvalidOperationException)
             {
@@ -2341,7 +2342,7 @@ namespace VA500_ModbusLib
             UInt32 Uga = LOCKED;
             try
             {
-                writeSecureRegister(60524, Uga);
+                writeSecureRegister(MOD_ADR_REFLOCK, Uga);
             }
             catch (InvalidOperationException)
             {
@@ -2361,7 +2362,7 @@ namespace VA500_ModbusLib
             cLockState ret      = new cLockState();
             UInt32 tmp;
 
-            tmp = getU32(26);
+            tmp = getU32(MOD_ADR_GET_LockState);
             if ((tmp & (1 << 0)) != 0) ret.DiameterLocked = true;
             if ((tmp & (1 << 1)) != 0) ret.ConsumptionLocked = true;
             if ((tmp & (1 << 2)) != 0) ret.GasLocked = true;
@@ -2373,12 +2374,12 @@ namespace VA500_ModbusLib
 
         public void setAmbCalVal(float CalVal)
         {
-            setSecureFloat(60500, CalVal);
+            setSecureFloat(MOD_ADR_CALAMBIENT, CalVal);
         }
 
         public float getAmbCalVal()
         {
-            return getFloat(60500);
+            return getFloat(MOD_ADR_CALAMBIENT);
         }
 
         /// <summary>
@@ -2388,7 +2389,7 @@ namespace VA500_ModbusLib
         /// </summary>
         public void startHeatCalibration()
         {
-            writeSecureRegister(60504, 0x0000_5a5a);
+            writeSecureRegister(MOD_ADR_CALHEATER, 0x0000_5a5a);
 
         }
 
@@ -2396,17 +2397,17 @@ namespace VA500_ModbusLib
         {
             UInt64  val = 0x0000_5a5a;
 
-            writeSecureRegister(60504, val);
+            writeSecureRegister(MOD_ADR_CALHEATER, val);
         }
 
         public void SetHeaterCalibration(float x)
         {
-            setSecureFloat(60504, x);
+            setSecureFloat(MOD_ADR_CALHEATER, x);
         }
 
         public float getHeatCalVal()
         {
-            return getFloat(60504);
+            return getFloat(MOD_ADR_CALHEATER);
         }
         
         /// <summary>
@@ -2417,13 +2418,13 @@ namespace VA500_ModbusLib
         {
             SGasParameters      GP = new SGasParameters();
 
-            GP.RS           = getFloat(61028);
-            GP.Rho          = getFloat(61030);
-            GP.Nusselt      = getFloat(61032);
-            GP.Faktor       = getFloat(61034);
-            GP.Offset       = getFloat(61036);
-            GP.HeatRating   = getFloat(61038);
-            GP.FCA          = getFloat(61040);
+            GP.RS           = getFloat(MOD_ADR_GAS_RS);
+            GP.Rho          = getFloat(MOD_ADR_GAS_ROH);
+            GP.Nusselt      = getFloat(MOD_ADR_GAS_NUSSELT);
+            GP.Faktor       = getFloat(MOD_ADR_GAS_FAKTOR);
+            GP.Offset       = getFloat(MOD_ADR_GAS_OFFSET);
+            GP.HeatRating   = getFloat(MOD_ADR_GAS_HeatRate);
+            GP.FCA          = getFloat(MOD_ADR_GAS_FCA);
             GP.MediumType   = (byte)getU32(61042);
 
 
@@ -2436,34 +2437,34 @@ namespace VA500_ModbusLib
         /// </summary>
         public void setGasParameters(SGasParameters Type)
         {
-            setFloat(61028, Type.RS);
-            setFloat(61030, Type.Rho);
-            setFloat(61032, Type.Nusselt);
-            setFloat(61034, Type.Faktor);
-            setFloat(61036, Type.Offset);
-            setFloat(61038, Type.HeatRating);
-            setFloat(61040, Type.FCA);
+            setFloat(MOD_ADR_GAS_RS, Type.RS);
+            setFloat(MOD_ADR_GAS_ROH, Type.Rho);
+            setFloat(MOD_ADR_GAS_NUSSELT, Type.Nusselt);
+            setFloat(MOD_ADR_GAS_FAKTOR, Type.Faktor);
+            setFloat(MOD_ADR_GAS_OFFSET, Type.Offset);
+            setFloat(MOD_ADR_GAS_HeatRate, Type.HeatRating);
+            setFloat(MOD_ADR_GAS_FCA, Type.FCA);
             setU32(61042, (UInt32)Type.MediumType);
         }
 
         public void setGasFaktor(float dat)
         {
-            setFloat(61034, dat);
+            setFloat(MOD_ADR_GAS_FAKTOR, dat);
         }
 
         public void setGasOffset(float dat)
         {
-            setFloat(61036, dat);
+            setFloat(MOD_ADR_GAS_OFFSET, dat);
         }
 
         public float getGasFCA()
         {
-            return getFloat(61040);
+            return getFloat(MOD_ADR_GAS_FCA);
         }
 
         public void setGasFCA(float FCA)
         {
-            setFloat(61040, FCA);
+            setFloat(MOD_ADR_GAS_FCA, FCA);
         }
 
         /// <summary>
@@ -2493,12 +2494,12 @@ namespace VA500_ModbusLib
             ushort[]    wo = new ushort[1];
 
             wo[0] = (ushort)value;
-            WriteMultipleRegisters(2008, wo);
+            WriteMultipleRegisters(MOD_ADR_LANGUAGE, wo);
         }
 
         public byte getLanguage()
         {
-            ushort[]    res = ReadHoldingRegisters(2008, 1);
+            ushort[]    res = ReadHoldingRegisters(MOD_ADR_LANGUAGE, 1);
             return (byte)res[0];
         }
 
@@ -2535,7 +2536,7 @@ namespace VA500_ModbusLib
             ushort[]        res = new ushort[2];
             SCtrSettings    ret = new SCtrSettings();
 
-            res         = ReadHoldingRegisters(60512, 2);
+            res         = ReadHoldingRegisters(MOD_ADR_CTRSETTINGS, 2);
 
             ret.D       = (byte)(res[0]);
             ret.dTH     = (byte)(res[0] >> 8);
@@ -2555,7 +2556,7 @@ namespace VA500_ModbusLib
             tmp     |= (UInt32)(PID.dTH << 24);
 
 
-            writeSecureRegister(60512, tmp);
+            writeSecureRegister(MOD_ADR_CTRSETTINGS, tmp);
         }
 
         /// <summary>
@@ -2566,13 +2567,13 @@ namespace VA500_ModbusLib
         {
             ushort[]    tmp = StringToMBData(Name);
 
-            WriteMultipleRegisters(2020, tmp);
+            WriteMultipleRegisters(MOD_ADR_LOCATION, tmp);
         }
 
         public string getLocation()
         {
             string      ret = "";
-            ushort[]    reg = ReadHoldingRegisters(2020, 8);
+            ushort[]    reg = ReadHoldingRegisters(MOD_ADR_LOCATION, 8);
 
             ret = MBDataToString(reg);
 
@@ -2588,12 +2589,12 @@ namespace VA500_ModbusLib
         /// </summary>
         public void setTempOffset(float Temp)
         {
-            setFloat(2120, Temp);
+            setFloat(MOD_ADR_TEMPOFFSET, Temp);
         }
 
         public void setUserPressureOffset(float Pressure)
         {
-            setFloat(2124, Pressure);
+            setFloat(MOD_ADR_PRESSUREOFFSET_USER, Pressure);
         }
 
         /// <summary>
@@ -2606,12 +2607,12 @@ namespace VA500_ModbusLib
 
         public float getFactoryPressureOffset()
         {
-            return getFloat(61076);
+            return getFloat(MOD_ADR_PRESSUREOFFSET);
         }
 
         public void setFactoryPressureOffset(float Pressure)
         {
-            setFloat(61076, Pressure);
+            setFloat(MOD_ADR_PRESSUREOFFSET, Pressure);
         }
 
         /// <summary>
@@ -2619,7 +2620,7 @@ namespace VA500_ModbusLib
         /// </summary>
         public void setRunTime(ulong RT)
         {
-            writeSecureRegister(60028, RT);
+            writeSecureRegister(MOD_ADR_RUNTIME, RT);
         }
 
         /// <summary>
@@ -2628,22 +2629,22 @@ namespace VA500_ModbusLib
         /// </summary>
         public void setFlowUnit(UInt32 Unit)
         {
-            setU32(2034, Unit);
+            setU32(MOD_ADR_UnitFlow, Unit);
         }
 
         public void setVelocityUnit(UInt32 Unit)
         {
-            setU32(2036, Unit);
+            setU32(MOD_ADR_UnitVelocity, Unit);
         }
 
         public void setDiameterUnit(UInt32 Unit)
         {
-            setU32(2032, Unit);
+            setU32(MOD_ADR_UnitLength, Unit);
         }
 
         public void setDiameter(float Diameter)
         {
-            setFloat(2044, Diameter);
+            setFloat(MOD_ADR_Diameter, Diameter);
             
             // After the 1.5 s pause, getFlow is polled every 0.5 s while it reads NaN. It gives up
             // after 31 waits, about 17 s in all, and returns silently either way, blocking the
@@ -2666,17 +2667,17 @@ namespace VA500_ModbusLib
         /// </summary>
         public void setDiameterInternal(float Diameter)
         {
-            setSecureFloat(64472, Diameter);
+            setSecureFloat(MOD_ADR_DIAMETER_INTERNAL, Diameter);
         }
 
         public float getDiameter()
         {
-            return getFloat(2044);
+            return getFloat(MOD_ADR_Diameter);
         }
 
         public void setConsumptionUnit(UInt32 Unit)
         {
-            setU32(2038, Unit);
+            setU32(MOD_ADR_UnitConsump, Unit);
         }
 
         /// <summary>
@@ -2685,37 +2686,37 @@ namespace VA500_ModbusLib
         /// </summary>
         public void setConsumption(UInt32 Consumpion)
         {
-            setU32(2114, Consumpion);
+            setU32(MOD_ADR_CONSUMPTIONSet, Consumpion);
         }   
         
         public void setConsumptionL(UInt32 Consumpion)
         {
-            setU32(2126, Consumpion);
+            setU32(MOD_ADR_CONSUMPTIONSetL, Consumpion);
         }
 
         public void setTemperatureUnit(UInt32 Unit)
         {
-            setU32(2040, Unit);
+            setU32(MOD_ADR_UnitTemp, Unit);
         }
 
         public void setRefTemp(float RefTemp)
         {
-            setFloat(2046, RefTemp);
+            setFloat(MOD_ADR_RefTemp, RefTemp);
         }
 
         public void setPressureUnit(UInt32 Unit)
         {
-            setU32(2042, Unit);
+            setU32(MOD_ADR_UnitPres, Unit);
         }
 
         public void setRefPressure(float RefPressure)
         {
-            setFloat(2048, RefPressure);
+            setFloat(MOD_ADR_RefPres, RefPressure);
         }
 
         public void setSysPressure(float SysPressure)
         {
-            setFloat(2050, SysPressure);
+            setFloat(MOD_ADR_SYSPRES, SysPressure);
         }
 
         /// <summary>
@@ -2723,17 +2724,17 @@ namespace VA500_ModbusLib
         /// </summary>
         public void setSetFltTime(float FltTime)
         {
-            setFloat(2056, FltTime);
+            setFloat(MOD_ADR_LP_RC, FltTime);
         }
 
         public void setSetFltType(UInt32 FltType)
         {
-            setU32(2066, FltType);
+            setU32(MOD_ADR_FilterType, FltType);
         }  
         
         public void setSetAVTime(UInt32 AVTime)
         {
-            setU32(2058, AVTime);
+            setU32(MOD_ADR_AVTime, AVTime);
         }
 
         public void setHeatRating(float HeatRating)
@@ -2750,7 +2751,7 @@ namespace VA500_ModbusLib
             ushort[]    Value = new ushort[1];
 
             Value[0] = 0;
-            WriteMultipleRegisters(2116, Value);
+            WriteMultipleRegisters(MOD_ADR_RESET_MIN_MAX, Value);
         }
 
         public void ClearAV()
@@ -2758,7 +2759,7 @@ namespace VA500_ModbusLib
             ushort[]    Value = new ushort[1];
 
             Value[0] = 0;
-            WriteMultipleRegisters(2118, Value);
+            WriteMultipleRegisters(MOD_ADR_RESET_AV, Value);
         }
 
         /// <summary>
@@ -2767,7 +2768,7 @@ namespace VA500_ModbusLib
         /// </summary>
         public void SetFactoryDefaults(string serial)
         {
-            setU32(2112, Convert.ToUInt32(serial));
+            setU32(MOD_ADR_FACTORYDEFAULT, Convert.ToUInt32(serial));
         }
 
         /// <summary>
@@ -2780,7 +2781,7 @@ namespace VA500_ModbusLib
             SSensorSettings res = new SSensorSettings();
             int offset = 0;
 
-            ushort[] data = ReadHoldingRegisters(2028, 36);
+            ushort[] data = ReadHoldingRegisters(MOD_ADR_GASINDEX, 36);
 
             res.GasIndex = RdU32(data, ref offset);
             res.GasSubType = RdU32(data, ref offset);
@@ -2801,10 +2802,10 @@ namespace VA500_ModbusLib
             res.HeatRating = RdFloat(data, ref offset);
             res.NextCalDate = ToCSharpTime(RdU32(data, ref offset));
             // These four values lie outside the 2028 block and cost one extra request each.
-            res.OptionBoard = getU32(28);
-            res.TempOffset = getFloat(2120);
-            res.PressureOffsetUser = getFloat(2124);
-            res.FilterType = getU32(2066);
+            res.OptionBoard = getU32(MOD_ADR_OPTIONBOARD);
+            res.TempOffset = getFloat(MOD_ADR_TEMPOFFSET);
+            res.PressureOffsetUser = getFloat(MOD_ADR_PRESSUREOFFSET_USER);
+            res.FilterType = getU32(MOD_ADR_FilterType);
 
             return res;
         }
@@ -2818,7 +2819,7 @@ namespace VA500_ModbusLib
             mA4_20 res = new mA4_20();
             int offset = 0;
 
-            ushort[] data = ReadHoldingRegisters(2200, 24);
+            ushort[] data = ReadHoldingRegisters(MOD_ADR_AnalogValInd0, 24);
 
             res.CH1.value       = RdU32(data, ref offset);
             res.CH1.Unit        = RdU32(data, ref offset);
@@ -2862,12 +2863,12 @@ namespace VA500_ModbusLib
 
             WrU32(ref dat, ref offset, Data.IError);
 
-            WriteMultipleRegisters(2200, dat);
+            WriteMultipleRegisters(MOD_ADR_AnalogValInd0, dat);
         }
 
         public void Set4_20mA_I(float Value)
         {
-            setFloat(61050, Value);
+            setFloat(MOD_ADR_SET4_20_I, Value);
         }
 
         /// <summary>
@@ -2876,7 +2877,7 @@ namespace VA500_ModbusLib
         /// </summary>
         public void Set4_20mA_PWM(UInt32 Value)
         {
-            setFloat(61052, Value);
+            setFloat(MOD_ADR_SET4_20_PWM, Value);
         }
 
         /// <summary>
@@ -2892,7 +2893,7 @@ namespace VA500_ModbusLib
             WrFloat(ref dat, ref offset, lower);
             WrFloat(ref dat, ref offset, upper);
 
-            WriteMultipleRegisters(61054, dat);
+            WriteMultipleRegisters(MOD_ADR_SET4_20CalVal, dat);
         }
 
         /// <summary>
@@ -2902,7 +2903,7 @@ namespace VA500_ModbusLib
         {
             int         offset = 0;
             S4_20mACal  ret = new S4_20mACal();
-            ushort      reg = 61054;
+            ushort      reg = MOD_ADR_SET4_20CalVal;
 
             if (Ch > 1) reg += 4;
 
@@ -2918,7 +2919,7 @@ namespace VA500_ModbusLib
         /// </summary>
         public void ToggleRelais()
         {
-            setU32(61062, (UInt32)0);
+            setU32(MOD_ADR_TOGGLERELAIS, (UInt32)0);
         }
 
         /// <summary>
@@ -2929,7 +2930,7 @@ namespace VA500_ModbusLib
             SRelaisSettings res = new SRelaisSettings();
             int offset = 0;
 
-            ushort[] data = ReadHoldingRegisters(2080, 16);
+            ushort[] data = ReadHoldingRegisters(MOD_ADR_RelaisSetting, 16);
 
             res.RelayMode = RdU32(data, ref offset);
             res.UnitPuls = RdU32(data, ref offset);
@@ -2958,7 +2959,7 @@ namespace VA500_ModbusLib
             WrFloat(ref dat, ref offset, Data.Hyst);
             WrU32(ref dat, ref offset, Data.Lim);
 
-            WriteMultipleRegisters(2080, dat);
+            WriteMultipleRegisters(MOD_ADR_RelaisSetting, dat);
         }
 
         /// <summary>
@@ -2973,7 +2974,7 @@ namespace VA500_ModbusLib
             WrU32(ref dat, ref offset, StartAdr);
             WrU32(ref dat, ref offset, n);
 
-            WriteMultipleRegisters(61066, dat);
+            WriteMultipleRegisters(MOD_ADR_ERASE_FLASH, dat);
         }
 
         public void EraseExtFlash(UInt32 StartAdr, UInt32 SectorBlock)
@@ -2984,7 +2985,7 @@ namespace VA500_ModbusLib
             WrU32(ref dat, ref offset, StartAdr);
             WrU32(ref dat, ref offset, SectorBlock);
 
-            WriteMultipleRegisters(3498, dat);
+            WriteMultipleRegisters(MOD_ADR_ERASEExtFLASH, dat);
         }
 
         /// <summary>
@@ -3001,7 +3002,7 @@ namespace VA500_ModbusLib
 
             data.CopyTo(Rawdata, offset);
 
-            WriteMultipleRegisters(3500, Rawdata);
+            WriteMultipleRegisters(MOD_ADR_WriteExtFLASH, Rawdata);
         }
 
         /// <summary>
@@ -3012,7 +3013,7 @@ namespace VA500_ModbusLib
             int offset = 0;
             KeyPadValues res = new KeyPadValues();
 
-            ushort[] data = ReadHoldingRegisters(62022, 8);
+            ushort[] data = ReadHoldingRegisters(MOD_ADR_KEYPAD, 8);
 
             res.LedRawLeft = (ushort)RdU32(data, ref offset);
             res.LedRawRight = (ushort)RdU32(data, ref offset);
@@ -3024,12 +3025,12 @@ namespace VA500_ModbusLib
 
         public void setKeyPadCalValues(UInt32 Keys)
         {
-            setU32(61064, Keys);
+            setU32(MOD_ADR_KEYPADSET, Keys);
         }
 
         public uint getKeyPadCalValues()
         {
-            return getU32(61064);
+            return getU32(MOD_ADR_KEYPADSET);
         }
 
         /// <summary>
@@ -3040,7 +3041,7 @@ namespace VA500_ModbusLib
         {
             string tmp;
             
-            tmp = MBDataToString(ReadHoldingRegisters(64004, 120));
+            tmp = MBDataToString(ReadHoldingRegisters(MOD_ADR_DEBUG, 120));
 
             return tmp;
         }
