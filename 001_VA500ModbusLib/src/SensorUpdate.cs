@@ -490,8 +490,7 @@ namespace VA500_ModBusLib
 
         public void setU32(ref ushort[] src, int index, UInt32 val)
         {
-            byte[] b = new byte[4];
-            b = System.BitConverter.GetBytes(val);
+            byte[] b = BitConverter.GetBytes(val);
             src[index+1] = BitConverter.ToUInt16(b, 0);
             src[index]   = BitConverter.ToUInt16(b, 2);
         }

@@ -36,7 +36,7 @@ namespace VA500_ModbusLib
         public float MaxSpeed;
         public uint CalType;
         public float MinSpeed;
-        public uint CalMethodVerion;
+        public uint CalMethodVersion;
     }
 
     public class SGasNames

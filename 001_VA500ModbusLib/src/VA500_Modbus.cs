@@ -77,14 +77,13 @@ namespace VA500_ModbusLib
             // ModbusCustomMes together with 100, the slave address and 65532, then sent once; no
             // reply is read back.
             byte[] send = Encoding.ASCII.GetBytes("QualaNo\0");
-            ModbusCustomMes DemoCustomMes = new ModbusCustomMes(100, address, 65532, new RegisterCollection(send));
-            ModbusCustomMes recMsg = new ModbusCustomMes();
+            ModbusCustomMes request = new ModbusCustomMes(100, address, 65532, new RegisterCollection(send));
 
             // Only NotImplementedException is caught here, so the switch does not abort the caller
             // in that case; every other exception from the master reaches the caller.
             try
             {
-                _mMaster.ExecuteCustomMessage<ModbusCustomMes>(DemoCustomMes);
+                _mMaster.ExecuteCustomMessage<ModbusCustomMes>(request);
             }
             catch(NotImplementedException)
             {
@@ -306,7 +305,7 @@ namespace VA500_ModbusLib
         {
             // Addresses slave 0xF7 at register 0 directly on _mMaster with a two-register read,
             // bypassing the inherited helpers, and decodes the pair as one float from offset 0.
-            int    offset  = (int)(0);
+            int    offset  = 0;
             return RdFloat(_mMaster.ReadHoldingRegisters(0xf7, 0x00, 2), ref offset);
 
         }
@@ -519,13 +518,13 @@ namespace VA500_ModbusLib
             // Splits the seconds into days, hour of day, minute and second. For example 90061
             // gives 1d 1h 1m 1s: 90061/86400 = 1; 90061/3600 = 25 and 25 % 24 = 1; 90061/60 = 1501
             // and 1501 % 60 = 1; 90061 % 60 = 1.
-            UInt64 cal_num;
+            UInt64 seconds;
 
-            cal_num = getU32(MOD_ADR_RTCOUNT);
-            return ((int)(cal_num / 86400)).ToString() + "d "
-                + ((int)((cal_num / 3600) % 24)).ToString() + "h "
-                + ((int)((cal_num / 60) % 60)).ToString() + "m "
-                + ((int)((cal_num % 60))).ToString() + "s";
+            seconds = getU32(MOD_ADR_RTCOUNT);
+            return ((int)(seconds / 86400)).ToString() + "d "
+                + ((int)((seconds / 3600) % 24)).ToString() + "h "
+                + ((int)((seconds / 60) % 60)).ToString() + "m "
+                + ((int)((seconds % 60))).ToString() + "s";
         }
 
 
@@ -610,10 +609,10 @@ namespace VA500_ModbusLib
         {
             // Pads to at least eight digits with leading zeros, so 1234 becomes 00001234; longer
             // numbers are not cut.
-            UInt64 cal_num;
+            UInt64 partNum;
 
-            cal_num = getU32(MOD_ADR_PARTNUM);
-            return cal_num.ToString("D8");
+            partNum = getU32(MOD_ADR_PARTNUM);
+            return partNum.ToString("D8");
 
         }
 
@@ -644,10 +643,10 @@ namespace VA500_ModbusLib
         /// </summary>
         public string getVariant()
         {
-            UInt64 cal_num;
+            UInt64 variant;
 
-            cal_num = getU32(MOD_ADR_VARIANT);
-            return cal_num.ToString("D8");
+            variant = getU32(MOD_ADR_VARIANT);
+            return variant.ToString("D8");
 
         }
 
@@ -665,10 +664,10 @@ namespace VA500_ModbusLib
         /// </summary>
         public void setCalDate(System.DateTime date)
         {
-            UInt64 tu32;
+            UInt64 unixTime;
 
-            tu32 = (UInt64)ToUnixtime(date);
-            writeSecureRegister(MOD_ADR_CAL_DATE_WR, tu32);
+            unixTime = ToUnixtime(date);
+            writeSecureRegister(MOD_ADR_CAL_DATE_WR, unixTime);
         }
 
         public DateTime getCalDate()
@@ -692,27 +691,27 @@ namespace VA500_ModbusLib
         /// </summary>
         public void setNextCalDate(DateTime date)
         {
-            UInt64  tu32;
+            UInt64  dueCount;
             TimeSpan span;
 
             // DateTime.Now is local PC time, so the span depends on the PC clock and time zone,
             // not on the device.
             span = date - DateTime.Now;
 
-            tu32 = getRTCountRaw();
+            dueCount = getRTCountRaw();
             if(span.TotalSeconds < 0)
             {
-                tu32 = 0;
+                dueCount = 0;
             }
             else
             {
-                tu32 += Convert.ToUInt64(span.TotalSeconds);
+                dueCount += Convert.ToUInt64(span.TotalSeconds);
             }
 
             // Both values are truncated to 32 bits for their registers; the runtime sum is cast
             // down from UInt64.
             setU32(MOD_ADR_NextCalDate, (UInt32)ToUnixtime(date));
-            setU32(MOD_ADR_NextCalRunCnt, (UInt32)tu32);
+            setU32(MOD_ADR_NextCalRunCnt, (UInt32)dueCount);
         }
 
         /**
@@ -722,10 +721,7 @@ namespace VA500_ModbusLib
         public string getBrandName()
         {
             // Four registers starting at 22 are converted to text by MBDataToString.
-            ushort[] reg = new ushort[4];
-            byte[] txt = new byte[8];
-
-            reg = ReadHoldingRegisters(MOD_ADR_BRANDNAME, 4);
+            ushort[] reg = ReadHoldingRegisters(MOD_ADR_BRANDNAME, 4);
             return MBDataToString(reg);
         }
 
@@ -745,10 +741,7 @@ namespace VA500_ModbusLib
         {
             try
             {
-                ushort[] reg = new ushort[4];
-                byte[] txt = new byte[8];
-
-                reg = ReadHoldingRegisters(MOD_ADR_COMPANYNAME, 4);
+                ushort[] reg = ReadHoldingRegisters(MOD_ADR_COMPANYNAME, 4);
                 return MBDataToString(reg);
             }catch(Exception)
             {
@@ -763,11 +756,10 @@ namespace VA500_ModbusLib
         /// </summary>
         public void setFactoryMode()
         {
-            ushort[] cal_num = new ushort[1];
-            UInt64 test;
+            UInt64 serial;
 
-            test = (UInt64)Convert.ToInt32(getSerial());
-            writeSecureRegister(MOD_ADR_FACTORYMODE, test);
+            serial = (UInt64)Convert.ToInt32(getSerial());
+            writeSecureRegister(MOD_ADR_FACTORYMODE, serial);
         }
 
         /**
@@ -863,20 +855,17 @@ namespace VA500_ModbusLib
         /// </summary>
         public void SetIOLVendorIDAll(string V_ID, string D_ID, string ProdtName, string ProdtID, string ProdText)
         {
-            ModbusDataConvert rd = new ModbusDataConvert();
-
             UInt32 id, did;
 
             id = Convert.ToUInt32(V_ID, 10);
             did = Convert.ToUInt32(D_ID, 10);
 
             ushort[] str = new ushort[120];
-            ushort[] str2 = new ushort[64];
             int k = 1;
 
-            rd.WrU32(ref str, ref k, id);
-            rd.WrU32(ref str, ref k, did);
-            str2 = StringToRegister(ProdtName);
+            WrU32(ref str, ref k, id);
+            WrU32(ref str, ref k, did);
+            ushort[] str2 = StringToRegister(ProdtName);
             Array.Copy(str2, 0, str, k, str2.Length);
             k += 32;
             str2 = StringToRegister(ProdtID);
@@ -896,10 +885,9 @@ namespace VA500_ModbusLib
         public void SetIOLVendorInfoAll(string VendName, string VendText, string VendUri)
         {
             ushort[] str = new ushort[120];
-            ushort[] str2 = new ushort[50];
             int k = 1;
 
-            str2 = StringToRegister(VendName);
+            ushort[] str2 = StringToRegister(VendName);
             Array.Copy(str2, 0, str, k, str2.Length);
             k += 32;
             str2 = StringToRegister(VendText);
@@ -920,15 +908,13 @@ namespace VA500_ModbusLib
         /// </summary>
         public void GetIOLVendorIDAll(ref UInt32 V_ID, ref UInt32 D_ID, ref string ProdtName, ref string ProdtID, ref string ProdText)
         {
-            ModbusDataConvert rd = new ModbusDataConvert();
-            ushort[] str = new ushort[120];
             ushort[] str2 = new ushort[32];
             int k = 1;
 
-            str = ReadHoldingRegisters(59000, 120);
+            ushort[] str = ReadHoldingRegisters(59000, 120);
 
-            V_ID = rd.RdU32(str, ref k);
-            D_ID = rd.RdU32(str, ref k);
+            V_ID = RdU32(str, ref k);
+            D_ID = RdU32(str, ref k);
             Array.Copy(str, k, str2, 0, 32);k+=32;
             ProdtName = RegisterToString(str2);
             Array.Copy(str, k, str2, 0, 32); k += 32;
@@ -946,12 +932,10 @@ namespace VA500_ModbusLib
         /// </summary>
         public void GetIOLVendorInfoAll(ref string VendName, ref string VendText, ref string VendUri)
         {
-            ModbusDataConvert rd = new ModbusDataConvert();
-            ushort[] str = new ushort[120];
             ushort[] str2 = new ushort[50];
             int k = 1;
 
-            str = ReadHoldingRegisters(59002, 120);
+            ushort[] str = ReadHoldingRegisters(59002, 120);
 
             Array.Copy(str, k, str2, 0, 32);k+=32;
             VendName = RegisterToString(str2);
@@ -979,14 +963,13 @@ namespace VA500_ModbusLib
          * */
         public void quitFactoryMode()
         {
-            UInt64 test;
+            UInt64 serial;
 
-            test = (UInt64)Convert.ToInt32(getSerial());
+            serial = (UInt64)Convert.ToInt32(getSerial());
 
             // The 64-bit complement of the serial, not the serial itself, marks leaving rather
             // than entering factory mode at the shared register 64444.
-            test = ~test;
-            writeSecureRegister(MOD_ADR_FACTORYMODE, test);
+            writeSecureRegister(MOD_ADR_FACTORYMODE, ~serial);
         }
 
         /**
@@ -994,13 +977,13 @@ namespace VA500_ModbusLib
          * */
         public  void ClearEEProm()
         {
-            UInt64 test;
+            UInt64 serial;
 
-            test = (UInt64)Convert.ToInt32(getSerial());
+            serial = (UInt64)Convert.ToInt32(getSerial());
 
             // Also keyed by the numeric serial, here at 64476; a serial that does not parse as
             // Int32 throws before anything is sent.
-            writeSecureRegister(MOD_ADR_CLEAR_EEPROM, test);
+            writeSecureRegister(MOD_ADR_CLEAR_EEPROM, serial);
         }
 
         /**
@@ -1085,7 +1068,7 @@ namespace VA500_ModbusLib
         /// </summary>
         public void CalibrateDirection()
         {
-            setU32(MOD_ADR_CAL_DIRECTION, (UInt32)0);
+            setU32(MOD_ADR_CAL_DIRECTION, 0);
         }
 
         public float GetDirectionCalVal()
@@ -1123,7 +1106,7 @@ namespace VA500_ModbusLib
         /// </summary>
         public void VD5xxStartCapture()
         {
-            setU32(MOD_ADR_VD5xxCaptureRawON, (UInt32)1);  
+            setU32(MOD_ADR_VD5xxCaptureRawON, 1);  
         }
 
         public bool VD5xxGetCaptureState()
@@ -1142,11 +1125,7 @@ namespace VA500_ModbusLib
         /// </summary>
         public ushort[]  VD5xxGetRawData(ushort n)
         {
-            ushort[]        data;
-
-            data    = ReadHoldingRegisters(MOD_ADR_VD5xxGetRawData, n);
-
-            return data;
+            return ReadHoldingRegisters(MOD_ADR_VD5xxGetRawData, n);
         }
 
 
@@ -1445,7 +1424,7 @@ namespace VA500_ModbusLib
         /// </summary>
         public void SetMBusValSet(List<MBusVal> dat)
         {
-            int offset = 0, i = 0;
+            int offset = 0;
 
             ushort[] data = new ushort[2+(dat.Count*4)];
 
@@ -1453,9 +1432,8 @@ namespace VA500_ModbusLib
 
             foreach (MBusVal val in dat)
             {
-                WrU32(ref data, ref offset, dat[i].valueIdx);
-                WrU32(ref data, ref offset, dat[i].unitIdx);
-                i++;
+                WrU32(ref data, ref offset, val.valueIdx);
+                WrU32(ref data, ref offset, val.unitIdx);
             }
 
             WriteMultipleRegisters(MOD_ADR_MBUS_VAL, data);
@@ -1554,10 +1532,8 @@ namespace VA500_ModbusLib
         public void SetMBusMFC(string mfc_string)
         {
             ushort[] data = new ushort[2];
-            char[] adjusted = new char[3];
+            char[] adjusted = mfc_string.ToCharArray();
             ushort temp;
-
-            adjusted = mfc_string.ToCharArray();
 
             temp = (ushort)((adjusted[0] - 64) * (32 * 32));
             temp += (ushort)((adjusted[1] - 64) * (32));
@@ -1715,7 +1691,7 @@ namespace VA500_ModbusLib
         /// </summary>
         public void SetProfiValSet(List<ProfiVal> dat)
         {
-            int offset = 0, i = 0;
+            int offset = 0;
 
             ushort[] data = new ushort[2+(dat.Count*4)];
 
@@ -1723,9 +1699,8 @@ namespace VA500_ModbusLib
 
             foreach (ProfiVal val in dat)
             {
-                WrU32(ref data, ref offset, dat[i].valueIdx);
-                WrU32(ref data, ref offset, dat[i].unitIdx);
-                i++;
+                WrU32(ref data, ref offset, val.valueIdx);
+                WrU32(ref data, ref offset, val.unitIdx);
             }
 
             WriteMultipleRegisters(MOD_ADR_PROFI_VAL, data);
@@ -1777,7 +1752,7 @@ namespace VA500_ModbusLib
         {
             ushort  num;
 
-            num = (ushort)getU16(MOD_ADR_ROTATELCD);
+            num = getU16(MOD_ADR_ROTATELCD);
 
             if( ((num>>0)&(0x1)) == 1) return 1;
             return 0;
@@ -1787,7 +1762,7 @@ namespace VA500_ModbusLib
         {
             ushort num;
 
-            num = (ushort)getU16(MOD_ADR_ROTATELCD);
+            num = getU16(MOD_ADR_ROTATELCD);
 
             if (((num >> 1) & (0x1)) == 1) return 1;
             return 0;
@@ -1797,7 +1772,7 @@ namespace VA500_ModbusLib
         {
             ushort num;
 
-            num = (ushort)getU16(MOD_ADR_ROTATELCD);
+            num = getU16(MOD_ADR_ROTATELCD);
             // The high byte of 2006 is the timeout setLCD_Rot_Dim_Tout stores.
             return (byte)(num>>8);
         }
@@ -1805,7 +1780,7 @@ namespace VA500_ModbusLib
         public UInt32 getKeyLock()
         {
             ushort num;
-            num = (ushort)getU16(MOD_ADR_ROTATELCD);
+            num = getU16(MOD_ADR_ROTATELCD);
 
             if (((num >> 2) & (0x1)) == 1) return 1;
             return 0;   
@@ -1844,7 +1819,7 @@ namespace VA500_ModbusLib
         {
             UInt64  tmp;
             tmp         = to << 16;
-            tmp         += (UInt64)from;
+            tmp         += from;
             writeSecureRegister(MOD_ADR_COPYCURVE, tmp); 
         }
 
@@ -2010,7 +1985,7 @@ namespace VA500_ModbusLib
             o.MaxSpeed          = RdFloat(data, ref offset);
             o.CalType           = RdU32(data, ref offset);
             o.MinSpeed          = RdFloat(data, ref offset);
-            o.CalMethodVerion   = RdU32(data, ref offset);
+            o.CalMethodVersion   = RdU32(data, ref offset);
 
             return o;
         }
@@ -2034,7 +2009,7 @@ namespace VA500_ModbusLib
             WrFloat(ref f, ref o, data.MaxSpeed);
             WrU32(ref f, ref o, data.CalType);
             WrFloat(ref f, ref o, data.MinSpeed);
-            WrU32(ref f, ref o, data.CalMethodVerion);
+            WrU32(ref f, ref o, data.CalMethodVersion);
 
             WriteMultipleRegisters(MOD_ADR_CALCON, f);
         }
@@ -2047,10 +2022,9 @@ namespace VA500_ModbusLib
         /// </summary>
         public void UnLockGas()
         {
-            UInt32  Uga = UNLOCKED;
             try
             {
-                writeSecureRegister(MOD_ADR_GASLOCKSTATE, Uga);
+                writeSecureRegister(MOD_ADR_GASLOCKSTATE, UNLOCKED);
             }
             catch(InvalidOperationException)
             {
@@ -2060,10 +2034,9 @@ namespace VA500_ModbusLib
 
         public void LockGas()
         {
-            UInt32  Uga = LOCKED;
             try
             {
-                writeSecureRegister(MOD_ADR_GASLOCKSTATE, Uga);
+                writeSecureRegister(MOD_ADR_GASLOCKSTATE, LOCKED);
             }
             catch(InvalidOperationException)
             {
@@ -2078,11 +2051,9 @@ namespace VA500_ModbusLib
         /// </summary>
         public string GetGasLockState()
         {
-            byte[]  flo = new byte[4];
+            byte[]  flo = BitConverter.GetBytes(getFloat(MOD_ADR_GASLOCKSTATE));
             byte[]  cou = new byte[4];
             string  Ret;
-
-            flo = BitConverter.GetBytes(getFloat(MOD_ADR_GASLOCKSTATE));
 
             for(int i=0; i<4; i++)
             {
@@ -2273,10 +2244,9 @@ namespace VA500_ModbusLib
 
         public void UnLockDiameter()
         {
-            UInt32 Uga = UNLOCKED;
             try
             {
-                writeSecureRegister(MOD_ADR_DIALOCK, Uga);
+                writeSecureRegister(MOD_ADR_DIALOCK, UNLOCKED);
             }
             catch (InvalidOperationException)
             {
@@ -2286,11 +2256,10 @@ namespace VA500_ModbusLib
 
         public void LockDiameter()
         {
-            UInt32 Uga = LOCKED;
             try
             {
                 
-                writeSecureRegister(MOD_ADR_DIALOCK, Uga);
+                writeSecureRegister(MOD_ADR_DIALOCK, LOCKED);
             }
             catch (InvalidOperationException)
             {
@@ -2300,10 +2269,9 @@ namespace VA500_ModbusLib
 
         public void UnLockCounter()
         {
-            UInt32 Uga = UNLOCKED;
             try
             {
-                writeSecureRegister(MOD_ADR_CNTLOCK, Uga);
+                writeSecureRegister(MOD_ADR_CNTLOCK, UNLOCKED);
             }
             catch (InvalidOperationException)
             {
@@ -2313,10 +2281,9 @@ namespace VA500_ModbusLib
 
         public void LockCounter()
         {
-            UInt32 Uga = LOCKED;
             try
             {
-                writeSecureRegister(MOD_ADR_CNTLOCK, Uga);
+                writeSecureRegister(MOD_ADR_CNTLOCK, LOCKED);
             }
             catch (InvalidOperationException)
             {
@@ -2326,10 +2293,9 @@ namespace VA500_ModbusLib
 
         public void UnLockRef()
         {
-            UInt32 Uga = UNLOCKED;
             try
             {
-                writeSecureRegister(MOD_ADR_REFLOCK, Uga);
+                writeSecureRegister(MOD_ADR_REFLOCK, UNLOCKED);
             }
             catch (InvalidOperationException)
             {
@@ -2339,10 +2305,9 @@ namespace VA500_ModbusLib
 
         public void LockRef()
         {
-            UInt32 Uga = LOCKED;
             try
             {
-                writeSecureRegister(MOD_ADR_REFLOCK, Uga);
+                writeSecureRegister(MOD_ADR_REFLOCK, LOCKED);
             }
             catch (InvalidOperationException)
             {
@@ -2444,7 +2409,7 @@ namespace VA500_ModbusLib
             setFloat(MOD_ADR_GAS_OFFSET, Type.Offset);
             setFloat(MOD_ADR_GAS_HeatRate, Type.HeatRating);
             setFloat(MOD_ADR_GAS_FCA, Type.FCA);
-            setU32(61042, (UInt32)Type.MediumType);
+            setU32(61042, Type.MediumType);
         }
 
         public void setGasFaktor(float dat)
@@ -2533,10 +2498,8 @@ namespace VA500_ModbusLib
         
         public SCtrSettings getCtrSettings()
         {
-            ushort[]        res = new ushort[2];
             SCtrSettings    ret = new SCtrSettings();
-
-            res         = ReadHoldingRegisters(MOD_ADR_CTRSETTINGS, 2);
+            ushort[]        res = ReadHoldingRegisters(MOD_ADR_CTRSETTINGS, 2);
 
             ret.D       = (byte)(res[0]);
             ret.dTH     = (byte)(res[0] >> 8);
@@ -2600,9 +2563,9 @@ namespace VA500_ModbusLib
         /// <summary>
         /// Writes 1 for true and 0 for false to 2068.
         /// </summary>
-        public void setPressTypeRelAbs(bool PerssTypeRelAbs)
+        public void setPressTypeRelAbs(bool PressTypeRelAbs)
         {
-            setU32(2068, (UInt32)(PerssTypeRelAbs == false ? 0 : 1));
+            setU32(2068, (UInt32)(PressTypeRelAbs == false ? 0 : 1));
         }
 
         public float getFactoryPressureOffset()
@@ -2684,14 +2647,14 @@ namespace VA500_ModbusLib
         /// A whole-number value goes to 2114, and setConsumptionL writes to 2126; neither is one of
         /// the counter addresses read at 1002 or 10002.
         /// </summary>
-        public void setConsumption(UInt32 Consumpion)
+        public void setConsumption(UInt32 Consumption)
         {
-            setU32(MOD_ADR_CONSUMPTIONSet, Consumpion);
+            setU32(MOD_ADR_CONSUMPTIONSet, Consumption);
         }   
         
-        public void setConsumptionL(UInt32 Consumpion)
+        public void setConsumptionL(UInt32 Consumption)
         {
-            setU32(MOD_ADR_CONSUMPTIONSetL, Consumpion);
+            setU32(MOD_ADR_CONSUMPTIONSetL, Consumption);
         }
 
         public void setTemperatureUnit(UInt32 Unit)
@@ -2919,7 +2882,7 @@ namespace VA500_ModbusLib
         /// </summary>
         public void ToggleRelais()
         {
-            setU32(MOD_ADR_TOGGLERELAIS, (UInt32)0);
+            setU32(MOD_ADR_TOGGLERELAIS, 0);
         }
 
         /// <summary>
@@ -3039,11 +3002,7 @@ namespace VA500_ModbusLib
         /// </summary>
         public string getDebug()
         {
-            string tmp;
-            
-            tmp = MBDataToString(ReadHoldingRegisters(MOD_ADR_DEBUG, 120));
-
-            return tmp;
+            return MBDataToString(ReadHoldingRegisters(MOD_ADR_DEBUG, 120));
         }
 
     }

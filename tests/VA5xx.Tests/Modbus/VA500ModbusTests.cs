@@ -277,16 +277,16 @@ namespace VA5xx.Tests.Modbus
         [Fact]
         public void CalibrationConditionsPointsAndCurveCommands()
         {
-            var con = new SCALCONDITIONS { RefPressure = 1013.25f, RefTemp = 0f, NoCalPoints = 22, CalType = 4, MinSpeed = 0.1f, CalMethodVerion = 3 };
+            var con = new SCALCONDITIONS { RefPressure = 1013.25f, RefTemp = 0f, NoCalPoints = 22, CalType = 4, MinSpeed = 0.1f, CalMethodVersion = 3 };
             Sens.setCalCon(5, con);
             ushort[] w = Written(61000);
             Assert.Equal(23, w.Length);
             Assert.Equal(5, w[0]);
             Assert.Equal(new ushort[] { 0, 3 }, w[21..]);
 
-            Device.SetU32(61020, 3);          // CalMethodVerion of the 22-register read
+            Device.SetU32(61020, 3);          // CalMethodVersion of the 22-register read
             Device.SetU32(61010, 22);
-            Assert.Equal(3u, Sens.GetCalConditions().CalMethodVerion);
+            Assert.Equal(3u, Sens.GetCalConditions().CalMethodVersion);
             Device.SetFloat(61024 + 4, 5f);   // second block, second point: pwr
             Assert.Equal(22, Sens.GetCalPnts(22).Count);
             Assert.Equal(5f, Sens.GetCalPnts(22)[21].Pwr);
