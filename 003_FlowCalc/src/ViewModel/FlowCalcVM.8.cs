@@ -419,21 +419,21 @@ public partial class FlowCalcVM : ObservableObject
 
                 //First calculate at maximum nominal velocity
                 Conv.GetDiffPressOfVenturi(
-                    Nm3ExpectedAtMaxInPerNmVelocity:MaxFlow,
-                    installationInnerDiaInMm:installationInnerDiaInMm,
-                    installationInnerPresInbar:installationInnerPresInbar,
-                    installationInnerPresInCelsius:installationInnerPresInCelsius,
-                    sourceMaterialRoughnessInMm:innerRoughnessInMm,
-                    DiffPress: ref diffPress2CalcAtExpectedMaxNmVelocity);
+                    normFlow:MaxFlow,
+                    diameter:installationInnerDiaInMm,
+                    pressure_bar:installationInnerPresInbar,
+                    temperature_C:installationInnerPresInCelsius,
+                    rs:innerRoughnessInMm,
+                    diffPress: ref diffPress2CalcAtExpectedMaxNmVelocity);
 
                 //Then calculate at the rounded maximum flow
                 Conv.GetDiffPressOfVenturi(
-                    Nm3ExpectedAtMaxInPerNmVelocity: MaxFlowRound,
-                    installationInnerDiaInMm: installationInnerDiaInMm,
-                    installationInnerPresInbar: installationInnerPresInbar,
-                    installationInnerPresInCelsius: installationInnerPresInCelsius,
-                    sourceMaterialRoughnessInMm: innerRoughnessInMm,
-                    DiffPress: ref diffPress2CalcAtRoundedMaxNmVelocity);
+                    normFlow: MaxFlowRound,
+                    diameter: installationInnerDiaInMm,
+                    pressure_bar: installationInnerPresInbar,
+                    temperature_C: installationInnerPresInCelsius,
+                    rs: innerRoughnessInMm,
+                    diffPress: ref diffPress2CalcAtRoundedMaxNmVelocity);
 
 
                 sensdatAdd.Add( new SensorData(

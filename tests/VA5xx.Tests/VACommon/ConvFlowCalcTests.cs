@@ -52,9 +52,9 @@ namespace VA5xx.Tests.VACommon
 
             // FlowCalc hands on the flow with the profile factor, as VelocityToFlow gives it
             double nm3h = Conv.VelocityToFlow((float)speedVm, 53.1f, true);
-            Conv.GetDiffPressOfVenturi(Nm3ExpectedAtMaxInPerNmVelocity: nm3h, installationInnerDiaInMm: 53.1,
-                installationInnerPresInbar: 5, installationInnerPresInCelsius: 20,
-                sourceMaterialRoughnessInMm: 287.1, DiffPress: ref diffPress);
+            Conv.GetDiffPressOfVenturi(normFlow: nm3h, diameter: 53.1,
+                pressure_bar: 5, temperature_C: 20,
+                rs: 287.1, diffPress: ref diffPress);
             Assert.Equal(500, diffPress, 2);
         }
 

@@ -147,7 +147,7 @@ namespace VA_Common.Convert
         /// </summary>
         public static float GetPLF(float fDiameter)
         {
-            PLF[] stPlf = new PLF[1];
+            PLF[] stPlf;
 
             try
             {
@@ -162,8 +162,6 @@ namespace VA_Common.Convert
                 byte u8LowCalIdx = 1;
                 float fDiameterDiff;
 
-                u8LowCalIdx = 1;
-
                 // Each pass stores the slope of the segment that ends at row u8LowCalIdx. The loop
                 // stops at the first row whose diameter is not below the request, so the stored
                 // slope belongs to the segment just beneath it.
@@ -171,14 +169,14 @@ namespace VA_Common.Convert
                 {
                     // The break happens before any slope is computed for this segment. For a
                     // diameter at or below the first row, the slope stays 0.
-                    if (fDiameter <= ((PLF)stPlf[u8LowCalIdx - 1]).fDiameter)
+                    if (fDiameter <= stPlf[u8LowCalIdx - 1].fDiameter)
                     {
                         break;
                     }
                     else
                     {
-                        float fPlfDiff = ((PLF)stPlf[u8LowCalIdx]).fPlf - ((PLF)stPlf[u8LowCalIdx - 1]).fPlf;
-                        fDiameterDiff = ((PLF)stPlf[u8LowCalIdx]).fDiameter - ((PLF)stPlf[u8LowCalIdx - 1]).fDiameter;
+                        float fPlfDiff = stPlf[u8LowCalIdx].fPlf - stPlf[u8LowCalIdx - 1].fPlf;
+                        fDiameterDiff = stPlf[u8LowCalIdx].fDiameter - stPlf[u8LowCalIdx - 1].fDiameter;
                         fPlfSlope = fPlfDiff / fDiameterDiff;
                     }
 
@@ -188,7 +186,7 @@ namespace VA_Common.Convert
 
                 // The index is one past the bracketing row, so interpolation starts from row
                 // u8LowCalIdx - 1.
-                return (fDiameter - ((PLF)stPlf[u8LowCalIdx - 1]).fDiameter) * fPlfSlope + ((PLF)stPlf[u8LowCalIdx - 1]).fPlf;
+                return (fDiameter - stPlf[u8LowCalIdx - 1].fDiameter) * fPlfSlope + stPlf[u8LowCalIdx - 1].fPlf;
             }
             catch (Exception oException)
             {
@@ -322,12 +320,9 @@ namespace VA_Common.Convert
         /// </summary>
         public static float CalcMaxVelocity_VA525(float fMaxSpeed_VA500, float fDiameter_VA525)
         {
-            float fMaxSpeed = fMaxSpeed_VA500;
-            float fDiameter = fDiameter_VA525;
-
             float fCalcDiameter = GetDiameterForCalcMaxSpeed_VA525(fDiameter_VA525);
 
-            return (fMaxSpeed * fCalcDiameter * fCalcDiameter * GetPLF(fCalcDiameter)) / (fDiameter * fDiameter * GetPLF(fDiameter));
+            return (fMaxSpeed_VA500 * fCalcDiameter * fCalcDiameter * GetPLF(fCalcDiameter)) / (fDiameter_VA525 * fDiameter_VA525 * GetPLF(fDiameter_VA525));
         }
 
         /// <summary>
@@ -752,20 +747,20 @@ namespace VA_Common.Convert
 
         /// <summary>
         /// Differential pressure in mbar that a normal volume flow in Nm³/h gives in a pipe of the
-        /// inner diameter in mm at the process state (absolute pressure in bar, temperature in °C).
-        /// The flow includes the profile factor, as VelocityToFlow gives it, and is divided by
-        /// GetPLF of the diameter first. The fifth parameter takes the gas constant Rs in J/(kg·K).
+        /// inner diameter in mm at the process state (absolute pressure in bar, temperature in °C,
+        /// gas constant rs in J/(kg·K)). The flow includes the profile factor, as VelocityToFlow
+        /// gives it, and is divided by GetPLF of the diameter first.
         /// Inverse of GetVenturi followed by VelocityToFlow with the profile factor.
         /// </summary>
-        public static void GetDiffPressOfVenturi(double Nm3ExpectedAtMaxInPerNmVelocity, double installationInnerDiaInMm,
-            double installationInnerPresInbar, double installationInnerPresInCelsius,
-            double sourceMaterialRoughnessInMm, ref double DiffPress)
+        public static void GetDiffPressOfVenturi(double normFlow, double diameter,
+            double pressure_bar, double temperature_C,
+            double rs, ref double diffPress)
         {
-            double dfDichte = dfGetDichte(installationInnerPresInbar, sourceMaterialRoughnessInMm, installationInnerPresInCelsius);
-            double dfDurchfluss = dfGetDurchfluss(Nm3ExpectedAtMaxInPerNmVelocity / GetPLF((float)installationInnerDiaInMm), dfDichte, dfGetNormdichte(sourceMaterialRoughnessInMm));
-            double dfGeschw = dfGetFliessgeschwAusDurchfluss(dfDurchfluss, dfGetRohrquerschnittsflaeche(installationInnerDiaInMm));
+            double dfDichte = dfGetDichte(pressure_bar, rs, temperature_C);
+            double dfDurchfluss = dfGetDurchfluss(normFlow / GetPLF((float)diameter), dfDichte, dfGetNormdichte(rs));
+            double dfGeschw = dfGetFliessgeschwAusDurchfluss(dfDurchfluss, dfGetRohrquerschnittsflaeche(diameter));
 
-            DiffPress = dfGetDiffPress_mbar(dfGeschw, dfDichte);
+            diffPress = dfGetDiffPress_mbar(dfGeschw, dfDichte);
         }
 
         #endregion
