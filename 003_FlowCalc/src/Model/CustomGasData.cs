@@ -22,9 +22,9 @@ namespace FlowCalc.Model
         }
 
         /// <summary>
-        /// name2 is stored as sFlowCalcName, the name the mixture view shows and saves.
+        /// flowCalcName is stored as sFlowCalcName, the name the mixture view shows and saves.
         /// </summary>
-        public CustomGasData(int id, string name, float rs, float rho, float nusselt, float factor, float offset, float heat, string name2, string description)
+        public CustomGasData(int id, string name, float rs, float rho, float nusselt, float factor, float offset, float heat, string flowCalcName, string description)
         {
             this.i32Id = id;
             this.sName = name;
@@ -34,7 +34,7 @@ namespace FlowCalc.Model
             this.fFactor = factor;
             this.fOffset = offset;
             this.fHeatRating = heat;
-            this.sFlowCalcName = name2;
+            this.sFlowCalcName = flowCalcName;
             this.sDescription = description;
         }
     }

@@ -496,7 +496,7 @@ namespace FlowCalc.ViewModel
         }
 
 
-        #endregion svbh
+        #endregion
 
         #region Temp Pres Factor Change
 
@@ -1536,14 +1536,14 @@ namespace FlowCalc.ViewModel
                 Thread.CurrentThread.CurrentCulture = new CultureInfo("en-us");
                 XmlSerializer DeSerializer = new XmlSerializer(typeof(ObservableCollection<CustomGasData>));
                 // check for the xml document
-                if (!File.Exists(Path.Combine(ProjectDef.ENVIRONEMENT_PATH, "CustomGas.xml")))
+                if (!File.Exists(Path.Combine(ProjectDef.ENVIRONEMENT_PATH, ProjectDef.CUSTOMGAS_TABLE_FILE)))
                 {
                     // if not found, create new one
 
                     XmlSerializer Serializer = new XmlSerializer(typeof(ObservableCollection<CustomGasData>));
                     // When the file does not exist, the list passed in is written out first, so
                     // the read below always finds a file.
-                    using (System.IO.TextWriter writer = new StreamWriter(Path.Combine(ProjectDef.ENVIRONEMENT_PATH, "CustomGas.xml")))
+                    using (System.IO.TextWriter writer = new StreamWriter(Path.Combine(ProjectDef.ENVIRONEMENT_PATH, ProjectDef.CUSTOMGAS_TABLE_FILE)))
                     {
                         Serializer.Serialize(writer, _CustomGasList);
                     }
@@ -1552,7 +1552,7 @@ namespace FlowCalc.ViewModel
                 //load the gases - and deserialize them
 
 
-                using (TextReader TextReader = new StreamReader(Path.Combine(ProjectDef.ENVIRONEMENT_PATH, "CustomGas.xml")))
+                using (TextReader TextReader = new StreamReader(Path.Combine(ProjectDef.ENVIRONEMENT_PATH, ProjectDef.CUSTOMGAS_TABLE_FILE)))
                 {
                     object ob = DeSerializer.Deserialize(TextReader);
 

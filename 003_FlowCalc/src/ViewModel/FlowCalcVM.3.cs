@@ -37,17 +37,17 @@ namespace FlowCalc.ViewModel
                 // On first run, write out the collection the caller passed in, so the read below
                 // always finds a file. LoadGasList passes a new empty collection, so that run
                 // yields an empty mixed gas list.
-                if (!File.Exists(Path.Combine(ProjectDef.ENVIRONEMENT_PATH, "MixGas.xml")))
+                if (!File.Exists(Path.Combine(ProjectDef.ENVIRONEMENT_PATH, ProjectDef.MIXGAS_TABLE_FILE)))
                 {
                     XmlSerializer xmlMix = new XmlSerializer(typeof(ObservableCollection<MixGas>));
-                    using (TextWriter tw = new StreamWriter(Path.Combine(ProjectDef.ENVIRONEMENT_PATH, "MixGas.xml")))
+                    using (TextWriter tw = new StreamWriter(Path.Combine(ProjectDef.ENVIRONEMENT_PATH, ProjectDef.MIXGAS_TABLE_FILE)))
                     {
                         xmlMix.Serialize(tw, _MixedGases);
                     }
                 }
 
                 //Loaded Mixed Gas Info
-                using (TextReader reader = new StreamReader(Path.Combine(ProjectDef.ENVIRONEMENT_PATH, "MixGas.xml")))
+                using (TextReader reader = new StreamReader(Path.Combine(ProjectDef.ENVIRONEMENT_PATH, ProjectDef.MIXGAS_TABLE_FILE)))
                 {
                     var _obj = xmls.Deserialize(reader);
                     // Because the parameter is ref, the caller's field now points to the

@@ -80,17 +80,17 @@ namespace FlowCalc.ViewModel
                         if (probeType != null)
                         {
                             // check which probe type is written in first column
-                            string numb = new string(probeType.Where(Char.IsDigit).ToArray());
+                            string digits = new string(probeType.Where(Char.IsDigit).ToArray());
 
                             // The digit string comes from the whole probe text, so "V0520" yields
                             // "0520". That passes this check by containment but matches no exact
                             // case below, and the row is rejected there.
-                            if (numb.Contains("500") || numb.Contains("520") || numb.Contains("550") || numb.Contains("570"))
+                            if (digits.Contains("500") || digits.Contains("520") || digits.Contains("550") || digits.Contains("570"))
                             {
                                 // Only an exact digit string sets the sensor index; any other
                                 // string rejects the row, so it is not computed with the previous
                                 // row's sensor.
-                                switch (numb)
+                                switch (digits)
                                 {
                                     case "500":
                                         this._SensortypIdx = (int)E_SENS_TYP.VA500;

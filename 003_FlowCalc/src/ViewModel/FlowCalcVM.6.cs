@@ -459,25 +459,22 @@ namespace FlowCalc.ViewModel
         /// </summary>
         private float GetSpeedDiffPress(CalcTypeEnum eCalcTyp, double dDiffPress)
         {
-            double dDiaTemp;
+            double dDiameter;
             double dTemp, dPress;
             double dRS;
 
             if (eCalcTyp == CalcTypeEnum.Src)
             {
-                // dTemp receives the process pressure in bar and dPress the process temperature in
-                // °C. GetVenturi is called with the arguments in that order, so any renaming or
-                // reordering here has to keep the values in the same positions.
-                dDiaTemp = Convert.ToDouble(fDiameterCalc);
-                dTemp = Convert.ToDouble(Conv.Unit(fProcessPress, (byte)Conv.GetUnitIndex(sProcessPressUnit), (byte)Conv.GetUnitIndex("bar")));
-                dPress = Convert.ToDouble(Conv.Unit(fProcessTemp, (byte)Conv.GetUnitIndex(sProcessTempUnit), (byte)Conv.GetUnitIndex("°C")));
+                dDiameter = Convert.ToDouble(fDiameterCalc);
+                dPress = Convert.ToDouble(Conv.Unit(fProcessPress, (byte)Conv.GetUnitIndex(sProcessPressUnit), (byte)Conv.GetUnitIndex("bar")));
+                dTemp = Convert.ToDouble(Conv.Unit(fProcessTemp, (byte)Conv.GetUnitIndex(sProcessTempUnit), (byte)Conv.GetUnitIndex("°C")));
                 dRS = Convert.ToDouble(fRS);
             }
             else
             {
-                dDiaTemp = Convert.ToDouble(fDiameterCalcAdd);
-                dTemp = Convert.ToDouble(Conv.Unit(fProcessPressAdd, (byte)Conv.GetUnitIndex(sProcessPressAddUnit), (byte)Conv.GetUnitIndex("bar")));
-                dPress = Convert.ToDouble(Conv.Unit(fProcessTempAdd, (byte)Conv.GetUnitIndex(sProcessTempAddUnit), (byte)Conv.GetUnitIndex("°C")));
+                dDiameter = Convert.ToDouble(fDiameterCalcAdd);
+                dPress = Convert.ToDouble(Conv.Unit(fProcessPressAdd, (byte)Conv.GetUnitIndex(sProcessPressAddUnit), (byte)Conv.GetUnitIndex("bar")));
+                dTemp = Convert.ToDouble(Conv.Unit(fProcessTempAdd, (byte)Conv.GetUnitIndex(sProcessTempAddUnit), (byte)Conv.GetUnitIndex("°C")));
                 dRS = Convert.ToDouble(fRSAdd);
             }
 
@@ -485,7 +482,7 @@ namespace FlowCalc.ViewModel
             double dTabs = 0;
             double dSpeedVm = 0;
             double dSpeedV = 0;
-            Conv.GetVenturi(dDiffPress, dDiaTemp, dTemp, dPress, dRS, ref dPabs, ref dTabs, ref dSpeedVm, ref dSpeedV);
+            Conv.GetVenturi(dDiffPress, dDiameter, dPress, dTemp, dRS, ref dPabs, ref dTabs, ref dSpeedVm, ref dSpeedV);
 
             return (float)dSpeedVm;
         }

@@ -721,29 +721,29 @@ namespace FlowCalc.ViewModel
                 //
                 if (!SensordataIsSelected)
                 {
-                    double xxDiam = (double)fInnerDiameterInMm;
-                    double xxPres = Convert.ToDouble(Conv.Unit(fProcessPress,
+                    double diameterInMm = fInnerDiameterInMm;
+                    double pressureInBar = Convert.ToDouble(Conv.Unit(fProcessPress,
                         (byte)Conv.GetUnitIndex(sProcessPressUnit),
                         (byte)Conv.GetUnitIndex("bar"), 0, 1013.25F, 1, 0));
-                    double xxTemp = Convert.ToDouble(Conv.Unit(fProcessTemp,
+                    double temperatureInCelsius = Convert.ToDouble(Conv.Unit(fProcessTemp,
                         (byte)Conv.GetUnitIndex(sProcessTempUnit),
                         (byte)Conv.GetUnitIndex("°C"),
                         0, 1013.25F, 1, 0));
-                    double xxRs = fRS;
-                    double xxParam1 = Double.NaN;
-                    double xxParam2 = Double.NaN;
+                    double rs = fRS;
+                    double diffPressAtMaxFlow = Double.NaN;
+                    double diffPressAtRoundedMaxFlow = Double.NaN;
 
                     // GetDiffPressOfVenturi is called with ref parameters that start as NaN, so if
                     // the call does not write them, NaN reaches the row.
-                    Conv.GetDiffPressOfVenturi(nmFlow, xxDiam, xxPres, xxTemp, xxRs,
-                        ref xxParam1);
-                    Conv.GetDiffPressOfVenturi(valueInSourceFactor, xxDiam, xxPres, xxTemp, xxRs,
-                        ref xxParam2);
+                    Conv.GetDiffPressOfVenturi(nmFlow, diameterInMm, pressureInBar, temperatureInCelsius, rs,
+                        ref diffPressAtMaxFlow);
+                    Conv.GetDiffPressOfVenturi(valueInSourceFactor, diameterInMm, pressureInBar, temperatureInCelsius, rs,
+                        ref diffPressAtRoundedMaxFlow);
 
                     sensdat.Add(new SensorData("DiffPress", 0.04f,
                         0.04f,
-                        (float)xxParam1,
-                        (float)xxParam2,
+                        (float)diffPressAtMaxFlow,
+                        (float)diffPressAtRoundedMaxFlow,
                         "mbar"));
                 }
 

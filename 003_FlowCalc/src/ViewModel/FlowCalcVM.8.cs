@@ -100,13 +100,10 @@ public partial class FlowCalcVM : ObservableObject
             // diameter.
             if (!float.IsNaN(NmHighVa5xxAdd) && !float.IsNaN(NmLowVa5xxAdd))
             {
-                float NmHighRalvevel670 = NmHighVa5xxAdd * factor;
-                float NmLowRalvevel670 = NmLowVa5xxAdd * factor;
-
-                MaxVelocity = NmHighRalvevel670;
+                MaxVelocity = NmHighVa5xxAdd * factor;
                 MaxFlow = Conv.VelocityToFlow(MaxVelocity, diameter);
 
-                VelocityMin = NmLowRalvevel670;
+                VelocityMin = NmLowVa5xxAdd * factor;
                 FlowMin = Conv.VelocityToFlow(VelocityMin, diameter);
             }
             else
@@ -162,21 +159,21 @@ public partial class FlowCalcVM : ObservableObject
             // loaded or no gas is selected; the earlier conversions are then discarded.
             if (Gas1Add[GasIdxAdd].sName == "Air")
             {
-                // For air the maximum is passed through unit 14 and back around RoundFlow, so
+                // For air the maximum is passed through m³/h and back around RoundFlow, so
                 // rounding happens in that unit; the minimum makes the same round trip without
                 // being rounded.
-                float NmAirRalvevel670 = Conv.Unit(MaxFlow, (byte) 5, (byte) 14, temp, pres, fRhoAdd);
+                float operatingFlow = Conv.Unit(MaxFlow, (byte) Conv.VF.Nm3_h, (byte) Conv.VF.m3_h, temp, pres, fRhoAdd);
 
-                MaxFlowRound = Conv.Unit(RoundFlow(NmAirRalvevel670), (byte) 14, (byte) 5, temp, pres,
+                MaxFlowRound = Conv.Unit(RoundFlow(operatingFlow), (byte) Conv.VF.m3_h, (byte) Conv.VF.Nm3_h, temp, pres,
                     fRhoAdd);
 
-                Mass = Conv.Unit(MaxFlowRound, (byte) 5, (byte) 14, refTemp, refPres, fRhoAdd);
+                Mass = Conv.Unit(MaxFlowRound, (byte) Conv.VF.Nm3_h, (byte) Conv.VF.m3_h, refTemp, refPres, fRhoAdd);
 
-                NmAirRalvevel670 = Conv.Unit(FlowMin, (byte) 5, (byte) 14, temp, pres, fRhoAdd);
+                operatingFlow = Conv.Unit(FlowMin, (byte) Conv.VF.Nm3_h, (byte) Conv.VF.m3_h, temp, pres, fRhoAdd);
 
-                FlowMinRound = Conv.Unit(NmAirRalvevel670, (byte) 14, (byte) 5, temp, pres, fRhoAdd);
+                FlowMinRound = Conv.Unit(operatingFlow, (byte) Conv.VF.m3_h, (byte) Conv.VF.Nm3_h, temp, pres, fRhoAdd);
 
-                MassTemp = Conv.Unit(FlowMinRound, (byte) 5, (byte) 14, refTemp, refPres, fRhoAdd);
+                MassTemp = Conv.Unit(FlowMinRound, (byte) Conv.VF.Nm3_h, (byte) Conv.VF.m3_h, refTemp, refPres, fRhoAdd);
             }
             else
             {
@@ -184,39 +181,38 @@ public partial class FlowCalcVM : ObservableObject
                 // the maximum column changes between expected and rounded values.
                 MaxFlowRound = RoundFlow(MaxFlow);
 
-                Mass = Conv.Unit(MaxFlowRound, (byte) 5, (byte) 14, refTemp, refPres, fRhoAdd);
+                Mass = Conv.Unit(MaxFlowRound, (byte) Conv.VF.Nm3_h, (byte) Conv.VF.m3_h, refTemp, refPres, fRhoAdd);
 
                 FlowMinRound = FlowMin;
 
 
-                MassTemp = Conv.Unit(FlowMinRound, (byte) 5, (byte) 14, refTemp, refPres, fRhoAdd);
+                MassTemp = Conv.Unit(FlowMinRound, (byte) Conv.VF.Nm3_h, (byte) Conv.VF.m3_h, refTemp, refPres, fRhoAdd);
             }
 
 
             // maxcalc and masscalc keep the unrounded limits at the target reference; Mass and
             // MassTemp hold the rounded ones. Each row is built as (min, rounded min, max, rounded
             // max).
-            maxcalc = Conv.Unit(MaxFlow, (byte) 5, (byte) 14, refTemp, refPres, fRhoAdd);
+            maxcalc = Conv.Unit(MaxFlow, (byte) Conv.VF.Nm3_h, (byte) Conv.VF.m3_h, refTemp, refPres, fRhoAdd);
 
-            masscalc = Conv.Unit(FlowMin, (byte) 5, (byte) 14, refTemp, refPres, fRhoAdd);
+            masscalc = Conv.Unit(FlowMin, (byte) Conv.VF.Nm3_h, (byte) Conv.VF.m3_h, refTemp, refPres, fRhoAdd);
 
 
             sensdatAdd.Add(new SensorData("Flow", masscalc, MassTemp, maxcalc, Mass, "m³/h"));
 
 
-            float i = Conv.Unit(maxcalc, (byte) 14, (byte) 15, refTemp, refPres, fRhoAdd);
+            float i = Conv.Unit(maxcalc, (byte) Conv.VF.m3_h, (byte) Conv.VF.m3_min, refTemp, refPres, fRhoAdd);
 
 
-            float i2 = Conv.Unit(masscalc, (byte) 14, (byte) 15, refTemp, refPres, fRhoAdd);
+            float i2 = Conv.Unit(masscalc, (byte) Conv.VF.m3_h, (byte) Conv.VF.m3_min, refTemp, refPres, fRhoAdd);
 
-            float i3 = Conv.Unit(Mass, (byte) 14, (byte) 15, refTemp, refPres, fRhoAdd);
+            float i3 = Conv.Unit(Mass, (byte) Conv.VF.m3_h, (byte) Conv.VF.m3_min, refTemp, refPres, fRhoAdd);
 
-            float i4 = Conv.Unit(MassTemp, (byte) 14, (byte) 15, refTemp, refPres, fRhoAdd);
+            float i4 = Conv.Unit(MassTemp, (byte) Conv.VF.m3_h, (byte) Conv.VF.m3_min, refTemp, refPres, fRhoAdd);
 
             sensdatAdd.Add(new SensorData("", i2, i4, i, i3, "m³/min"));
 
-            // Litres per hour are taken as unit 14 times 1000 instead of going through Conv.Unit,
-            // which assumes unit 14 is m³/h as the first row's label says.
+            // Litres per hour are taken as m³/h times 1000 instead of going through Conv.Unit.
             i = maxcalc * 1000;
 
             i2 = masscalc * 1000;
@@ -228,161 +224,161 @@ public partial class FlowCalcVM : ObservableObject
             sensdatAdd.Add(new SensorData("", i2, i4, i, i3, "ltr/h"));
 
 
-            i = Conv.Unit(maxcalc, (byte) 14, (byte) 16, refTemp, refPres, fRhoAdd);
+            i = Conv.Unit(maxcalc, (byte) Conv.VF.m3_h, (byte) Conv.VF.ltr_min, refTemp, refPres, fRhoAdd);
 
-            i2 = Conv.Unit(masscalc, (byte) 14, (byte) 16, refTemp, refPres, fRhoAdd);
+            i2 = Conv.Unit(masscalc, (byte) Conv.VF.m3_h, (byte) Conv.VF.ltr_min, refTemp, refPres, fRhoAdd);
 
-            i3 = Conv.Unit(Mass, (byte) 14, (byte) 16, refTemp, refPres, fRhoAdd);
+            i3 = Conv.Unit(Mass, (byte) Conv.VF.m3_h, (byte) Conv.VF.ltr_min, refTemp, refPres, fRhoAdd);
 
-            i4 = Conv.Unit(MassTemp, (byte) 14, (byte) 16, refTemp, refPres, fRhoAdd);
+            i4 = Conv.Unit(MassTemp, (byte) Conv.VF.m3_h, (byte) Conv.VF.ltr_min, refTemp, refPres, fRhoAdd);
 
             sensdatAdd.Add(new SensorData("", i2, i4, i, i3, "ltr/min"));
 
 
-            i = Conv.Unit(maxcalc, (byte) 14, (byte) 17, refTemp, refPres, fRhoAdd);
+            i = Conv.Unit(maxcalc, (byte) Conv.VF.m3_h, (byte) Conv.VF.ltr_s, refTemp, refPres, fRhoAdd);
 
-            i2 = Conv.Unit(masscalc, (byte) 14, (byte) 17, refTemp, refPres, fRhoAdd);
+            i2 = Conv.Unit(masscalc, (byte) Conv.VF.m3_h, (byte) Conv.VF.ltr_s, refTemp, refPres, fRhoAdd);
 
-            i3 = Conv.Unit(Mass, (byte) 14, (byte) 17, refTemp, refPres, fRhoAdd);
+            i3 = Conv.Unit(Mass, (byte) Conv.VF.m3_h, (byte) Conv.VF.ltr_s, refTemp, refPres, fRhoAdd);
 
-            i4 = Conv.Unit(MassTemp, (byte) 14, (byte) 17, refTemp, refPres, fRhoAdd);
+            i4 = Conv.Unit(MassTemp, (byte) Conv.VF.m3_h, (byte) Conv.VF.ltr_s, refTemp, refPres, fRhoAdd);
 
             sensdatAdd.Add(new SensorData("", i2, i4, i, i3, "ltr/s"));
 
 
-            i = Conv.Unit(maxcalc, (byte) 14, (byte) 80, refTemp, refPres, fRhoAdd);
+            i = Conv.Unit(maxcalc, (byte) Conv.VF.m3_h, (byte) Conv.VF.cfh, refTemp, refPres, fRhoAdd);
 
-            i2 = Conv.Unit(masscalc, (byte) 14, (byte) 80, refTemp, refPres, fRhoAdd);
+            i2 = Conv.Unit(masscalc, (byte) Conv.VF.m3_h, (byte) Conv.VF.cfh, refTemp, refPres, fRhoAdd);
 
-            i3 = Conv.Unit(Mass, (byte) 14, (byte) 80, refTemp, refPres, fRhoAdd);
+            i3 = Conv.Unit(Mass, (byte) Conv.VF.m3_h, (byte) Conv.VF.cfh, refTemp, refPres, fRhoAdd);
 
-            i4 = Conv.Unit(MassTemp, (byte) 14, (byte) 80, refTemp, refPres, fRhoAdd);
+            i4 = Conv.Unit(MassTemp, (byte) Conv.VF.m3_h, (byte) Conv.VF.cfh, refTemp, refPres, fRhoAdd);
 
             sensdatAdd.Add(new SensorData("", i2, i4, i, i3, "cfh"));
 
 
-            i = Conv.Unit(maxcalc, (byte) 14, (byte) 18, refTemp, refPres, fRhoAdd);
+            i = Conv.Unit(maxcalc, (byte) Conv.VF.m3_h, (byte) Conv.VF.cfm, refTemp, refPres, fRhoAdd);
 
-            i2 = Conv.Unit(masscalc, (byte) 14, (byte) 18, refTemp, refPres, fRhoAdd);
+            i2 = Conv.Unit(masscalc, (byte) Conv.VF.m3_h, (byte) Conv.VF.cfm, refTemp, refPres, fRhoAdd);
 
-            i3 = Conv.Unit(Mass, (byte) 14, (byte) 18, refTemp, refPres, fRhoAdd);
+            i3 = Conv.Unit(Mass, (byte) Conv.VF.m3_h, (byte) Conv.VF.cfm, refTemp, refPres, fRhoAdd);
 
-            i4 = Conv.Unit(MassTemp, (byte) 14, (byte) 18, refTemp, refPres, fRhoAdd);
+            i4 = Conv.Unit(MassTemp, (byte) Conv.VF.m3_h, (byte) Conv.VF.cfm, refTemp, refPres, fRhoAdd);
 
             sensdatAdd.Add(new SensorData("", i2, i4, i, i3, "cfm"));
 
 
-            // Mass rows start again from the values in unit 5 at the target reference, not from
+            // Mass rows start again from the values in Nm³/h at the target reference, not from
             // the converted volume values above.
-            i = Conv.Unit(MaxFlow, (byte) 5, (byte) 52, refTemp, refPres, fRhoAdd);
+            i = Conv.Unit(MaxFlow, (byte) Conv.VF.Nm3_h, (byte) Conv.VF.kgh, refTemp, refPres, fRhoAdd);
 
-            i2 = Conv.Unit(FlowMin, (byte) 5, (byte) 52, refTemp, refPres, fRhoAdd);
+            i2 = Conv.Unit(FlowMin, (byte) Conv.VF.Nm3_h, (byte) Conv.VF.kgh, refTemp, refPres, fRhoAdd);
 
-            i3 = Conv.Unit(MaxFlowRound, (byte) 5, (byte) 52, refTemp, refPres, fRhoAdd);
+            i3 = Conv.Unit(MaxFlowRound, (byte) Conv.VF.Nm3_h, (byte) Conv.VF.kgh, refTemp, refPres, fRhoAdd);
 
-            i4 = Conv.Unit(FlowMinRound, (byte) 5, (byte) 52, refTemp, refPres, fRhoAdd);
+            i4 = Conv.Unit(FlowMinRound, (byte) Conv.VF.Nm3_h, (byte) Conv.VF.kgh, refTemp, refPres, fRhoAdd);
 
             sensdatAdd.Add(new SensorData("", i2, i4, i, i3, "kg/h"));
 
 
-            i = Conv.Unit(MaxFlow, (byte) 5, (byte) 53, refTemp, refPres, fRhoAdd);
+            i = Conv.Unit(MaxFlow, (byte) Conv.VF.Nm3_h, (byte) Conv.VF.kg_m, refTemp, refPres, fRhoAdd);
 
-            i2 = Conv.Unit(FlowMin, (byte) 5, (byte) 53, refTemp, refPres, fRhoAdd);
+            i2 = Conv.Unit(FlowMin, (byte) Conv.VF.Nm3_h, (byte) Conv.VF.kg_m, refTemp, refPres, fRhoAdd);
 
-            i3 = Conv.Unit(MaxFlowRound, (byte) 5, (byte) 53, refTemp, refPres, fRhoAdd);
+            i3 = Conv.Unit(MaxFlowRound, (byte) Conv.VF.Nm3_h, (byte) Conv.VF.kg_m, refTemp, refPres, fRhoAdd);
 
-            i4 = Conv.Unit(FlowMinRound, (byte) 5, (byte) 53, refTemp, refPres, fRhoAdd);
+            i4 = Conv.Unit(FlowMinRound, (byte) Conv.VF.Nm3_h, (byte) Conv.VF.kg_m, refTemp, refPres, fRhoAdd);
 
             sensdatAdd.Add(new SensorData("", i2, i4, i, i3, "kg/min"));
 
 
-            i = Conv.Unit(MaxFlow, (byte) 5, (byte) 46, refTemp, refPres, fRhoAdd);
+            i = Conv.Unit(MaxFlow, (byte) Conv.VF.Nm3_h, (byte) Conv.VF.kg_s, refTemp, refPres, fRhoAdd);
 
-            i2 = Conv.Unit(FlowMin, (byte) 5, (byte) 46, refTemp, refPres, fRhoAdd);
+            i2 = Conv.Unit(FlowMin, (byte) Conv.VF.Nm3_h, (byte) Conv.VF.kg_s, refTemp, refPres, fRhoAdd);
 
-            i3 = Conv.Unit(MaxFlowRound, (byte) 5, (byte) 46, refTemp, refPres, fRhoAdd);
+            i3 = Conv.Unit(MaxFlowRound, (byte) Conv.VF.Nm3_h, (byte) Conv.VF.kg_s, refTemp, refPres, fRhoAdd);
 
-            i4 = Conv.Unit(FlowMinRound, (byte) 5, (byte) 46, refTemp, refPres, fRhoAdd);
+            i4 = Conv.Unit(FlowMinRound, (byte) Conv.VF.Nm3_h, (byte) Conv.VF.kg_s, refTemp, refPres, fRhoAdd);
 
             sensdatAdd.Add(new SensorData("", i2, i4, i, i3, "kg/s"));
 
 
-            i = Conv.Unit(MaxFlow, (byte) 5, (byte) 82, refTemp, refPres, fRhoAdd);
+            i = Conv.Unit(MaxFlow, (byte) Conv.VF.Nm3_h, (byte) Conv.VF.g_m, refTemp, refPres, fRhoAdd);
 
-            i2 = Conv.Unit(FlowMin, (byte) 5, (byte) 82, refTemp, refPres, fRhoAdd);
+            i2 = Conv.Unit(FlowMin, (byte) Conv.VF.Nm3_h, (byte) Conv.VF.g_m, refTemp, refPres, fRhoAdd);
 
-            i3 = Conv.Unit(MaxFlowRound, (byte) 5, (byte) 82, refTemp, refPres, fRhoAdd);
+            i3 = Conv.Unit(MaxFlowRound, (byte) Conv.VF.Nm3_h, (byte) Conv.VF.g_m, refTemp, refPres, fRhoAdd);
 
-            i4 = Conv.Unit(FlowMinRound, (byte) 5, (byte) 82, refTemp, refPres, fRhoAdd);
+            i4 = Conv.Unit(FlowMinRound, (byte) Conv.VF.Nm3_h, (byte) Conv.VF.g_m, refTemp, refPres, fRhoAdd);
 
             sensdatAdd.Add(new SensorData("", i2, i4, i, i3, "g/min"));
 
 
-            i = Conv.Unit(MaxFlow, (byte) 5, (byte) 81, refTemp, refPres, fRhoAdd);
+            i = Conv.Unit(MaxFlow, (byte) Conv.VF.Nm3_h, (byte) Conv.VF.g_s, refTemp, refPres, fRhoAdd);
 
-            i2 = Conv.Unit(FlowMin, (byte) 5, (byte) 81, refTemp, refPres, fRhoAdd);
+            i2 = Conv.Unit(FlowMin, (byte) Conv.VF.Nm3_h, (byte) Conv.VF.g_s, refTemp, refPres, fRhoAdd);
 
-            i3 = Conv.Unit(MaxFlowRound, (byte) 5, (byte) 81, refTemp, refPres, fRhoAdd);
+            i3 = Conv.Unit(MaxFlowRound, (byte) Conv.VF.Nm3_h, (byte) Conv.VF.g_s, refTemp, refPres, fRhoAdd);
 
-            i4 = Conv.Unit(FlowMinRound, (byte) 5, (byte) 81, refTemp, refPres, fRhoAdd);
+            i4 = Conv.Unit(FlowMinRound, (byte) Conv.VF.Nm3_h, (byte) Conv.VF.g_s, refTemp, refPres, fRhoAdd);
 
             sensdatAdd.Add(new SensorData("", i2, i4, i, i3, "g/s"));
 
 
-            i = Conv.Unit(MaxFlow, (byte) 5, (byte) 76, refTemp, refPres, fRhoAdd);
+            i = Conv.Unit(MaxFlow, (byte) Conv.VF.Nm3_h, (byte) Conv.VF.t_h, refTemp, refPres, fRhoAdd);
 
-            i2 = Conv.Unit(FlowMin, (byte) 5, (byte) 76, refTemp, refPres, fRhoAdd);
+            i2 = Conv.Unit(FlowMin, (byte) Conv.VF.Nm3_h, (byte) Conv.VF.t_h, refTemp, refPres, fRhoAdd);
 
-            i3 = Conv.Unit(MaxFlowRound, (byte) 5, (byte) 76, refTemp, refPres, fRhoAdd);
+            i3 = Conv.Unit(MaxFlowRound, (byte) Conv.VF.Nm3_h, (byte) Conv.VF.t_h, refTemp, refPres, fRhoAdd);
 
-            i4 = Conv.Unit(FlowMinRound, (byte) 5, (byte) 76, refTemp, refPres, fRhoAdd);
+            i4 = Conv.Unit(FlowMinRound, (byte) Conv.VF.Nm3_h, (byte) Conv.VF.t_h, refTemp, refPres, fRhoAdd);
 
             sensdatAdd.Add(new SensorData("", i2, i4, i, i3, "t/h"));
 
 
-            i = Conv.Unit(MaxFlow, (byte) 5, (byte) 73, refTemp, refPres, fRhoAdd);
+            i = Conv.Unit(MaxFlow, (byte) Conv.VF.Nm3_h, (byte) Conv.VF.lb_h, refTemp, refPres, fRhoAdd);
 
-            i2 = Conv.Unit(FlowMin, (byte) 5, (byte) 73, refTemp, refPres, fRhoAdd);
+            i2 = Conv.Unit(FlowMin, (byte) Conv.VF.Nm3_h, (byte) Conv.VF.lb_h, refTemp, refPres, fRhoAdd);
 
-            i3 = Conv.Unit(MaxFlowRound, (byte) 5, (byte) 73, refTemp, refPres, fRhoAdd);
+            i3 = Conv.Unit(MaxFlowRound, (byte) Conv.VF.Nm3_h, (byte) Conv.VF.lb_h, refTemp, refPres, fRhoAdd);
 
-            i4 = Conv.Unit(FlowMinRound, (byte) 5, (byte) 73, refTemp, refPres, fRhoAdd);
+            i4 = Conv.Unit(FlowMinRound, (byte) Conv.VF.Nm3_h, (byte) Conv.VF.lb_h, refTemp, refPres, fRhoAdd);
 
             sensdatAdd.Add(new SensorData("", i2, i4, i, i3, "lb/h"));
 
 
-            i = Conv.Unit(MaxFlow, (byte) 5, (byte) 74, refTemp, refPres, fRhoAdd);
+            i = Conv.Unit(MaxFlow, (byte) Conv.VF.Nm3_h, (byte) Conv.VF.lb_m, refTemp, refPres, fRhoAdd);
 
-            i2 = Conv.Unit(FlowMin, (byte) 5, (byte) 74, refTemp, refPres, fRhoAdd);
+            i2 = Conv.Unit(FlowMin, (byte) Conv.VF.Nm3_h, (byte) Conv.VF.lb_m, refTemp, refPres, fRhoAdd);
 
-            i3 = Conv.Unit(MaxFlowRound, (byte) 5, (byte) 74, refTemp, refPres, fRhoAdd);
+            i3 = Conv.Unit(MaxFlowRound, (byte) Conv.VF.Nm3_h, (byte) Conv.VF.lb_m, refTemp, refPres, fRhoAdd);
 
-            i4 = Conv.Unit(FlowMinRound, (byte) 5, (byte) 74, refTemp, refPres, fRhoAdd);
+            i4 = Conv.Unit(FlowMinRound, (byte) Conv.VF.Nm3_h, (byte) Conv.VF.lb_m, refTemp, refPres, fRhoAdd);
 
             sensdatAdd.Add(new SensorData("", i2, i4, i, i3, "lb/min"));
 
 
-            i = Conv.Unit(MaxFlow, (byte) 5, (byte) 75, refTemp, refPres, fRhoAdd);
+            i = Conv.Unit(MaxFlow, (byte) Conv.VF.Nm3_h, (byte) Conv.VF.lb_s, refTemp, refPres, fRhoAdd);
 
-            i2 = Conv.Unit(FlowMin, (byte) 5, (byte) 75, refTemp, refPres, fRhoAdd);
+            i2 = Conv.Unit(FlowMin, (byte) Conv.VF.Nm3_h, (byte) Conv.VF.lb_s, refTemp, refPres, fRhoAdd);
 
-            i3 = Conv.Unit(MaxFlowRound, (byte) 5, (byte) 75, refTemp, refPres, fRhoAdd);
+            i3 = Conv.Unit(MaxFlowRound, (byte) Conv.VF.Nm3_h, (byte) Conv.VF.lb_s, refTemp, refPres, fRhoAdd);
 
-            i4 = Conv.Unit(FlowMinRound, (byte) 5, (byte) 75, refTemp, refPres, fRhoAdd);
+            i4 = Conv.Unit(FlowMinRound, (byte) Conv.VF.Nm3_h, (byte) Conv.VF.lb_s, refTemp, refPres, fRhoAdd);
 
             sensdatAdd.Add(new SensorData("", i2, i4, i, i3, "lb/s"));
 
             // MassTemp and i4 are reused here for the velocity limits; the velocity rows repeat
             // each value in the rounded columns, since velocity is not rounded.
-            MassTemp = Conv.Unit(MaxVelocity, (byte) 3, (byte) 10, refTemp, refPres, fRhoAdd);
-            i4 = Conv.Unit(VelocityMin, (byte) 3, (byte) 10, refTemp, refPres, fRhoAdd);
+            MassTemp = Conv.Unit(MaxVelocity, (byte) Conv.VF.Nm_s, (byte) Conv.VF.m_s, refTemp, refPres, fRhoAdd);
+            i4 = Conv.Unit(VelocityMin, (byte) Conv.VF.Nm_s, (byte) Conv.VF.m_s, refTemp, refPres, fRhoAdd);
 
             sensdatAdd.Add(new SensorData("Velocity", i4, i4, MassTemp, MassTemp, "m/s"));
 
             // The fpm row converts with ColValue as the target index, while its label is fixed as
             // "fpm".
-            i = Conv.Unit(MassTemp, (byte) 10, (byte) ColValue, refTemp, refPres, fRhoAdd);
-            i2 = Conv.Unit(i4, (byte) 10, (byte) ColValue, refTemp, refPres, fRhoAdd);
+            i = Conv.Unit(MassTemp, (byte) Conv.VF.m_s, (byte) ColValue, refTemp, refPres, fRhoAdd);
+            i2 = Conv.Unit(i4, (byte) Conv.VF.m_s, (byte) ColValue, refTemp, refPres, fRhoAdd);
 
             sensdatAdd.Add(new SensorData("", i2, i2, i, i, "fpm"));
 
@@ -399,7 +395,7 @@ public partial class FlowCalcVM : ObservableObject
                             (byte)Conv.GetUnitIndex(sProcessPressAddUnit),
                             (byte)Conv.GetUnitIndex("bar")));
 
-                var installationInnerPresInCelsius =
+                var installationInnerTempInCelsius =
                     Convert.ToDouble(
                         Conv.Unit(
                             fProcessTempAdd,
@@ -408,7 +404,7 @@ public partial class FlowCalcVM : ObservableObject
                                 "°C")));
 
 
-                double innerRoughnessInMm = fRSAdd;
+                double gasConstantRs = fRSAdd;
 
 
 
@@ -422,8 +418,8 @@ public partial class FlowCalcVM : ObservableObject
                     normFlow:MaxFlow,
                     diameter:installationInnerDiaInMm,
                     pressure_bar:installationInnerPresInbar,
-                    temperature_C:installationInnerPresInCelsius,
-                    rs:innerRoughnessInMm,
+                    temperature_C:installationInnerTempInCelsius,
+                    rs:gasConstantRs,
                     diffPress: ref diffPress2CalcAtExpectedMaxNmVelocity);
 
                 //Then calculate at the rounded maximum flow
@@ -431,8 +427,8 @@ public partial class FlowCalcVM : ObservableObject
                     normFlow: MaxFlowRound,
                     diameter: installationInnerDiaInMm,
                     pressure_bar: installationInnerPresInbar,
-                    temperature_C: installationInnerPresInCelsius,
-                    rs: innerRoughnessInMm,
+                    temperature_C: installationInnerTempInCelsius,
+                    rs: gasConstantRs,
                     diffPress: ref diffPress2CalcAtRoundedMaxNmVelocity);
 
 
@@ -451,19 +447,19 @@ public partial class FlowCalcVM : ObservableObject
 
 
             sensrefdatAdd.Add(new SensorData("Inner diameter", 0, 0, diameter, 0, "mm"));
-            i = Conv.Unit(diameter, (byte) 69, (byte) 70);
+            i = Conv.Unit(diameter, (byte) Conv.VF.mm, (byte) Conv.VF.Inch);
             sensrefdatAdd.Add(new SensorData("", 0, 0, i, 0, "inch"));
 
 
             sensrefdatAdd.Add(new SensorData("Ref. pressure", 0, 0, refPres, 0, "mbar"));
-            i = Conv.Unit(refPres, (byte) 37, (byte) 39);
+            i = Conv.Unit(refPres, (byte) Conv.VF.mbar, (byte) Conv.VF.psi);
             sensrefdatAdd.Add(new SensorData("", 0, 0, i, 0, "psi"));
-            i = Conv.Unit(refPres, (byte) 37, (byte) 34);
+            i = Conv.Unit(refPres, (byte) Conv.VF.mbar, (byte) Conv.VF.hPa);
             sensrefdatAdd.Add(new SensorData("", 0, 0, i, 0, "hpa"));
 
 
             sensrefdatAdd.Add(new SensorData("Ref. temp", 0, 0, refTemp, 0, "°C"));
-            i = Conv.Unit(refTemp, (byte) 1, (byte) 2);
+            i = Conv.Unit(refTemp, (byte) Conv.VF.C, (byte) Conv.VF.F);
             sensrefdatAdd.Add(new SensorData("", 0, 0, i, 0, "°F"));
         }
     }
